@@ -1,0 +1,2125 @@
+namespace Brilator.KMS.DAO.DBAccess
+{
+    using FirebirdSql.Data.FirebirdClient;
+    using Brilator.KMS.DAO;
+    using Brilator.KMS.Domain;
+    using Brilator.KMS.Remoting;
+    using Brilator.KMS.Types.Arrange;
+    using Brilator.KMS.Types.Rules;
+    using Brilator.KMS.Utils;
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+
+    public class ArrangeDao : IArrangeDao
+    {
+        private DbExecute dbExecute;
+        private IEmployeeDao empDao;
+        private IRuleDao ruleDao;
+        private IShiftDao shiftDao;
+
+        public ArrangeDao(IExecuteSql iExecuteSql)
+        {
+            this.dbExecute = iExecuteSql as DbExecute;
+            this.shiftDao = new ShiftDao(iExecuteSql);
+            this.ruleDao = new RuleDao(iExecuteSql);
+            this.empDao = new EmployeeDao(iExecuteSql);
+        }
+
+        public long Adjust_Add(List<PeriodBase> adjustObjList, out AddedAdjustReturningInfo addedAdjustReturningInfo)
+        {
+            if (!this.adjustAddingInfoIsNull(adjustObjList))
+            {
+                throw new ApplicationException(ResPub.Obj_Null);
+            }
+            List<EmployeeShortInfo> empInfoList = new List<EmployeeShortInfo>();
+            this.empDao.EmployeeShort_GetByListID(new List<long>(), out empInfoList);
+            Dictionary<long, EmployeeShortInfo> dictionary = new Dictionary<long, EmployeeShortInfo>();
+            foreach (EmployeeShortInfo info in empInfoList)
+            {
+                dictionary.Add(info.EmployeeID, info);
+            }
+            List<AdjustErrorInfo> adjustErrorInfoList = new List<AdjustErrorInfo>();
+            long num = 0L;
+            this.dbExecute.StartTran();
+            for (int i = 0; i < adjustObjList.Count; i++)
+            {
+                PRD_TYPE prd_type = adjustObjList[i].PrdType;
+                switch (prd_type)
+                {
+                    case PRD_TYPE.ADDSHIFT:
+                    {
+                        PeriodWork work = new PeriodWork();
+                        work = (PeriodWork)adjustObjList[i];
+                        work.PeriodLen = (short)(work.PeriodEnd - work.PeriodBegin).TotalMinutes;
+                        FbParameter[] parameterArray = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                        parameterArray[0].Value = work.EmployeeID;
+                        parameterArray[1].Value = work.PrdStatus;
+                        parameterArray[2].Value = work.ShiftDate;
+                        parameterArray[3].Value = work.PeriodBegin;
+                        parameterArray[4].Value = work.PeriodEnd;
+                        parameterArray[5].Value = work.PeriodBegin;
+                        parameterArray[6].Value = work.PeriodEnd;
+                        parameterArray[7].Value = work.BeginSpanBegin;
+                        parameterArray[8].Value = work.BeginSpanEnd;
+                        parameterArray[9].Value = work.EndSpanBegin;
+                        parameterArray[10].Value = work.EndSpanEnd;
+                        parameterArray[11].Value = work.PeriodBeginChk;
+                        parameterArray[12].Value = work.PeriodEndChk;
+                        parameterArray[13].Value = work.PeriodBeginChk;
+                        parameterArray[14].Value = work.PeriodEndChk;
+                        parameterArray[15].Value = Convert.ToInt32(work.PeriodLen);
+                        parameterArray[0x10].Value = (short)1;
+                        parameterArray[0x11].Value = work.Reason;
+                        parameterArray[0x12].Direction = ParameterDirection.Output;
+                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_ADDSHIFT", parameterArray));
+                        break;
+                    }
+                    case PRD_TYPE.OVERTIME:
+                    {
+                        PeriodWork work2 = new PeriodWork();
+                        work2 = (PeriodWork)adjustObjList[i];
+                        work2.PeriodLen = (short)(work2.PeriodEnd - work2.PeriodBegin).TotalMinutes;
+                        FbParameter[] parameterArray2 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OverTypeID", FbDbType.Integer), new FbParameter("@OverSetType", FbDbType.Integer), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                        parameterArray2[0].Value = work2.EmployeeID;
+                        parameterArray2[1].Value = Convert.ToInt32(work2.OverType);
+                        parameterArray2[2].Value = Convert.ToInt32(work2.OverSetType);
+                        parameterArray2[3].Value = work2.PrdStatus;
+                        parameterArray2[4].Value = work2.ShiftDate;
+                        parameterArray2[5].Value = work2.PeriodBegin;
+                        parameterArray2[6].Value = work2.PeriodEnd;
+                        parameterArray2[7].Value = work2.PeriodBegin;
+                        parameterArray2[8].Value = work2.PeriodEnd;
+                        parameterArray2[9].Value = work2.BeginSpanBegin;
+                        parameterArray2[10].Value = work2.BeginSpanEnd;
+                        parameterArray2[11].Value = work2.EndSpanBegin;
+                        parameterArray2[12].Value = work2.EndSpanEnd;
+                        parameterArray2[13].Value = work2.PeriodBeginChk;
+                        parameterArray2[14].Value = work2.PeriodEndChk;
+                        parameterArray2[15].Value = work2.PeriodBeginChk;
+                        parameterArray2[0x10].Value = work2.PeriodEndChk;
+                        parameterArray2[0x11].Value = Convert.ToInt32(work2.PeriodLen);
+                        parameterArray2[0x12].Value = (short)work2.IsCheck;
+                        parameterArray2[0x13].Value = work2.Reason;
+                        parameterArray2[20].Direction = ParameterDirection.Output;
+                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OVERTIME", parameterArray2));
+                        break;
+                    }
+                    case PRD_TYPE.OUT:
+                    {
+                        PeriodRest rest = new PeriodRest();
+                        rest = (PeriodRest)adjustObjList[i];
+                        FbParameter[] parameterArray3 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OutType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                        parameterArray3[0].Value = rest.EmployeeID;
+                        parameterArray3[1].Value = (short)rest.RestType;
+                        parameterArray3[2].Value = rest.PrdStatus;
+                        parameterArray3[3].Value = rest.ShiftDate;
+                        parameterArray3[4].Value = Convert.ToInt16(rest.IsDayAdjust);
+                        parameterArray3[5].Value = rest.PeriodBegin;
+                        parameterArray3[6].Value = rest.PeriodEnd;
+                        parameterArray3[7].Value = Convert.ToInt32(rest.PeriodLen);
+                        parameterArray3[8].Value = (short)rest.IsCheck;
+                        parameterArray3[9].Value = rest.Reason;
+                        parameterArray3[10].Direction = ParameterDirection.Output;
+                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OUT", parameterArray3));
+                        break;
+                    }
+                    case PRD_TYPE.BREAK:
+                    {
+                        PeriodRest rest2 = new PeriodRest();
+                        rest2 = (PeriodRest)adjustObjList[i];
+                        FbParameter[] parameterArray4 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                        parameterArray4[0].Value = rest2.EmployeeID;
+                        parameterArray4[1].Value = rest2.PrdStatus;
+                        parameterArray4[2].Value = rest2.ShiftDate;
+                        parameterArray4[3].Value = Convert.ToInt16(rest2.IsDayAdjust);
+                        parameterArray4[4].Value = rest2.PeriodBegin;
+                        parameterArray4[5].Value = rest2.PeriodEnd;
+                        parameterArray4[6].Value = Convert.ToInt32(rest2.PeriodLen);
+                        parameterArray4[7].Value = (short)1;
+                        parameterArray4[8].Value = rest2.Reason;
+                        parameterArray4[9].Direction = ParameterDirection.Output;
+                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_BREAK", parameterArray4));
+                        break;
+                    }
+                    case PRD_TYPE.VACATION:
+                    {
+                        PeriodRest rest3 = new PeriodRest();
+                        rest3 = (PeriodRest)adjustObjList[i];
+                        FbParameter[] parameterArray5 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@VacationType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                        parameterArray5[0].Value = rest3.EmployeeID;
+                        parameterArray5[1].Value = (short)rest3.RestType;
+                        parameterArray5[2].Value = rest3.PrdStatus;
+                        parameterArray5[3].Value = rest3.ShiftDate;
+                        parameterArray5[4].Value = Convert.ToInt16(rest3.IsDayAdjust);
+                        parameterArray5[5].Value = rest3.PeriodBegin;
+                        parameterArray5[6].Value = rest3.PeriodEnd;
+                        parameterArray5[7].Value = Convert.ToInt32(rest3.PeriodLen);
+                        parameterArray5[8].Value = (short)rest3.IsCheck;
+                        parameterArray5[9].Value = rest3.Reason;
+                        parameterArray5[10].Direction = ParameterDirection.Output;
+                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_VACATION", parameterArray5));
+                        break;
+                    }
+                }
+                if (num != 0L)
+                {
+                    long employeeIdFromAdjust = this.getEmployeeIdFromAdjust(adjustObjList[i]);
+                    AdjustErrorInfo item = new AdjustErrorInfo(adjustObjList[i], dictionary[employeeIdFromAdjust], num);
+                    adjustErrorInfoList.Add(item);
+                }
+            }
+            this.dbExecute.CommitTran();
+            addedAdjustReturningInfo = new AddedAdjustReturningInfo(adjustObjList.Count, adjustObjList.Count - adjustErrorInfoList.Count, adjustErrorInfoList.Count, this.getAddingErrorInfo(adjustErrorInfoList));
+            return 0L;
+        }
+
+        private bool adjustAddingInfoIsNull(List<PeriodBase> adjustObjList)
+        {
+            return ((adjustObjList != null) && (adjustObjList.Count != 0));
+        }
+
+        private string getAddingErrorInfo(List<AdjustErrorInfo> adjustErrorInfoList)
+        {
+            string str = "";
+            foreach (AdjustErrorInfo info in adjustErrorInfoList)
+            {
+                str = str + info.Employee.BranchName + "\t" + info.Employee.EmployeeName + "\t" + info.Employee.EmployeeCode + "\t" + info.Adjust.PeriodBegin.ToString() + "--" + info.Adjust.PeriodEnd.ToString() + "\t" + this.getAdjustType(info.Adjust) + "\t" + this.getErrorTypeMessage(info.ErrorType) + "\n";
+            }
+            return str;
+        }
+
+        private string getAdjustType(PeriodBase period)
+        {
+            if (period.PrdType == PRD_TYPE.VACATION)
+            {
+                return ResPub.Att_Adjust_Vacation;
+            }
+            if (period.PrdType == PRD_TYPE.OUT)
+            {
+                return ResPub.Att_Adjust_Out;
+            }
+            if (period.PrdType == PRD_TYPE.ADDSHIFT)
+            {
+                return ResPub.Att_Adjust_AddShift;
+            }
+            if (period.PrdType == PRD_TYPE.BREAK)
+            {
+                return ResPub.Att_Adjust_Break;
+            }
+            if (period.PrdType == PRD_TYPE.OVERTIME)
+            {
+                return ResPub.Att_Adjust_OverTime;
+            }
+            return "";
+        }
+
+        private string getErrorTypeMessage(long errorType)
+        {
+            if (1L == errorType)
+            {
+                return ResPub.Att_Adjust_NotAllow_Att;
+            }
+            if (2L == errorType)
+            {
+                return ResPub.Att_Adjust_SigninShift_only_do_out_or_vacation;
+            }
+            if (3L == errorType)
+            {
+                return ResPub.Att_Adjust_SumShift_no_att;
+            }
+            if (4L == errorType)
+            {
+                return ResPub.Att_Adjust_SamePer_AttTime_HasCross;
+            }
+            return "";
+        }
+
+        public long Adjust_GetByBrchIDList(long brchID, string empCode, DateTime beginDate, DateTime endDate, out List<PeriodBase> listAdjust, out List<ArrangeShift> ListArrShift, int? onlineUserAdminID)
+        {
+            this.Arr_GetByBrchIDList(brchID, empCode, beginDate, endDate, true, out ListArrShift, onlineUserAdminID);
+            listAdjust = new List<PeriodBase>();
+            string sqlString = "";
+            string str2 = "";
+            IDataReader dataReader = null;
+            string str3 = "";
+            string str4 = "";
+            str3 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            str4 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string conditionByBrchID = this.GetConditionByBrchID(brchID, empCode, onlineUserAdminID);
+            object obj2 = str2;
+            str2 = string.Concat(new object[] { obj2, " ((BeginTime>='", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>'", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime>='", str3, "'  ", " and BeginTime<'", str4, "'  ", " and EndTime>='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>='", str4, "' )) " });
+            if (conditionByBrchID != "")
+            {
+                conditionByBrchID = conditionByBrchID + " AND ";
+            }
+            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T2 INNER JOIN KQZ_EMPLOYEE T1 ON T1.EMPLOYEEID=T2.EMPLOYEEID WHERE {0} {1} ORDER BY T2.EMPLOYEEID,T2.BEGINTIME", conditionByBrchID, str2);
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                switch (Convert.ToInt32(dataReader["PRDTYPE"]))
+                {
+                    case 3:
+                    {
+                        PeriodWork item = new PeriodWork {
+                            PeriodID = Convert.ToInt64(dataReader["PeriodID"]),
+                            EmployeeID = Convert.ToInt64(dataReader["employeeID"]),
+                            PrdStatus = (OVERTIMESTATUS)((short) dataReader["PrdStatus"]),
+                            ShiftDate = (DateTime) dataReader["ShiftDate"],
+                            PeriodBegin = (DateTime) dataReader["BeginTime"],
+                            PeriodEnd = (DateTime) dataReader["EndTime"],
+                            BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                            BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                            EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                            EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                            PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                            PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                            PrdType = PRD_TYPE.ADDSHIFT,
+                            IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                        };
+                        listAdjust.Add(item);
+                        break;
+                    }
+                    case 4:
+                    {
+                        PeriodWork item2 = new PeriodWork {
+                            PeriodID = Convert.ToInt64(dataReader["PeriodID"]),
+                            EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                            OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
+                            OverSetType = (OVER_SETTYPE) Convert.ToInt32(dataReader["OverSetType"]),
+                            PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                            ShiftDate = (DateTime) dataReader["ShiftDate"],
+                            PeriodBegin = (DateTime) dataReader["BeginTime"],
+                            PeriodEnd = (DateTime) dataReader["EndTime"],
+                            BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                            BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                            EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                            EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                            PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                            PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                            PrdType = PRD_TYPE.OVERTIME,
+                            IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                        };
+                        listAdjust.Add(item2);
+                        break;
+                    }
+                    default:
+                    {
+                        PeriodRest rest = new PeriodRest {
+                            PeriodID = Convert.ToInt64(dataReader["PeriodID"]),
+                            EmployeeID = Convert.ToInt64(dataReader["EmployeeID"])
+                        };
+                        if (dataReader["RESTTYPE"] != DBNull.Value)
+                        {
+                            rest.RestType = Convert.ToInt16(dataReader["RESTTYPE"]);
+                        }
+                        rest.PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]);
+                        rest.ShiftDate = (DateTime) dataReader["ShiftDate"];
+                        rest.IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]);
+                        rest.PeriodBegin = (DateTime) dataReader["BeginTime"];
+                        rest.PeriodEnd = (DateTime) dataReader["EndTime"];
+                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == 5)
+                        {
+                            rest.PrdType = PRD_TYPE.OUT;
+                        }
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 6)
+                        {
+                            rest.PrdType = PRD_TYPE.BREAK;
+                        }
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 7)
+                        {
+                            rest.PrdType = PRD_TYPE.VACATION;
+                        }
+                        rest.IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"]);
+                        listAdjust.Add(rest);
+                        break;
+                    }
+                }
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_GetByEmpIDList(List<long> empList, DateTime beginDate, DateTime endDate, out List<PeriodBase> listAdjust, out List<ArrangeShift> ListArrShift)
+        {
+            this.Arr_GetByEmpIDlist(empList, beginDate, endDate, true, out ListArrShift);
+            listAdjust = new List<PeriodBase>();
+            string sqlString = "";
+            string str2 = "";
+            IDataReader dataReader = null;
+            string str3 = "";
+            string str4 = "";
+            str3 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            str4 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string conditionByList = DBCommon.GetConditionByList(empList, " T1.EMPLOYEEID ");
+            object obj2 = str2;
+            str2 = string.Concat(new object[] { obj2, " ((BeginTime>='", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>'", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime>='", str3, "'  ", " and BeginTime<'", str4, "'  ", " and EndTime>='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>='", str4, "' )) " });
+            if (conditionByList != "")
+            {
+                conditionByList = conditionByList + " AND ";
+            }
+            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T1 WHERE {0} {1} ORDER BY T1.EMPLOYEEID,T1.BEGINTIME", conditionByList, str2);
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                switch (Convert.ToInt32(dataReader["PRDTYPE"]))
+                {
+                    case 3:
+                    {
+                        PeriodWork item = new PeriodWork {
+                            EmployeeID = Convert.ToInt64(dataReader["employeeID"]),
+                            PrdStatus = (OVERTIMESTATUS)((short) dataReader["PrdStatus"]),
+                            ShiftDate = (DateTime) dataReader["ShiftDate"],
+                            PeriodBegin = (DateTime) dataReader["BeginTime"],
+                            PeriodEnd = (DateTime) dataReader["EndTime"],
+                            BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                            BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                            EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                            EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                            PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                            PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                            PrdType = PRD_TYPE.ADDSHIFT,
+                            IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"]),
+                            Reason = Convert.ToString(dataReader["REASON"])
+                        };
+                        listAdjust.Add(item);
+                        break;
+                    }
+                    case 4:
+                    {
+                        PeriodWork item2 = new PeriodWork {
+                            EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                            OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
+                            OverSetType = (OVER_SETTYPE) Convert.ToInt32(dataReader["OverSetType"]),
+                            PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                            ShiftDate = (DateTime) dataReader["ShiftDate"],
+                            PeriodBegin = (DateTime) dataReader["BeginTime"],
+                            PeriodEnd = (DateTime) dataReader["EndTime"],
+                            BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                            BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                            EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                            EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                            PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                            PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                            PrdType = PRD_TYPE.OVERTIME,
+                            IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"]),
+                            Reason = Convert.ToString(dataReader["REASON"])
+                        };
+                        listAdjust.Add(item2);
+                        break;
+                    }
+                    default:
+                    {
+                        PeriodRest rest = new PeriodRest {
+                            EmployeeID = Convert.ToInt64(dataReader["EmployeeID"])
+                        };
+                        if (dataReader["RESTTYPE"] != DBNull.Value)
+                        {
+                            rest.RestType = Convert.ToInt16(dataReader["RESTTYPE"]);
+                        }
+                        rest.PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]);
+                        rest.ShiftDate = (DateTime) dataReader["ShiftDate"];
+                        rest.IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]);
+                        rest.PeriodBegin = (DateTime) dataReader["BeginTime"];
+                        rest.PeriodEnd = (DateTime) dataReader["EndTime"];
+                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == 5)
+                        {
+                            rest.PrdType = PRD_TYPE.OUT;
+                        }
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 6)
+                        {
+                            rest.PrdType = PRD_TYPE.BREAK;
+                        }
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 7)
+                        {
+                            rest.PrdType = PRD_TYPE.VACATION;
+                        }
+                        rest.IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"]);
+                        rest.Reason = Convert.ToString(dataReader["REASON"]);
+                        listAdjust.Add(rest);
+                        break;
+                    }
+                }
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_GetByID(long employeeID, DateTime beginDate, DateTime endDate, out List<PeriodBase> listAdjust, ADJUSTSOURCE isCheck)
+        {
+            listAdjust = new List<PeriodBase>();
+            string sqlString = "";
+            IDataReader dataReader = null;
+            string str2 = "";
+            string str3 = "";
+            str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            sqlString = "";
+            switch (isCheck)
+            {
+                case ADJUSTSOURCE.OTHER:
+                    sqlString = sqlString + " select * from kqz_addShift where EmployeeID=" + employeeID.ToString();
+                    break;
+
+                case ADJUSTSOURCE.MACHINE:
+                    sqlString = sqlString + " select * from kqz_addShift where EmployeeID=" + employeeID.ToString() + " and ISCHECK=1 ";
+                    break;
+
+                case ADJUSTSOURCE.MANUAL:
+                    sqlString = sqlString + " select * from kqz_addShift where EmployeeID=" + employeeID.ToString() + " and ISCHECK=0 ";
+                    break;
+
+                default:
+                    sqlString = sqlString + " select * from kqz_addShift where EmployeeID=" + employeeID.ToString();
+                    break;
+            }
+            object obj2 = sqlString;
+            sqlString = string.Concat(new object[] { obj2, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = sqlString + " order by BeginTime asc ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                PeriodWork item = new PeriodWork {
+                    EmployeeID = employeeID,
+                    PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                    ShiftDate = (DateTime) dataReader["ShiftDate"],
+                    PeriodBegin = (DateTime) dataReader["BeginTime"],
+                    PeriodEnd = (DateTime) dataReader["EndTime"],
+                    BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                    BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                    EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                    EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                    PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                    PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                    PrdType = PRD_TYPE.ADDSHIFT,
+                    IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                };
+                listAdjust.Add(item);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            switch (isCheck)
+            {
+                case ADJUSTSOURCE.OTHER:
+                    sqlString = sqlString + " select * from kqz_overtime where EmployeeID=" + employeeID.ToString();
+                    break;
+
+                case ADJUSTSOURCE.MACHINE:
+                    sqlString = sqlString + " select * from kqz_overtime where EmployeeID=" + employeeID.ToString() + " and ISCHECK=1 ";
+                    break;
+
+                case ADJUSTSOURCE.MANUAL:
+                    sqlString = sqlString + " select * from kqz_overtime where EmployeeID=" + employeeID.ToString() + " and ISCHECK=0 ";
+                    break;
+
+                default:
+                    sqlString = sqlString + " select * from kqz_overtime where EmployeeID=" + employeeID.ToString();
+                    break;
+            }
+            object obj3 = sqlString;
+            sqlString = string.Concat(new object[] { obj3, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = sqlString + " order by BeginTime asc ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                PeriodWork item2 = new PeriodWork {
+                    EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                    OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
+                    OverSetType = (OVER_SETTYPE) Convert.ToInt32(dataReader["OverSetType"]),
+                    PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                    ShiftDate = (DateTime) dataReader["ShiftDate"],
+                    PeriodBegin = (DateTime) dataReader["BeginTime"],
+                    PeriodEnd = (DateTime) dataReader["EndTime"],
+                    BeginSpanBegin = (short) dataReader["BeginSpanBegin"],
+                    BeginSpanEnd = (short) dataReader["BeginSpanEnd"],
+                    EndSpanBegin = (short) dataReader["EndSpanBegin"],
+                    EndSpanEnd = (short) dataReader["EndSpanEnd"],
+                    PeriodBeginChk = Convert.ToBoolean(dataReader["BeginChk"]),
+                    PeriodEndChk = Convert.ToBoolean(dataReader["EndChk"]),
+                    PrdType = PRD_TYPE.OVERTIME,
+                    IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                };
+                listAdjust.Add(item2);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            switch (isCheck)
+            {
+                case ADJUSTSOURCE.OTHER:
+                    sqlString = sqlString + " select * from kqz_out where EmployeeID=" + employeeID.ToString();
+                    break;
+
+                case ADJUSTSOURCE.MACHINE:
+                    sqlString = sqlString + " select * from kqz_out where EmployeeID=" + employeeID.ToString() + " and ISCHECK=1 ";
+                    break;
+
+                case ADJUSTSOURCE.MANUAL:
+                    sqlString = sqlString + " select * from kqz_out where EmployeeID=" + employeeID.ToString() + " and ISCHECK=0 ";
+                    break;
+
+                default:
+                    sqlString = sqlString + " select * from kqz_out where EmployeeID=" + employeeID.ToString();
+                    break;
+            }
+            object obj4 = sqlString;
+            sqlString = string.Concat(new object[] { obj4, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = sqlString + " order by BeginTime asc ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                PeriodRest item3 = new PeriodRest {
+                    EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                    RestType = Convert.ToInt16(dataReader["OutType"]),
+                    PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                    ShiftDate = (DateTime) dataReader["ShiftDate"],
+                    IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]),
+                    PeriodBegin = (DateTime) dataReader["BeginTime"],
+                    PeriodEnd = (DateTime) dataReader["EndTime"],
+                    PrdType = PRD_TYPE.OUT,
+                    IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                };
+                listAdjust.Add(item3);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            switch (isCheck)
+            {
+                case ADJUSTSOURCE.OTHER:
+                    sqlString = sqlString + " select * from kqz_break where EmployeeID=" + employeeID.ToString();
+                    break;
+
+                case ADJUSTSOURCE.MACHINE:
+                    sqlString = sqlString + " select * from kqz_break where EmployeeID=" + employeeID.ToString() + " and ISCHECK=1 ";
+                    break;
+
+                case ADJUSTSOURCE.MANUAL:
+                    sqlString = sqlString + " select * from kqz_break where EmployeeID=" + employeeID.ToString() + " and ISCHECK=0 ";
+                    break;
+
+                default:
+                    sqlString = sqlString + " select * from kqz_break where EmployeeID=" + employeeID.ToString();
+                    break;
+            }
+            object obj5 = sqlString;
+            sqlString = string.Concat(new object[] { obj5, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = sqlString + " order by BeginTime asc ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                PeriodRest item4 = new PeriodRest {
+                    EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                    PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                    ShiftDate = (DateTime) dataReader["ShiftDate"],
+                    IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]),
+                    PeriodBegin = (DateTime) dataReader["BeginTime"],
+                    PeriodEnd = (DateTime) dataReader["EndTime"],
+                    PrdType = PRD_TYPE.BREAK,
+                    IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                };
+                listAdjust.Add(item4);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            switch (isCheck)
+            {
+                case ADJUSTSOURCE.OTHER:
+                    sqlString = sqlString + " select * from kqz_vacation where EmployeeID=" + employeeID.ToString();
+                    break;
+
+                case ADJUSTSOURCE.MACHINE:
+                    sqlString = sqlString + " select * from kqz_vacation where EmployeeID=" + employeeID.ToString() + " and ISCHECK=1 ";
+                    break;
+
+                case ADJUSTSOURCE.MANUAL:
+                    sqlString = sqlString + " select * from kqz_vacation where EmployeeID=" + employeeID.ToString() + " and ISCHECK=0 ";
+                    break;
+
+                default:
+                    sqlString = sqlString + " select * from kqz_vacation where EmployeeID=" + employeeID.ToString();
+                    break;
+            }
+            object obj6 = sqlString;
+            sqlString = string.Concat(new object[] { obj6, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = sqlString + " order by BeginTime asc ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                PeriodRest item5 = new PeriodRest {
+                    EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
+                    RestType = Convert.ToInt16(dataReader["VacationType"]),
+                    PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
+                    ShiftDate = (DateTime) dataReader["ShiftDate"],
+                    IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]),
+                    PeriodBegin = (DateTime) dataReader["BeginTime"],
+                    PeriodEnd = (DateTime) dataReader["EndTime"],
+                    PrdType = PRD_TYPE.VACATION,
+                    IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
+                };
+                listAdjust.Add(item5);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_GetWebData(List<EmployeeInfo> empInfoList, DateTime beginDate, DateTime endDate, out List<PeriodBase> prdBaseList)
+        {
+            long num = -1L;
+            prdBaseList = new List<PeriodBase>();
+            string strData = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.PRINT);
+            string str2 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.PRINT);
+            AttRuleInfo attInfoRule = new AttRuleInfo();
+            num = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out attInfoRule);
+            if (0L != num)
+            {
+                return num;
+            }
+            AttRuleInfo ruleinfo = attInfoRule;
+            string sqlString = "";
+            IDataReader dataReader = null;
+            string abItemName = "";
+            bool flag = false;
+            DateTime minValue = AttRuleInfo.MINDAY;
+            int billStartHour = 0;
+            int billStartMinu = 0;
+            int billEndHour = 0;
+            int billEndMinu = 0;
+            int pid = 0;
+            int id = 0;
+            int oldId = 0;
+            ADJUSTSOURCE isCheck = ADJUSTSOURCE.MANUAL;
+            prdBaseList.Clear();
+            for (int k = 0; k < empInfoList.Count; k++)
+            {
+                long employeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
+                string str7 = employeeID.ToString();
+                sqlString = "";
+                sqlString = sqlString + " select a.*,b.PID,b.OLDID,b.TYPENAME from KQCX_BILL as a inner join KQZ_RULETYPE as b on a.BILLKIND=b.ID ";
+                sqlString = sqlString + " where a.STUFFID=" + str7 + " and a.BILLCHECK=1 ";
+                string str8 = sqlString;
+                sqlString = str8 + " and (a.BILLTIME >=" + strData + " and a.BILLTIME <=" + str2 + ") ";
+                sqlString = sqlString + " order by a.BILLTIME";
+                if ((dataReader != null) && !dataReader.IsClosed)
+                {
+                    dataReader.Close();
+                }
+                if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+                {
+                    return -1L;
+                }
+                while (dataReader.Read())
+                {
+                    PeriodBase item;
+                    minValue = Convert.ToDateTime(dataReader["BILLTIME"]);
+                    billStartHour = Convert.ToInt32(dataReader["HOUR_START"]);
+                    billStartMinu = Convert.ToInt32(dataReader["MINUTE_START"]);
+                    billEndHour = Convert.ToInt32(dataReader["HOUR_END"]);
+                    billEndMinu = Convert.ToInt32(dataReader["MINUTE_END"]);
+                    pid = Convert.ToInt32(dataReader["PID"]);
+                    id = Convert.ToInt32(dataReader["ID"]);
+                    oldId = Convert.ToInt32(dataReader["OLDID"]);
+                    abItemName = (string) dataReader["TYPENAME"];
+                    int num8 = 0;
+                    if (dataReader["ISDAYADJUST"] != DBNull.Value)
+                    {
+                        num8 = Convert.ToInt32(dataReader["ISDAYADJUST"]);
+                    }
+                    else
+                    {
+                        num8 = 0;
+                    }
+                    isCheck = (ADJUSTSOURCE) ((short) dataReader["BILLCHECK"]);
+                    if (pid == 6)
+                    {
+                        item = new PeriodWork();
+                        ((PeriodWork) item).EmployeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
+                        ((PeriodWork) item).ShiftDate = minValue.Date;
+                        item.PeriodName = abItemName;
+                        item.PrdType = PRD_TYPE.OVERTIME;
+                        item.PrdStatus = OVERTIMESTATUS.FINISH;
+                        item.PeriodBegin = minValue.Date.AddHours((double) billStartHour).AddMinutes((double) billStartMinu);
+                        item.PeriodEnd = minValue.Date.AddHours((double) billEndHour).AddMinutes((double) billEndMinu);
+                        item.IsCheck = isCheck;
+                        prdBaseList.Add(item);
+                    }
+                    else if ((pid == 9) || (pid == 10))
+                    {
+                        item = new PeriodRest();
+                        ((PeriodRest) item).EmployeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
+                        ((PeriodRest) item).ShiftDate = minValue.Date;
+                        item.PeriodName = abItemName;
+                        if (((id == 4) || (id == 0x11)) || ((id == 5) || (id == 0x12)))
+                        {
+                            item.PrdType = PRD_TYPE.OUT;
+                        }
+                        else
+                        {
+                            item.PrdType = PRD_TYPE.VACATION;
+                            flag = false;
+                            for (int m = 0; m < ruleinfo.listVacationShiftRatio.Count; m++)
+                            {
+                                if (abItemName.Equals(ruleinfo.listVacationShiftRatio[m].AbItemName))
+                                {
+                                    ((PeriodRest) item).RestType = ruleinfo.listVacationShiftRatio[m].VacaType;
+                                    flag = true;
+                                    break;
+                                }
+                            }
+                            if (!flag)
+                            {
+                                ((PeriodRest) item).RestType = (short) oldId;
+                            }
+                        }
+                        if (num8 == 0)
+                        {
+                            ((PeriodRest) item).IsDayAdjust = false;
+                            item.PeriodBegin = minValue.Date.AddHours((double) billStartHour).AddMinutes((double) billStartMinu);
+                            item.PeriodEnd = minValue.Date.AddHours((double) billEndHour).AddMinutes((double) billEndMinu);
+                        }
+                        else if (num8 == 1)
+                        {
+                            ((PeriodRest) item).IsDayAdjust = true;
+                            item.PeriodBegin = minValue.Date;
+                            item.PeriodEnd = minValue.Date.AddDays(1.0).AddSeconds(-1.0);
+                        }
+                        item.IsCheck = isCheck;
+                        prdBaseList.Add(item);
+                    }
+                }
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_IsAttExists(long employeeID, DateTime beginDT, DateTime endDT)
+        {
+            long num = -1L;
+            string sqlString = "";
+            IDataReader dataReader = null;
+            string str2 = "";
+            string str3 = "";
+            int num2 = 0;
+            str2 = DBCommon.GetDateTimeStr(beginDT, TIME_TYPE.DAY);
+            str3 = DBCommon.GetDateTimeStr(endDT, TIME_TYPE.DAY);
+            sqlString = "";
+            sqlString = sqlString + " select count(*) as attCount from kqz_addShift where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["attCount"]);
+                if (num2 > 0)
+                {
+                    dataReader.Close();
+                    return 1L;
+                }
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            sqlString = sqlString + " select count(*) as attCount from kqz_overtime where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["attCount"]);
+                if (num2 > 0)
+                {
+                    dataReader.Close();
+                    return 1L;
+                }
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            sqlString = sqlString + " select count(*) as attCount from kqz_out where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["attCount"]);
+                if (num2 > 0)
+                {
+                    dataReader.Close();
+                    return 1L;
+                }
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            sqlString = sqlString + " select count(*) as attCount from kqz_break where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["attCount"]);
+                if (num2 > 0)
+                {
+                    dataReader.Close();
+                    return 1L;
+                }
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            sqlString = "";
+            sqlString = sqlString + " select count(*) as attCount from kqz_vacation where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["attCount"]);
+                if (num2 > 0)
+                {
+                    dataReader.Close();
+                    return 1L;
+                }
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_ModifyOverTimePrdStatus(List<PeriodBase> prdList, OVERTIMESTATUS prdStatus)
+        {
+            long num = -1L;
+            if (prdList.Count == 0)
+            {
+                return 0L;
+            }
+            string sqlString = "";
+            if (prdStatus == OVERTIMESTATUS.INIT)
+            {
+                sqlString = " delete from kqz_overtime where OverSetType=2 and PrdStatus=0 and EmployeeID=@EmployeeID and BeginTime=@BeginTime and EndTime=@EndTime ";
+            }
+            else if (prdStatus == OVERTIMESTATUS.FINISH)
+            {
+                sqlString = " update kqz_overtime set PrdStatus=1,OverSetType = 0 where OverSetType=2 and PrdStatus=0 and EmployeeID=@EmployeeID and BeginTime=@BeginTime and EndTime=@EndTime ";
+            }
+            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp) };
+            foreach (PeriodBase base2 in prdList)
+            {
+                parameters[0].Value = ((PeriodWork) base2).EmployeeID;
+                parameters[1].Value = base2.PeriodBegin;
+                parameters[2].Value = base2.PeriodEnd;
+                if (this.dbExecute.ExecuteNonQuery(sqlString, parameters) == -1L)
+                {
+                    return -1L;
+                }
+            }
+            return 0L;
+        }
+
+        public long Adjust_GetEmployeeIDByVacationType(short VacationTypeID, out List<long> employeeIDList)
+        {
+            employeeIDList = new List<long>();
+            IDataReader dataReader = null;
+            long employeeID = 0L;
+            string sqlString = " select distinct EmployeeID from kqz_vacation where VacationType=" + VacationTypeID.ToString();
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                employeeID = Convert.ToInt64(dataReader["EmployeeID"]);
+                employeeIDList.Add(employeeID);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Adjust_SetAdjustSpanMidnightState(SPANMIDNIGHT spanMidnight)
+        {
+            string sqlString = this.GetSetAdjustSpanMidnightState("kqz_overtime", spanMidnight);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            sqlString = this.GetSetAdjustSpanMidnightState("kqz_addShift", spanMidnight);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            sqlString = this.GetSetAdjustSpanMidnightState("kqz_break", spanMidnight);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            sqlString = this.GetSetAdjustSpanMidnightState("kqz_out", spanMidnight);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            sqlString = this.GetSetAdjustSpanMidnightState("kqz_vacation", spanMidnight);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            return 0L;
+        }
+
+        public long Adjust_Remove(PeriodBase adjustObj)
+        {
+            if (adjustObj == null)
+            {
+                throw new ApplicationException(ResPub.Obj_Null);
+            }
+            string sqlString = "";
+            string str2 = DBCommon.GetDateTimeStr(adjustObj.PeriodBegin, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(adjustObj.PeriodEnd, TIME_TYPE.DAY);
+            switch (adjustObj.PrdType)
+            {
+                case PRD_TYPE.ADDSHIFT:
+                {
+                    PeriodWork work = new PeriodWork();
+                    work = (PeriodWork) adjustObj;
+                    sqlString = "";
+                    sqlString = sqlString + " delete from kqz_addShift where EmployeeID=" + work.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + str3 + "' ))  and ISCHECK<>0 ";
+                    if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                    {
+                        return -1L;
+                    }
+                    break;
+                }
+                case PRD_TYPE.OVERTIME:
+                {
+                    PeriodWork work2 = new PeriodWork();
+                    work2 = (PeriodWork) adjustObj;
+                    sqlString = "";
+                    sqlString = sqlString + " delete from kqz_overtime where EmployeeID=" + work2.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                    {
+                        return -1L;
+                    }
+                    break;
+                }
+                case PRD_TYPE.OUT:
+                {
+                    PeriodRest rest = new PeriodRest();
+                    rest = (PeriodRest) adjustObj;
+                    sqlString = "";
+                    sqlString = sqlString + " delete from kqz_out where EmployeeID=" + rest.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                    {
+                        return -1L;
+                    }
+                    break;
+                }
+                case PRD_TYPE.BREAK:
+                {
+                    PeriodRest rest2 = new PeriodRest();
+                    rest2 = (PeriodRest) adjustObj;
+                    sqlString = "";
+                    sqlString = sqlString + " delete from kqz_break where EmployeeID=" + rest2.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                    {
+                        return -1L;
+                    }
+                    break;
+                }
+                case PRD_TYPE.VACATION:
+                {
+                    PeriodRest rest3 = new PeriodRest();
+                    rest3 = (PeriodRest) adjustObj;
+                    sqlString = "";
+                    sqlString = sqlString + " delete from kqz_vacation where EmployeeID=" + rest3.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                    {
+                        return -1L;
+                    }
+                    break;
+                }
+            }
+            return 0L;
+        }
+
+        private long Arr_Adjust_Remove(long employeeID, DateTime beginDate, DateTime endDate)
+        {
+            long num = -1L;
+            string sqlString = "";
+            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            sqlString = "";
+            sqlString = sqlString + " delete from kqz_addShift where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " delete from kqz_overtime where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " delete from kqz_out where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " delete from kqz_break where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " delete from kqz_vacation where EmployeeID=" + employeeID.ToString();
+            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Add(List<ArrangeInfo> listArr)
+        {
+            if (this.ProcessMultiShift(listArr) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Add(ArrangeInfo arrObj)
+        {
+            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@ShiftID", FbDbType.BigInt), new FbParameter("@ShiftType", FbDbType.SmallInt), new FbParameter("@BeginPeriod", FbDbType.SmallInt), new FbParameter("@BeginPeriodDate", FbDbType.TimeStamp), new FbParameter("@ShiftBeginTime", FbDbType.TimeStamp), new FbParameter("@ShiftEndTime", FbDbType.TimeStamp), new FbParameter("@IsDefault", FbDbType.SmallInt), new FbParameter("@BEGINTIMELESS1S", FbDbType.TimeStamp), new FbParameter("@ENDTIMEMORE1S", FbDbType.TimeStamp) };
+            parameters[0].Value = arrObj.EmployeeID;
+            parameters[1].Value = arrObj.ShiftID;
+            parameters[2].Value = arrObj.ShiftType;
+            parameters[3].Value = arrObj.BeginPeriod;
+            parameters[4].Value = arrObj.BeginPeriodDate;
+            parameters[5].Value = arrObj.ShiftBeginTime;
+            parameters[6].Value = arrObj.ShiftEndTime;
+            parameters[7].Value = arrObj.IsDefault;
+            parameters[8].Value = arrObj.ShiftBeginTime.AddSeconds(-1.0);
+            parameters[9].Value = arrObj.ShiftEndTime.AddSeconds(1.0);
+            this.dbExecute.ExecuteScalar("PRO_ADD_ARRANGE", parameters);
+            return 0L;
+        }
+
+        private long ProcessMultiShift(List<ArrangeInfo> arrInfoList)
+        {
+            string str = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime, TIME_TYPE.DAY);
+            string str2 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime.AddSeconds(1.0), TIME_TYPE.DAY);
+            string str4 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime.AddSeconds(-1.0), TIME_TYPE.DAY);
+            string sqlString = "";
+            string empIDStr = arrInfoList[0].EmployeeID.ToString();
+            short newShiftType = -1;
+            string shiftTypeStr = newShiftType.ToString();
+            int count = 0;
+            DataTable table = null;
+            sqlString = "";
+            sqlString = sqlString + " select * from kqz_Arrange where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+            if (this.dbExecute.GetExecuteDT(sqlString, null, out table) == -1L)
+            {
+                return -1L;
+            }
+            foreach (DataRow row in table.Rows)
+            {
+                count++;
+                SHIFT_TYPE shiftType = (SHIFT_TYPE) ((short) row["ShiftType"]);
+                DateTime shiftBeginTime = (DateTime) row["ShiftBeginTime"];
+                DateTime shiftEndTime = (DateTime) row["ShiftEndTime"];
+                if (shiftType != arrInfoList[0].ShiftType)
+                {
+                    this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, shiftBeginTime, shiftEndTime);
+                }
+            }
+            if (count == 0)
+            {
+                this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime);
+            }
+            else
+            {
+                sqlString = "";
+                sqlString = sqlString + " delete from kqz_Arrange where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
+                sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
+                sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+            }
+            sqlString = "";
+            sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + str4 + "'  ";
+            sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ShiftBeginTime<'" + str + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " update kqz_arrange set ShiftBeginTime='" + str3 + "'  ";
+            sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            sqlString = "";
+            sqlString = sqlString + " select ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
+            sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + str + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            table = null;
+            if (this.dbExecute.GetExecuteDT(sqlString, null, out table) == -1L)
+            {
+                return -1L;
+            }
+            foreach (DataRow row2 in table.Rows)
+            {
+                long shiftID = Convert.ToInt64(row2["ShiftID"]);
+                short shiftTypeValue = (short) row2["ShiftType"];
+                short beginPeriod = (short) row2["BeginPeriod"];
+                DateTime beginPeriodDate = (DateTime) row2["BEGINPERIODDATE"];
+                DateTime oldBeginTime = (DateTime) row2["ShiftBeginTime"];
+                DateTime oldEndTime = (DateTime) row2["ShiftEndTime"];
+                short isDefault = (short) row2["IsDefault"];
+                string oldBeginStr = DBCommon.GetDateTimeStr(oldBeginTime, TIME_TYPE.DAY);
+                string oldEndStr = DBCommon.GetDateTimeStr(oldEndTime, TIME_TYPE.DAY);
+                sqlString = "";
+                sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + str4 + "'  ";
+                sqlString = sqlString + " where EmployeeID=" + empIDStr;
+                sqlString = sqlString + " and ShiftID=" + shiftID.ToString();
+                sqlString = sqlString + " and ShiftType=" + shiftTypeValue.ToString();
+                sqlString = sqlString + " and ShiftBeginTime='" + oldBeginStr + "'  ";
+                sqlString = sqlString + " and ShiftEndTime='" + oldEndStr + "'  ";
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+                sqlString = "";
+                sqlString = sqlString + " insert into kqz_arrange(EmployeeID,Is4Brch,ShiftType,BeginPeriod,ShiftID,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault) ";
+                sqlString = sqlString + string.Format(" values({0},0,{1},{2},{3}", new object[] { empIDStr, shiftTypeValue, beginPeriod, shiftID });
+                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(beginPeriodDate, TIME_TYPE.DAY), str3, oldEndStr, isDefault });
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+            }
+            for (int i = 0; i < arrInfoList.Count; i++)
+            {
+                string shiftIDStr = arrInfoList[i].ShiftID.ToString();
+                string beginPeriodStr = arrInfoList[i].BeginPeriod.ToString();
+                short isDefaultValue = 0;
+                if (arrInfoList[i].IsDefault)
+                {
+                    isDefaultValue = 1;
+                }
+                else
+                {
+                    isDefaultValue = 0;
+                }
+                sqlString = "";
+                sqlString = sqlString + " insert into kqz_arrange(EmployeeID,Is4Brch,ShiftType,BeginPeriod,ShiftID,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault) ";
+                sqlString = sqlString + string.Format(" values({0},0,{1},{2},{3}", new object[] { empIDStr, shiftTypeStr, beginPeriodStr, shiftIDStr });
+                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(arrInfoList[i].BeginPeriodDate, TIME_TYPE.DAY), str, str2, isDefaultValue });
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+            }
+            this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime);
+            return 0L;
+        }
+
+        public long Arr_Remove(List<long> idList)
+        {
+            int count = 1;
+            string str = "";
+            foreach (long id in idList)
+            {
+                if ((count % 1000) == 0)
+                {
+                    str = str.Remove(str.Length - 1);
+                    str = str + ") OR ID IN (";
+                }
+                str = str + string.Format("{0},", id);
+                count++;
+            }
+            str = str.Remove(str.Length - 1);
+            string sqlString = string.Format("DELETE FROM KQZ_ARRANGE WHERE ID IN ({0})", str);
+            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            return 0L;
+        }
+
+        public long Arr_GetByID(long employeeID, DateTime beginDate, DateTime endDate, out List<ArrangeInfo> listArr)
+        {
+            listArr = new List<ArrangeInfo>();
+            string sqlString = "";
+            IDataReader dataReader = null;
+            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            sqlString = "";
+            sqlString = sqlString + " select distinct ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
+            sqlString = sqlString + " where EmployeeID=" + employeeID.ToString() + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ((ShiftBeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<'" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " order by ShiftBeginTime";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                ArrangeInfo item = new ArrangeInfo();
+                item.EmployeeID = employeeID;
+                item.ShiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                item.ShiftID = Convert.ToInt64(dataReader["ShiftID"]);
+                item.BeginPeriod = (short) dataReader["BeginPeriod"];
+                item.BeginPeriodDate = (DateTime) dataReader["BEGINPERIODDATE"];
+                item.ShiftBeginTime = (DateTime) dataReader["ShiftBeginTime"];
+                item.ShiftEndTime = (DateTime) dataReader["ShiftEndTime"];
+                item.IsDefault = ((short) dataReader["IsDefault"]) == 1;
+                listArr.Add(item);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_GetByIDList(List<long> empList, DateTime beginDate, DateTime endDate, out List<ArrangeInfo> listArr)
+        {
+            listArr = new List<ArrangeInfo>();
+            string sqlString = "";
+            IDataReader dataReader = null;
+            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string conditionByList = DBCommon.GetConditionByList(empList, " EMPLOYEEID");
+            sqlString = "";
+            sqlString = sqlString + " select distinct EMPLOYEEID,ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
+            sqlString = sqlString + " where " + conditionByList + " and Is4Brch=0 ";
+            sqlString = sqlString + " and ((ShiftBeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<'" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + str3 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " order by EMPLOYEEID,ShiftBeginTime";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                ArrangeInfo item = new ArrangeInfo();
+                item.EmployeeID = Convert.ToInt64(dataReader["EMPLOYEEID"]);
+                item.ShiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                item.ShiftID = Convert.ToInt64(dataReader["ShiftID"]);
+                item.BeginPeriod = (short) dataReader["BeginPeriod"];
+                item.BeginPeriodDate = (DateTime) dataReader["BEGINPERIODDATE"];
+                item.ShiftBeginTime = (DateTime) dataReader["ShiftBeginTime"];
+                item.ShiftEndTime = (DateTime) dataReader["ShiftEndTime"];
+                item.IsDefault = ((short) dataReader["IsDefault"]) == 1;
+                listArr.Add(item);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_GetByEmpIDlist(List<long> empList, DateTime beginDate, DateTime endDate, bool isAllEmp, out List<ArrangeShift> ListArrShift)
+        {
+            ListArrShift = new List<ArrangeShift>();
+            string conditionByList = DBCommon.GetConditionByList(empList, " T1.EMPLOYEEID");
+            if (this.Arr_GetByCondition(conditionByList, beginDate, endDate, isAllEmp, ref ListArrShift) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_GetByBrchIDList(long brchID, string empCode, DateTime beginDate, DateTime endDate, bool isAllEmp, out List<ArrangeShift> ListArrShift, int? onlineUserAdminID)
+        {
+            string conditionByBrchID = this.GetConditionByBrchID(brchID, empCode, onlineUserAdminID);
+            ListArrShift = new List<ArrangeShift>();
+            if (this.Arr_GetByCondition(conditionByBrchID, beginDate, endDate, isAllEmp, ref ListArrShift) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        private long Arr_GetByCondition(string condition, DateTime beginDate, DateTime endDate, bool isAllEmp, ref List<ArrangeShift> ListArrShift)
+        {
+            ListArrShift = new List<ArrangeShift>();
+            string sqlString = "";
+            SHIFT_TYPE shiftType = SHIFT_TYPE.SHIFT_NORMAL;
+            IDataReader dataReader = null;
+            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            sqlString = string.Format("SELECT T1.BRCHID,T.BRCHNAME,T1.EMPLOYEECODE,T1.RealEmployeeCode,T1.EMPLOYEENAME,T1.EMPLOYEEID,{0} EMPORDER,T2.* FROM \r\n                                KQZ_EMPLOYEE T1 INNER JOIN KQZ_BRCH T ON T1.BRCHID = T.BRCHID", this.dbExecute.GetCastByColumnAndType("T1.EMPLOYEECODE", DATE_TYPE.BIGINT));
+            if (this.dbExecute.dbType == DB_TYPE.MYSQL)
+            {
+                sqlString = sqlString.Replace("BIGINT", "SIGNED");
+            }
+            if (isAllEmp)
+            {
+                sqlString = sqlString + " LEFT JOIN ";
+            }
+            else
+            {
+                sqlString = sqlString + " INNER JOIN ";
+            }
+            sqlString = sqlString + " KQZ_VIEW_ARRANGE_SHIFT T2 ON T1.EMPLOYEEID = T2.EMP AND ";
+            sqlString = sqlString + string.Format(" ((T2.ShiftBeginTime>='{0}'  ", str2);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", str3);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<'{0}'  ", str2);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}'  ", str2);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", str3);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime>='{0}'  ", str2);
+            sqlString = sqlString + string.Format(" and T2.ShiftBeginTime<='{0}'  ", str3);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' ) ", str3);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<='{0}'  ", str2);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' )) ", str3);
+            if (condition.Length > 0)
+            {
+                sqlString = sqlString + string.Format("WHERE {0}", condition);
+            }
+            sqlString = sqlString + " ORDER BY EMPORDER,T2.SHIFTBEGINTIME,T2.SHIFTID,T2.SHIFTTYPE,T2.PeriodBegin";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            ArrangeShift arrShift = new ArrangeShift();
+            ShiftInfo shiftNormal = new ShiftInfo();
+            ShiftInfoSignin shiftSignin = new ShiftInfoSignin();
+            ShiftInfoSum shiftSum = new ShiftInfoSum();
+            string lastKey = "";
+            string currentKey = "";
+            while (dataReader.Read())
+            {
+                EmployeeShortInfo empInfo = new EmployeeShortInfo();
+                empInfo.EmployeeID = Convert.ToInt64(dataReader["EMPLOYEEID"]);
+                empInfo.BrchID = Convert.ToInt64(dataReader["BRCHID"]);
+                empInfo.BranchName = (string) dataReader["BRCHNAME"];
+                empInfo.EmployeeName = (string) dataReader["employeeName"];
+                empInfo.EmployeeCode = (string) dataReader["employeeCode"];
+                try
+                {
+                    empInfo.RealEmployeeCode = dataReader["RealEmployeeCode"].ToString();
+                }
+                catch
+                {
+                }
+                if (dataReader["ShiftID"] == DBNull.Value)
+                {
+                    currentKey = dataReader["EMPLOYEEID"].ToString();
+                }
+                else
+                {
+                    currentKey = dataReader["EMPLOYEEID"].ToString() + dataReader["ShiftID"].ToString() + dataReader["ShiftType"].ToString() + dataReader["ShiftBeginTime"].ToString();
+                }
+                if ((lastKey != "") && (currentKey != lastKey))
+                {
+                    ListArrShift.Add(arrShift);
+                    arrShift = new ArrangeShift();
+                    shiftNormal = new ShiftInfo();
+                    shiftSignin = new ShiftInfoSignin();
+                    shiftSum = new ShiftInfoSum();
+                }
+                lastKey = dataReader["EMPLOYEEID"].ToString();
+                if (dataReader["ShiftID"] != DBNull.Value)
+                {
+                    shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                    switch (shiftType)
+                    {
+                        case SHIFT_TYPE.SHIFT_NONE:
+                        case SHIFT_TYPE.SHIFT_NORMAL:
+                            this.shiftDao.Shift_Get_Normal_Dr(ref dataReader, shiftType, ref shiftNormal);
+                            arrShift.Shift = shiftNormal;
+                            break;
+
+                        case SHIFT_TYPE.SHIFT_SIGNIN:
+                            this.shiftDao.Shift_Get_Signin_Dr(ref dataReader, ref shiftSignin);
+                            arrShift.Shift = shiftSignin;
+                            break;
+
+                        case SHIFT_TYPE.SHIFT_SUM:
+                            this.shiftDao.Shift_Get_Sum_Dr(ref dataReader, ref shiftSum);
+                            arrShift.Shift = shiftSum;
+                            break;
+                    }
+                    arrShift.ID = Convert.ToInt64(dataReader["ID"]);
+                    arrShift.BeginPeriodDate = (DateTime) dataReader["BEGINPERIODDATE"];
+                    arrShift.ShiftBeginTime = (DateTime) dataReader["ShiftBeginTime"];
+                    arrShift.ShiftEndTime = (DateTime) dataReader["ShiftEndTime"];
+                    arrShift.BeginPeriod = (short) dataReader["BeginPeriod"];
+                    arrShift.IsDefault = ((short) dataReader["IsDefault"]) == 1;
+                    lastKey = lastKey + dataReader["ShiftID"].ToString() + dataReader["ShiftType"].ToString() + dataReader["ShiftBeginTime"].ToString();
+                }
+                arrShift.employeeShortInfo = empInfo;
+            }
+            if (lastKey != "")
+            {
+                ListArrShift.Add(arrShift);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_Add(ArrangeBrch arrObj)
+        {
+            if (arrObj == null)
+            {
+                throw new ApplicationException(ResPub.Obj_Null);
+            }
+            string sqlString = "";
+            sqlString = sqlString + " INSERT INTO kqz_Arrange ";
+            sqlString = sqlString + " (EmployeeID,Is4Brch,ShiftType,BeginPeriod,ShiftID) ";
+            sqlString = sqlString + " VALUES ";
+            sqlString = sqlString + " (@EmployeeID,@Is4Brch,@ShiftType,@BeginPeriod,@ShiftID) ";
+            FbParameter[] cmdParms = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@Is4Brch", FbDbType.SmallInt), new FbParameter("@ShiftType", FbDbType.SmallInt), new FbParameter("@BeginPeriod", FbDbType.SmallInt), new FbParameter("@ShiftID", FbDbType.BigInt) };
+            cmdParms[0].Value = arrObj.BrchID;
+            if (arrObj.IsDefault)
+            {
+                cmdParms[1].Value = (short) 2;
+            }
+            else
+            {
+                cmdParms[1].Value = (short) 1;
+            }
+            cmdParms[2].Value = (short) arrObj.ShiftType;
+            cmdParms[3].Value = (short) 0;
+            cmdParms[4].Value = arrObj.ShiftID;
+            if (this.dbExecute.ExecuteNonQuery(sqlString, cmdParms) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_GetByEmpList(List<long> empList, out List<ShiftInfoBase> shiftInfoBase)
+        {
+            shiftInfoBase = new List<ShiftInfoBase>();
+            List<ShiftInfoBase> list;
+            this.shiftDao.Shift_GetAll(out list);
+            if (empList.Count < 1)
+            {
+                return 0L;
+            }
+            string conditionByList = DBCommon.GetConditionByList(empList, "T2.EMPLOYEEID");
+            string str2 = "SELECT DISTINCT T.SHIFTID,T.SHIFTTYPE FROM KQZ_ARRANGE T INNER JOIN ";
+            string str3 = str2 + "(SELECT DISTINCT T1.BRCHID FROM KQZ_BRCH T1 INNER JOIN KQZ_EMPLOYEE T2 ON T1.BRCHID = T2.BRCHID ";
+            string sqlString = str3 + string.Format(" WHERE {0} ) TEMP ON T.EMPLOYEEID = TEMP.BRCHID AND T.IS4BRCH > 0", conditionByList);
+            IDataReader dataReader = null;
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                long num = Convert.ToInt64(dataReader["ShiftID"]);
+                SHIFT_TYPE shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                for (int i = 0; i < list.Count; i++)
+                {
+                    ShiftInfoBase item = new ShiftInfoBase();
+                    item = (ShiftInfoBase) list[i].Clone();
+                    if ((num == item.ShiftID) && (shiftType == item.ShiftType))
+                    {
+                        shiftInfoBase.Add(item);
+                        break;
+                    }
+                }
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_GetByID(long brchID, out List<ArrangeBrch> listArr)
+        {
+            int num = 0;
+            listArr = new List<ArrangeBrch>();
+            IDataReader dataReader = null;
+            string sqlString = string.Format("select * from kqz_Arrange where EmployeeID= {0} and Is4Brch>=1 order by ShiftID", brchID);
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                ArrangeBrch item = new ArrangeBrch {
+                    BrchID = brchID,
+                    ShiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]),
+                    ShiftID = Convert.ToInt64(dataReader["ShiftID"])
+                };
+                num = (short) dataReader["Is4Brch"];
+                item.IsDefault = 2 == num;
+                listArr.Add(item);
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_GetByID(long brchID, out ArrangeBrchShift arrBrch)
+        {
+            arrBrch = new ArrangeBrchShift();
+            arrBrch.BrchID = brchID;
+            List<ShiftInfoBase> list = new List<ShiftInfoBase>();
+            this.shiftDao.Shift_GetAll(out list);
+            if (list == null)
+            {
+                throw new ApplicationException(ResPub.GetAllShiftInfo_error);
+            }
+            long num = 0L;
+            short num2 = 0;
+            int idxDefault = -1;
+            SHIFT_TYPE shift_normal = SHIFT_TYPE.SHIFT_NORMAL;
+            List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
+            string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
+            IDataReader dataReader = null;
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                num = Convert.ToInt64(dataReader["ShiftID"]);
+                shift_normal = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                num2 = (short) dataReader["Is4Brch"];
+                for (int i = 0; i < list.Count; i++)
+                {
+                    ShiftInfoBase item = new ShiftInfoBase();
+                    item = (ShiftInfoBase) list[i].Clone();
+                    if ((num == item.ShiftID) && (shift_normal == item.ShiftType))
+                    {
+                        list2.Add(item);
+                        if (2 != num2)
+                        {
+                            break;
+                        }
+                        idxDefault = list2.IndexOf(item);
+                        break;
+                    }
+                }
+            }
+            arrBrch.ListShift = list2;
+            arrBrch.IdxDefault = idxDefault;
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_Remove(ArrangeBrch arrObj)
+        {
+            FbParameter[] cmdParms = new FbParameter[] { new FbParameter("@EmployeeID", arrObj.BrchID), new FbParameter("@ShiftType", arrObj.ShiftType), new FbParameter("@ShiftID", arrObj.ShiftID) };
+            string sqlString = "delete from kqz_Arrange where EmployeeID=@EmployeeID and ShiftType=@ShiftType and ShiftID=@ShiftID and Is4Brch>=1";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, cmdParms) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_RemoveAll()
+        {
+            string sqlString = "delete from kqz_Arrange where Is4Brch >= 1";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Brch_RemoveByID(long brchID)
+        {
+            string sqlString = string.Format("delete from kqz_Arrange where EmployeeID={0} and Is4Brch>=1", brchID);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Delete_Period_Arrange(List<long> empIDList, DateTime beginDate, DateTime endDate)
+        {
+            if (empIDList.Count < 1)
+            {
+                return 0L;
+            }
+            string str = "";
+            List<string> list = new List<string>();
+            foreach (long num in empIDList)
+            {
+                if (str.Length < 0x1324)
+                {
+                    str = str + string.Format("{0},", num);
+                    continue;
+                }
+                str = str.Remove(str.Length - 1);
+                list.Add(str);
+                str = string.Format("{0},", num);
+            }
+            if (str.EndsWith(","))
+            {
+                str = str.Remove(str.Length - 1);
+                list.Add(str);
+            }
+            foreach (string str2 in list)
+            {
+                FbParameter[] parameters = new FbParameter[] { new FbParameter("@employeeidstr", FbDbType.VarChar), new FbParameter("@shiftbegintime", FbDbType.TimeStamp), new FbParameter("@shiftendtime", FbDbType.TimeStamp), new FbParameter("@begintimeless1s", FbDbType.TimeStamp), new FbParameter("@endtimemore1s", FbDbType.TimeStamp) };
+                parameters[0].Value = str2;
+                parameters[0].Direction = ParameterDirection.Input;
+                parameters[1].Value = beginDate;
+                parameters[1].Direction = ParameterDirection.Input;
+                parameters[2].Value = endDate;
+                parameters[2].Direction = ParameterDirection.Input;
+                parameters[3].Value = beginDate.AddSeconds(-1.0);
+                parameters[3].Direction = ParameterDirection.Input;
+                parameters[4].Value = endDate.AddSeconds(1.0);
+                parameters[4].Direction = ParameterDirection.Input;
+                this.dbExecute.ExecuteScalar("PRO_DELETE_PERIOD_ARRANGE ", parameters);
+            }
+            return 0L;
+        }
+
+        public long Arr_Divide_Period_Arrange(List<long> empIDList, DateTime beginDate, DateTime endDate)
+        {
+            if (empIDList.Count < 1)
+            {
+                return 0L;
+            }
+            string str = "";
+            List<string> list = new List<string>();
+            foreach (long num in empIDList)
+            {
+                if (str.Length < 0x1324)
+                {
+                    str = str + string.Format("{0},", num);
+                    continue;
+                }
+                str = str.Remove(str.Length - 1);
+                list.Add(str);
+                str = string.Format("{0},", num);
+            }
+            if (str.EndsWith(","))
+            {
+                str = str.Remove(str.Length - 1);
+                list.Add(str);
+            }
+            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string str4 = DBCommon.GetDateTimeStr(beginDate.AddSeconds(-1.0), TIME_TYPE.DAY);
+            string str5 = DBCommon.GetDateTimeStr(endDate.AddSeconds(1.0), TIME_TYPE.DAY);
+            foreach (string str6 in list)
+            {
+                FbParameter[] parameters = new FbParameter[] { new FbParameter("@employeeidstr", FbDbType.VarChar), new FbParameter("@shiftbegintime", FbDbType.TimeStamp), new FbParameter("@shiftendtime", FbDbType.TimeStamp), new FbParameter("@begintimeless1s", FbDbType.TimeStamp), new FbParameter("@endtimemore1s", FbDbType.TimeStamp) };
+                parameters[0].Value = str6;
+                parameters[0].Direction = ParameterDirection.Input;
+                parameters[1].Value = str2;
+                parameters[1].Direction = ParameterDirection.Input;
+                parameters[2].Value = str3;
+                parameters[2].Direction = ParameterDirection.Input;
+                parameters[3].Value = str4;
+                parameters[3].Direction = ParameterDirection.Input;
+                parameters[4].Value = str5;
+                parameters[4].Direction = ParameterDirection.Input;
+                this.dbExecute.ExecuteScalar("PRO_DIVIDE_PERIOD_ARRANGE", parameters);
+            }
+            return 0L;
+        }
+
+        public long Arr_Employee_RemoveByID(string strIDList)
+        {
+            if (string.IsNullOrEmpty(strIDList))
+            {
+                return 0L;
+            }
+            List<long> idList = new List<long>();
+            foreach (string part in strIDList.Split(','))
+            {
+                string idText = part.Trim();
+                if (idText.Length == 0)
+                {
+                    continue;
+                }
+                long id;
+                if (!long.TryParse(idText, out id))
+                {
+                    return -1L;
+                }
+                idList.Add(id);
+            }
+            if (idList.Count == 0)
+            {
+                return 0L;
+            }
+            string sqlString = string.Format("delete from kqz_Arrange where EmployeeID in ({0}) and Is4Brch=0", string.Join(",", idList));
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_Employee_RemoveByID(List<long> empIDList, long shiftID, SHIFT_TYPE shiftType)
+        {
+            if (empIDList == null)
+            {
+                return -1L;
+            }
+            string conditionByList = DBCommon.GetConditionByList(empIDList, " EMPLOYEEID ");
+            string sqlString = "";
+            short num = (short) shiftType;
+            sqlString = "";
+            sqlString = sqlString + string.Format(" delete from kqz_Arrange where {0} and Is4Brch=0 ", conditionByList);
+            sqlString = sqlString + string.Format(" and ShiftID={0} and ShiftType={1}", shiftID, num);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_EmployeeExchange2Brch()
+        {
+            string sqlString = "insert into kqz_arrange (employeeid,shifttype,shiftid,beginperiod,is4brch)";
+            sqlString = sqlString + " select distinct t1.brchid,case when t2.shifttype = -1 then 0 else t2.shifttype end,t2.shiftid,0,1 from kqz_employee t1 inner join kqz_arrange t2 ";
+            sqlString = sqlString + "on t1.employeeid = t2.employeeid and t2.is4brch = 0";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            return 0L;
+        }
+
+        public long Arr_EmployeeIsArranged()
+        {
+            long num = -1L;
+            IDataReader dataReader = null;
+            int num2 = 0;
+            string sqlString = " select count(*) as arrCount from kqz_Arrange where Is4Brch=0 ";
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            if ((dataReader != null) && dataReader.Read())
+            {
+                num2 = Convert.ToInt32(dataReader["arrCount"]);
+            }
+            if (num2 > 0)
+            {
+                num = 1L;
+            }
+            else
+            {
+                num = 0L;
+            }
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return num;
+        }
+
+        public long Arr_GetBrchNormalShiftByID(long brchID, out ArrangeBrchShift arrBrch)
+        {
+            arrBrch = new ArrangeBrchShift();
+            arrBrch.BrchID = brchID;
+            List<ShiftInfoBase> list = new List<ShiftInfoBase>();
+            this.shiftDao.Shift_GetAll(out list);
+            if (list == null)
+            {
+                throw new ApplicationException(ResPub.GetAllShiftInfo_error);
+            }
+            long num = 0L;
+            short num2 = 0;
+            int idxDefault = 0;
+            SHIFT_TYPE shift_normal = SHIFT_TYPE.SHIFT_NORMAL;
+            List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
+            string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
+            IDataReader dataReader = null;
+            if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
+            {
+                return -1L;
+            }
+            while (dataReader.Read())
+            {
+                num = Convert.ToInt64(dataReader["ShiftID"]);
+                shift_normal = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                num2 = (short) dataReader["Is4Brch"];
+                for (int i = 0; i < list.Count; i++)
+                {
+                    ShiftInfoBase item = new ShiftInfoBase();
+                    item = (ShiftInfoBase) list[i].Clone();
+                    if (((num == item.ShiftID) && (shift_normal == item.ShiftType)) && (shift_normal == SHIFT_TYPE.SHIFT_NORMAL))
+                    {
+                        list2.Add(item);
+                        if (2 != num2)
+                        {
+                            break;
+                        }
+                        idxDefault = list2.IndexOf(item);
+                        break;
+                    }
+                }
+            }
+            arrBrch.ListShift = list2;
+            arrBrch.IdxDefault = idxDefault;
+            if ((dataReader != null) && !dataReader.IsClosed)
+            {
+                dataReader.Close();
+            }
+            return 0L;
+        }
+
+        private string GetConditionByBrchID(long brchID, string empCode, int? onlineUserAdminID)
+        {
+            List<long> list = new List<long>();
+            this.empDao.Brch_GetChildBrchID(brchID, ref list, true, onlineUserAdminID);
+            string conditionByList = DBCommon.GetConditionByList(list, "T1.BRCHID");
+            if ((conditionByList.Length > 0) && (empCode.Length > 0))
+            {
+                conditionByList = conditionByList + " AND ";
+            }
+            if (empCode.Length > 0)
+            {
+                conditionByList = conditionByList + string.Format(" (T1.EMPLOYEECODE = '{0}'  OR UPPER(T1.RealEmployeeCode)=UPPER('{0}') OR CAST(upper(T1.EMPLOYEENAME) AS CHAR(250)) like upper('%{0}%'))", EscapeSqlText(empCode));
+            }
+            return conditionByList;
+        }
+
+        private static string EscapeSqlText(string text)
+        {
+            if (text == null)
+            {
+                return text;
+            }
+            return text.Replace("'", "''");
+        }
+
+        private long getEmployeeIdFromAdjust(PeriodBase period)
+        {
+            if ((period.PrdType == PRD_TYPE.ADDSHIFT) || (period.PrdType == PRD_TYPE.OVERTIME))
+            {
+                return ((PeriodWork) period).EmployeeID;
+            }
+            return ((PeriodRest) period).EmployeeID;
+        }
+
+        private string GetSetAdjustSpanMidnightState(string tableName, SPANMIDNIGHT spanMidnight)
+        {
+            string str;
+            string dateTimeStr = this.dbExecute.GetCastByColumnAndType("BEGINTIME", DATE_TYPE.DATETIME);
+            string castByColumnAndType = this.dbExecute.GetCastByColumnAndType("ENDTIME", DATE_TYPE.DATETIME);
+            if (spanMidnight == SPANMIDNIGHT.ENDTIME_ADD)
+            {
+                str = string.Format("update {0} set shiftDate = {1} where {1} < {2} AND BEGINTIME <> {1}", new object[] { tableName, dateTimeStr, castByColumnAndType });
+                return str;
+            }
+            str = string.Format("update {0} set shiftDate = {1} where {2} < {1} AND ENDTIME <> {2}", new object[] { tableName, castByColumnAndType, dateTimeStr });
+            return str;
+        }
+
+        public long InitWebAttType()
+        {
+            long num = -1L;
+            AttRuleInfo attInfoRule = new AttRuleInfo();
+            num = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out attInfoRule);
+            if (0L != num)
+            {
+                return num;
+            }
+            AttRuleInfo ruleinfo = attInfoRule;
+            string sqlString = "";
+            int id = 1;
+            short oldId = 1;
+            string typeName = "";
+            sqlString = "DELETE FROM KQZ_RULETYPE";
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
+            for (int i = 0; i < ruleinfo.listOverTimeShiftRatio.Count; i++)
+            {
+                typeName = ruleinfo.listOverTimeShiftRatio[i].AbItemName;
+                oldId = ruleinfo.listOverTimeShiftRatio[i].OverTimeType;
+                sqlString = "";
+                sqlString = sqlString + " INSERT INTO KQZ_RULETYPE(ID,PID,TYPENAME,SYSLANG,OLDID,PTYPENAME) ";
+                sqlString = sqlString + string.Format(" VALUES({0},{1},'{2}',2052,{3},'{4}') ", new object[] { id, 6, EscapeSqlText(typeName), oldId, ResPub.Arr_WebAttType_OverTime });
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+                id++;
+            }
+            for (int j = 0; j < ruleinfo.listOutShiftRatio.Count; j++)
+            {
+                typeName = ruleinfo.listOutShiftRatio[j].AbItemName;
+                oldId = ruleinfo.listOutShiftRatio[j].OutType;
+                sqlString = " INSERT INTO KQZ_RULETYPE(ID,PID,TYPENAME,SYSLANG,OLDID,PTYPENAME) ";
+                sqlString = sqlString + string.Format(" VALUES({0},{1},'{2}',2052,{3},'{4}') ", new object[] { id, 9, EscapeSqlText(typeName), oldId, ResPub.Arr_WebAttType_Out });
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+                id++;
+            }
+            for (int k = 0; k < ruleinfo.listVacationShiftRatio.Count; k++)
+            {
+                typeName = ruleinfo.listVacationShiftRatio[k].AbItemName;
+                oldId = ruleinfo.listVacationShiftRatio[k].VacaType;
+                sqlString = " INSERT INTO KQZ_RULETYPE(ID,PID,TYPENAME,SYSLANG,OLDID,PTYPENAME) ";
+                sqlString = sqlString + string.Format(" VALUES({0},{1},'{2}',2052,{3},'{4}') ", new object[] { id, 10, EscapeSqlText(typeName), oldId, ResPub.Arr_WebAttType_Vacation });
+                if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+                {
+                    return -1L;
+                }
+                id++;
+            }
+            return 0L;
+        }
+    }
+}
