@@ -304,8 +304,11 @@ namespace Brilator.KMS.DAO.DBAccess
             string castStr = "";
             switch (dateType)
             {
-                case DATE_TYPE.INT:
+                case DATE_TYPE.BIGINT:
                     castStr = String.Format("CAST({0} AS SIGNED)", columnName);
+                    break;
+                case DATE_TYPE.CHAR:
+                    castStr = String.Format("CAST({0} AS CHAR)", columnName);
                     break;
                 case DATE_TYPE.DATE:
                     castStr = String.Format("CAST({0} AS DATE)", columnName);

@@ -19,7 +19,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public VersionDao(Remoting.IExecuteSql iExecuteSql)
         {
-            this.dbExecute = iExecuteSql as DAO.DbExecute;
+            this.dbExecute = iExecuteSql as DbExecute;
 
         }
 
@@ -33,7 +33,7 @@ namespace Brilator.KMS.DAO.DBAccess
             string strSql = "";
             IDataReader dr=null;
             hasVersion = false;
-            strSql = dbExecute.GetSqlScript(SQL_TYPE.BASE, "");
+            strSql = dbExecute.GetSqlScript(SQL_TYPE.FIND_TABLES, "");
             if (dbExecute.ExcuteQuery(strSql,out  dr) == -1)
             {
                 //连接有问题
@@ -124,7 +124,7 @@ namespace Brilator.KMS.DAO.DBAccess
             #region 创建数据库的SQL脚本，根据数据库类型
             switch (dbExecute.dbType)
             {
-                case DB_TYPE.SQLSERVER:
+                case DB_TYPE.MSSQL:
                     fileName = "sqlserver2000.sql";
                     crsql = string.Format("CREATE DATABASE [{0}]", safeName.Replace("]", "]]"));
                     break;
@@ -134,7 +134,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     break;
             }
             #endregion
-            checkDbName = dbExecute.GetSqlScript(SQL_TYPE.VERSION,dbName);
+            checkDbName = dbExecute.GetSqlScript(SQL_TYPE.FIND_DATABASE,dbName);
             if (dbExecute.ExcuteQuery(checkDbName, out dr) == -1)
             {
                 return -1;

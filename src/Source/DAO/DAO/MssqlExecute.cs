@@ -365,13 +365,13 @@ namespace Brilator.KMS.DAO.DBAccess {
         public string GetSqlScript(SQL_TYPE sqlType, string dbName) {
             string str = "";
             switch (sqlType) {
-                case SQL_TYPE.Update_sqlserversql:
+                case SQL_TYPE.Update_SqlServerSql:
                     str = STR_Update_sqlserversql;
                     break;
-                case SQL_TYPE.FindTableStr:
+                case SQL_TYPE.FIND_TABLES:
                     str = GetFindTableStr();
                     break;
-                case SQL_TYPE.FindDatabaseStr:
+                case SQL_TYPE.FIND_DATABASE:
                     str = GetFindDatabaseStr(dbName);
                     break;
                 case SQL_TYPE.EMPLOYEE:
@@ -396,8 +396,11 @@ namespace Brilator.KMS.DAO.DBAccess {
                 case DATE_TYPE.DATE:    //datetime
                     retStr = string.Format("CAST(CONVERT(VARCHAR,{0},111) as datetime)", columnName);
                     break;
-                case DATE_TYPE.TIMESTAMP:   //timestamp
-                    retStr = string.Format("CAST({0} AS TIMESTAMP)", columnName);
+                case DATE_TYPE.DATETIME:   //datetime
+                    retStr = string.Format("CAST({0} AS DATETIME)", columnName);
+                    break;
+                case DATE_TYPE.CHAR:
+                    retStr = string.Format("CAST({0} AS VARCHAR(50))", columnName);
                     break;
             }
             return retStr;

@@ -253,7 +253,7 @@ namespace Brilator.KMS.DAO.DBAccess
             firebirdBackup.BackupFiles.Add(new FbBackupFile(BackupFileName, 2048));
             firebirdBackup.Verbose = true;
             firebirdBackup.Options = FirebirdSql.Data.Services.FbBackupFlags.IgnoreLimbo;
-            firebirdBackup.ServiceOutput += new ServiceOutputEventHandler(this.ServiceOutput);
+            firebirdBackup.ServiceOutput += new EventHandler<ServiceOutputEventArgs>(this.ServiceOutput);
             try
             {
                 firebirdBackup.Execute();
@@ -299,7 +299,7 @@ namespace Brilator.KMS.DAO.DBAccess
             firebirdRestore.Verbose = true;
             firebirdRestore.PageSize =4096;
             firebirdRestore.Options = FirebirdSql.Data.Services.FbRestoreFlags.Create | FirebirdSql.Data.Services.FbRestoreFlags.Replace;
-            firebirdRestore.ServiceOutput += new ServiceOutputEventHandler(ServiceOutput);
+            firebirdRestore.ServiceOutput += new EventHandler<ServiceOutputEventArgs>(ServiceOutput);
 
             _handleProgress = HandleProgress;
             try
@@ -332,13 +332,16 @@ namespace Brilator.KMS.DAO.DBAccess
             string sqlScript = "";
             switch (sqlType)
             {
-                case SQL_TYPE.TABLES:
+                case SQL_TYPE.Update_SqlServerSql:
                     sqlScript = STR_Update_sqlserversql;
                     break;
-                case SQL_TYPE.ALL_TABLES:
+                case SQL_TYPE.FIND_TABLES:
                     sqlScript = STR_FILDTABLES;
                     break;
-                case SQL_TYPE.ATT_EMPLOYEE://查询员工资料
+                case SQL_TYPE.FIND_DATABASE:
+                    sqlScript = string.Format("SELECT MON$DATABASE_NAME FROM MON$DATABASE WHERE MON$DATABASE_NAME CONTAINING '{0}'", (dbName ?? "").Replace("'", "''"));
+                    break;
+                case SQL_TYPE.EMPLOYEE://查询员工资料
                     sqlScript = STR_EMPLOYEE;
                     break;
             }
@@ -350,8 +353,11 @@ namespace Brilator.KMS.DAO.DBAccess
             string castStr = "";
             switch (dateType)
             {
-                case DATE_TYPE.INT:
+                case DATE_TYPE.BIGINT:
                     castStr = string.Format("CAST({0} AS BIGINT)", columnName);
+                    break;
+                case DATE_TYPE.CHAR:
+                    castStr = string.Format("CAST({0} AS VARCHAR(50))", columnName);
                     break;
                 //SQlserver: convert(datetime,字段名)   FireForex :  CAST(字段名 as DATE)
                 case DATE_TYPE.DATE:
