@@ -1485,7 +1485,7 @@ namespace Brilator.KMS.DAO.DBAccess
         {
             ListArrShift = new List<ArrangeShift>();
             string sqlString = "";
-            SHIFT_TYPE shiftType = SHIFT_TYPE.SHIFT_NORMAL;
+            SHIFT_TYPE shiftType = SHIFT_TYPE.NORMAL;
             IDataReader dataReader = null;
             string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
             string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
@@ -1566,17 +1566,17 @@ namespace Brilator.KMS.DAO.DBAccess
                     switch (shiftType)
                     {
                         case SHIFT_TYPE.SHIFT_NONE:
-                        case SHIFT_TYPE.SHIFT_NORMAL:
+                        case SHIFT_TYPE.NORMAL:
                             this.shiftDao.Shift_Get_Normal_Dr(ref dataReader, shiftType, ref shiftNormal);
                             arrShift.Shift = shiftNormal;
                             break;
 
-                        case SHIFT_TYPE.SHIFT_SIGNIN:
+                        case SHIFT_TYPE.SIGNIN:
                             this.shiftDao.Shift_Get_Signin_Dr(ref dataReader, ref shiftSignin);
                             arrShift.Shift = shiftSignin;
                             break;
 
-                        case SHIFT_TYPE.SHIFT_SUM:
+                        case SHIFT_TYPE.SUM:
                             this.shiftDao.Shift_Get_Sum_Dr(ref dataReader, ref shiftSum);
                             arrShift.Shift = shiftSum;
                             break;
@@ -1714,7 +1714,7 @@ namespace Brilator.KMS.DAO.DBAccess
             long num = 0L;
             short num2 = 0;
             int idxDefault = -1;
-            SHIFT_TYPE shift_normal = SHIFT_TYPE.SHIFT_NORMAL;
+            SHIFT_TYPE shift_normal = SHIFT_TYPE.NORMAL;
             List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
             string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
             IDataReader dataReader = null;
@@ -1977,7 +1977,7 @@ namespace Brilator.KMS.DAO.DBAccess
             long num = 0L;
             short num2 = 0;
             int idxDefault = 0;
-            SHIFT_TYPE shift_normal = SHIFT_TYPE.SHIFT_NORMAL;
+            SHIFT_TYPE shift_normal = SHIFT_TYPE.NORMAL;
             List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
             string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
             IDataReader dataReader = null;
@@ -1994,7 +1994,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     ShiftInfoBase item = new ShiftInfoBase();
                     item = (ShiftInfoBase) list[i].Clone();
-                    if (((num == item.ShiftID) && (shift_normal == item.ShiftType)) && (shift_normal == SHIFT_TYPE.SHIFT_NORMAL))
+                    if (((num == item.ShiftID) && (shift_normal == item.ShiftType)) && (shift_normal == SHIFT_TYPE.NORMAL))
                     {
                         list2.Add(item);
                         if (2 != num2)

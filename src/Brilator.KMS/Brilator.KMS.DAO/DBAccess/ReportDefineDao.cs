@@ -6,7 +6,6 @@ using Brilator.KMS.Common.ReportDefine;
 using Brilator.KMS.Common.Struct;
 using Brilator.KMS.Remoting;
 using Brilator.RCS.DBCommon;
-using Brilator.KMS.Report;
 using System;
 using Brilator.KMS.Common.Item;
 using Brilator.KMS.Common.Info;

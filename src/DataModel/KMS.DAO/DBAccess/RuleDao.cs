@@ -7,13 +7,9 @@ using FirebirdSql.Data.FirebirdClient;
 using Brilator.KMS.Remoting;
 using System.Data.Common;
 
-using Brilator.KMS.Refortable;
 using Brilator.KMS.Types.Rules;
 using Brilator.KMS.Utils;
-using Brilator.KMS.Types.Common;
-using Brilator.KMS.Types.Attendance;
 using Brilator.KMS.Types;
-using Brilator.KMS.Types.Settings;
 using Brilator.KMS.Domain;
 using System.Threading;
 

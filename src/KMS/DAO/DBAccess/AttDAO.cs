@@ -125,7 +125,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     short tmpShiftType = DaoHelper.GetShort(dr, "SHIFTTYPE", 0);
                     foreach (ArrangeShift AS in allArrangeValues)
                     {
-                        if ((AS.Shift.ShiftType == SHIFT_TYPE.Work)||((int)AS.Shift.ShiftType==-1))
+                        if ((AS.Shift.ShiftType == SHIFT_TYPE.NORMAL)||((int)AS.Shift.ShiftType==-1))
                         {
                             if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
                             {
@@ -134,7 +134,7 @@ namespace Brilator.KMS.DAO.DBAccess
                                     foreach (List<PeriodBase> workPeriodBaseList in (AS.Shift as ShiftInfo).ListPrdList)
                                     {
                                         tmpPrdList = workPeriodBaseList;
-                                        Predicate<PeriodBase> d3 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.NormalPeriod; };
+                                        Predicate<PeriodBase> d3 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.NORMAL; };
                                         PeriodNormal periodNormal = tmpPrdList.Find(d3) as PeriodNormal;
                                         if (periodNormal != null)
                                         {
@@ -196,14 +196,14 @@ namespace Brilator.KMS.DAO.DBAccess
 
                         foreach (ArrangeShift AS in allArrangeValues)
                         {
-                            if (AS.Shift.ShiftType == SHIFT_TYPE.Signin)
+                            if (AS.Shift.ShiftType == SHIFT_TYPE.SIGNIN)
                             {
                                 if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
                                 {
                                     if (AS.Shift.ShiftID == shiftSID)
                                     {
                                         tmpPrdList = (AS.Shift as ShiftInfoSignin).ListPrd;
-                                        Predicate<PeriodBase> d2 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.SigninPeriod; };
+                                        Predicate<PeriodBase> d2 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.SIGNIN; };
                                         prSignin.Period = tmpPrdList.Find(d2);
                                         AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, prSignin, AS.Shift);
                                         break;
@@ -245,7 +245,7 @@ namespace Brilator.KMS.DAO.DBAccess
                             sumPeriod.EndRcd.RcdID = DaoHelper.GetLong(dr, "ENDCARDID", 0);
                             sumPeriod.EndRcd.RcdTime = DaoHelper.GetDateTime(dr, "ENDCARDTIME", AttRuleInfo.MINDAY);
                         }
-                        AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, sumPeriod, allArrangeValues.Find(p => p.Shift.ShiftID == tmpPrdID && p.Shift.ShiftType == SHIFT_TYPE.Sum).Shift);
+                        AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, sumPeriod, allArrangeValues.Find(p => p.Shift.ShiftID == tmpPrdID && p.Shift.ShiftType == SHIFT_TYPE.SUM).Shift);
                     }
                 }
             }
@@ -266,7 +266,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     k++;
                 }
-                AddToDictionary(attInfoList[k].DictAdd, GetPeriodResultWork(dr, PRD_TYPE.AddShift, "AddShiftID"), tmpShiftDate);
+                AddToDictionary(attInfoList[k].DictAdd, GetPeriodResultWork(dr, PRD_TYPE.ADDSHIFT, "AddShiftID"), tmpShiftDate);
             }
             if (dr != null && !dr.IsClosed)
             {
@@ -283,7 +283,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     k++;
                 }
-                AddToDictionary(attInfoList[k].DictOverTime,GetPeriodResultWork(dr,PRD_TYPE.Overtime,"OvertimeID"), tmpShiftDate);
+                AddToDictionary(attInfoList[k].DictOverTime,GetPeriodResultWork(dr,PRD_TYPE.OVERTIME,"OvertimeID"), tmpShiftDate);
             }
             if (dr != null && !dr.IsClosed)
             {
@@ -300,7 +300,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     k++;
                 }
-                AddToDictionary(attInfoList[k].DictBreak, GetPeriodRest(dr, PRD_TYPE.Break, "BreakID", string.Empty), tmpShiftDate);
+                AddToDictionary(attInfoList[k].DictBreak, GetPeriodRest(dr, PRD_TYPE.BREAK, "BreakID", string.Empty), tmpShiftDate);
             }
             if (dr != null && !dr.IsClosed)
             {
@@ -317,7 +317,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     k++;
                 }
-                AddToDictionary(attInfoList[k].DictVacation, GetPeriodRest(dr,PRD_TYPE.Vacation, "vacationID", "VACATIONTYPE"), tmpShiftDate);
+                AddToDictionary(attInfoList[k].DictVacation, GetPeriodRest(dr,PRD_TYPE.VACATION, "vacationID", "VACATIONTYPE"), tmpShiftDate);
             }
             if (dr != null && !dr.IsClosed)
             {
@@ -334,7 +334,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     k++;
                 }
-                AddToDictionary(attInfoList[k].DictOut, GetPeriodRest(dr,PRD_TYPE.Out, "OutID", "OUTTYPE"), tmpShiftDate);
+                AddToDictionary(attInfoList[k].DictOut, GetPeriodRest(dr,PRD_TYPE.OUT, "OutID", "OUTTYPE"), tmpShiftDate);
             }
             if (dr != null && !dr.IsClosed)
             {
@@ -567,7 +567,7 @@ namespace Brilator.KMS.DAO.DBAccess
             allPrd.EndSpanEnd = Convert.ToInt16(dr["ENDSPANEND"]);
             allPrd.EmployeeID = Convert.ToInt64(dr["EMPLOYEEID"]);
             allPrd.ShiftDate = DaoHelper.GetDateTime(dr, "SHIFTDATE", AttRuleInfo.MINDAY);
-            if (prdType == PRD_TYPE.Overtime)
+            if (prdType == PRD_TYPE.OVERTIME)
             {
                 allPrd.OverType = (OVER_TYPE)dr["OVERTYPEID"];
                 allPrd.OverSetType = (OVER_SETTYPE)dr["OVERSETTYPE"];
@@ -719,16 +719,16 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 if (shiftResult.ShiftDate == shiftResultNormal.ShiftDate)
                 {
-                    if (prwork.Period.PrdType == PRD_TYPE.NormalPeriod && AddResultNormal_normal(prwork, resultAttInfoID) == -1)
+                    if (prwork.Period.PrdType == PRD_TYPE.NORMAL && AddResultNormal_normal(prwork, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
 
-                    if (prwork.Period.PrdType == PRD_TYPE.AddShift && AddResultNormal_add(prwork, resultAttInfoID) == -1)
+                    if (prwork.Period.PrdType == PRD_TYPE.ADDSHIFT && AddResultNormal_add(prwork, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
-                    if (prwork.Period.PrdType == PRD_TYPE.Overtime && AddResultNormal_overtime(prwork, resultAttInfoID) == -1)
+                    if (prwork.Period.PrdType == PRD_TYPE.OVERTIME && AddResultNormal_overtime(prwork, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
@@ -739,15 +739,15 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 if (prest.ShiftDate == shiftResult.ShiftDate)
                 {
-                    if (prest.PrdType == PRD_TYPE.Out && AddResultRest_out(prest, resultAttInfoID) == -1)
+                    if (prest.PrdType == PRD_TYPE.OUT && AddResultRest_out(prest, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
-                    if (prest.PrdType == PRD_TYPE.Break && AddResultRest_break(prest, resultAttInfoID) == -1)
+                    if (prest.PrdType == PRD_TYPE.BREAK && AddResultRest_break(prest, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
-                    if (prest.PrdType == PRD_TYPE.Vacation && AddResultRest_vacation(prest, resultAttInfoID) == -1)
+                    if (prest.PrdType == PRD_TYPE.VACATION && AddResultRest_vacation(prest, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
@@ -868,7 +868,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 };
                 tmpPeriod.PeriodID = Convert.ToInt64(dbExecute.ExecuteScalar("PRO_ADD_ADJUST_AUTOOVERTIME", prms1));
             }
-            if (tmpPeriod.PrdStatus == OVERTIMESTATUS.IsCheck)
+            if (tmpPeriod.PrdStatus == OVERTIMESTATUS.FINISH)
             {
                 FbParameter[] prms = new FbParameter[]{
                 new FbParameter("@ResultAttInfoID",FbDbType.BigInt){Value=resultAttInfoID},
@@ -910,11 +910,11 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 if (prest.ShiftDate == shiftResult.ShiftDate)
                 {
-                    if (prest.PrdType == PRD_TYPE.Out && AddResultRest_out(prest, resultAttInfoID) == -1)
+                    if (prest.PrdType == PRD_TYPE.OUT && AddResultRest_out(prest, resultAttInfoID) == -1)
                     {
                         return -1;
                     }
-                    if (prest.PrdType == PRD_TYPE.Vacation && AddResultRest_vacation(prest, resultAttInfoID) == -1)
+                    if (prest.PrdType == PRD_TYPE.VACATION && AddResultRest_vacation(prest, resultAttInfoID) == -1)
                     {
                         return -1;
                     }

@@ -7,7 +7,6 @@ using FirebirdSql.Data.FirebirdClient;
 using Brilator.KMS.Utils;
 using System.Data;
 using Brilator.KMS.Domain;
-using Brilator.KMS.Utils.Log;
 using Brilator.KMS.Types.Arrange;
 
 namespace Brilator.KMS.DAO.DBAccess
@@ -198,8 +197,8 @@ namespace Brilator.KMS.DAO.DBAccess
             sqlStr = "";
             switch (shiftType)
             {
-                case SHIFT_TYPE.DAY:
-                case SHIFT_TYPE.GENERAL:
+                case SHIFT_TYPE.SHIFT_NONE:
+                case SHIFT_TYPE.NORMAL:
                     if (string.IsNullOrEmpty(shiftIDListStr))
                     {
                         sqlStr += " select distinct EmployeeID from kqz_Arrange ";
@@ -212,7 +211,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     }
                     break;
 
-                case SHIFT_TYPE.ON_HOLIDAY:
+                case SHIFT_TYPE.SIGNIN:
                     if (string.IsNullOrEmpty(shiftIDListStr))
                     {
                         sqlStr += " select distinct EmployeeID from kqz_Arrange ";
@@ -225,7 +224,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     }
                     break;
 
-                case SHIFT_TYPE.DECOMPOSE:
+                case SHIFT_TYPE.SUM:
                     if (string.IsNullOrEmpty(shiftIDListStr))
                     {
                         sqlStr += " select distinct EmployeeID from kqz_Arrange ";

@@ -6,7 +6,6 @@ using Brilator.KMS.Domain;
 using Brilator.KMS.Types.Rules;
 using System.Data;
 using FirebirdSql.Data.FirebirdClient;
-using Brilator.KMS.Pub.Helper;
 using Brilator.KMS.Remoting;
 
 namespace Brilator.KMS.DAO.DBAccess
