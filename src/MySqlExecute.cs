@@ -18,7 +18,7 @@ namespace Brilator.KMS.DAO.DBAccess
     public class MySqlExecute : IExecuteSql
     {
         private const string STR_Update_sqlserversql = "update_mysql.sql";
-        private const string STR_FILDTABLES = "SELECT * FROM information_schema.TABLES T WHERE T.TABLE_NAME = 'SYS_CONF'";
+        private const string STR_FILDTABLES = "SELECT * FROM information_schema.TABLES T WHERE T.TABLE_SCHEMA = DATABASE() AND T.TABLE_NAME = 'SYS_CONF'";
         private const string STR_EMPLOYEE = @"SELECT     A.EMPLOYEEID, A.BRCHID, B.BRCHNAME, A.EMPLOYEECODE, A.EMPLOYEENAME, A.GENDER, A.BIRTHDAY, A.NATION, A.NATIVEPLACE, A.ZHENGZHI, 
                       A.MARITALSTATUS, A.HEALTH, A.TITLE, A.APOSITION, A.EDUCATION, A.SCHOOL, A.GRADUATION, A.WORKPHONE, A.ENROLLDATE, A.PRIVILEGE, A.PHOTO, A.IDCARD, 
                       A.ADDRHOME, A.CARDCODE, A.MOBILE, A.ISCHECK, A.ONRULE, A.OFFRULE, A.CANOVERTIME, A.HAVEFESTA, A.DEVTYPE, A.HDCPINFO, A.REGISTERTYPE, A.COMMENT, 

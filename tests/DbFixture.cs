@@ -1,12 +1,14 @@
 using System;
 using Brilator.KMS.DAO.ConnCreatorImpl;
 using Brilator.KMS.DAO.DBAccess;
+using Brilator.KMS.Remoting;
 using Xunit;
 
 namespace Brilator.KMS.DAO.Tests
 {
     /// <summary>
-    /// One MariaDB database per test run, named afresh; KMS_MYSQL gives the server's connection string.
+    /// One MariaDB database per test run, made by the library's own VersionDao.CreateDataBase under a fresh name;
+    /// KMS_MYSQL gives the server's connection string. DaoManager.connCreator then points at that database.
     /// </summary>
     public class DbFixture : IDisposable
     {
@@ -18,15 +20,46 @@ namespace Brilator.KMS.DAO.Tests
 
         public DbFixture()
         {
-            DbExecute server = new DbExecute(new MySqlCreator(ServerConnString).CreateConnection());
-            server.ExecuteNonQuery("CREATE DATABASE " + DbName + " DEFAULT CHARACTER SET UTF8", null);
-            server.GetConn().Close();
+            DaoManager.connCreator = new MySqlCreator(ServerConnString);
+            IversionDao versionDao;
+            IExecuteSql ex = DaoManager.GetVersionDao(out versionDao);
+            try
+            {
+                versionDao.CreateDataBase(DbName, "");
+            }
+            finally
+            {
+                DaoManager.Release_DbConnection(ex);
+            }
             ConnString = ServerConnString + ";Database=" + DbName;
+            DaoManager.connCreator = new MySqlCreator(ConnString);
         }
 
+        /// <summary>
+        /// A connection to the test database, as DaoManager hands it to a DAO.
+        /// </summary>
         public DbExecute Open()
         {
-            return new DbExecute(new MySqlCreator(ConnString).CreateConnection());
+            return (DbExecute)DaoManager.GetExecuteSql();
+        }
+
+        /// <summary>
+        /// Runs statements that put a test's rows in.
+        /// </summary>
+        public void Sql(params string[] statements)
+        {
+            DbExecute db = Open();
+            try
+            {
+                foreach (string s in statements)
+                {
+                    db.ExecuteNonQuery(s, null);
+                }
+            }
+            finally
+            {
+                DaoManager.Release_DbConnection(db);
+            }
         }
 
         public void Dispose()
