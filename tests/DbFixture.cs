@@ -4,10 +4,14 @@ using Brilator.KMS.DAO.DBAccess;
 using Brilator.KMS.Remoting;
 using Xunit;
 
+// Every collection gets its own database, and DaoManager.connCreator is static: collections run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Brilator.KMS.DAO.Tests
 {
     /// <summary>
-    /// One MariaDB database per test run, made by the library's own VersionDao.CreateDataBase under a fresh name;
+    /// A MariaDB database made by the library's own VersionDao.CreateDataBase under a fresh name, one per test
+    /// collection (an area of jobs derives its own fixture and collection, so that its rows stand alone);
     /// KMS_MYSQL gives the server's connection string. DaoManager.connCreator then points at that database.
     /// </summary>
     public class DbFixture : IDisposable
