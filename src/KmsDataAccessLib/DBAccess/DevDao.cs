@@ -337,6 +337,7 @@ namespace Brilator.KMS.DAO.DBAccess
                         devObj.IPAddress = string.Empty;
                         break;
                 }
+                devObj.ComPort = (short)dr["ComPort"];
                 devObj.Baud = (int)dr["Baud"];
                 if (dr["DevPwd"] != DBNull.Value)
                 {

@@ -101,13 +101,13 @@ namespace Brilator.KMS.DAO.DBAccess
 
             if (logFilter.LogType == SysLogType.LOGTYPE_ALL)
             {
-                sqlStr = string.Format("SELECT * FROM kzq_Log WHERE LogTime>='{0}' AND LogTime<='{1}' ORDER BY CardLogID ASC",
-                    logFilter.BeginTime, logFilter.EndTime);
+                sqlStr = string.Format("SELECT * FROM kzq_Log WHERE LogTime>='{0}' AND LogTime<='{1}' ORDER BY LogID ASC",
+                    DBCommon.GetDateTimeStr(logFilter.BeginTime, TIME_TYPE.MINUTE), DBCommon.GetDateTimeStr(logFilter.EndTime, TIME_TYPE.MINUTE));
             }
             else
             {
-                sqlStr = string.Format("SELECT * FROM kzq_Log WHERE LogTime>='{0}' AND LogTime<='{1}' AND LogType={2} ORDER BY CardLogID ASC",
-                    logFilter.BeginTime, logFilter.EndTime, ((int)logFilter.LogType));
+                sqlStr = string.Format("SELECT * FROM kzq_Log WHERE LogTime>='{0}' AND LogTime<='{1}' AND LogType={2} ORDER BY LogID ASC",
+                    DBCommon.GetDateTimeStr(logFilter.BeginTime, TIME_TYPE.MINUTE), DBCommon.GetDateTimeStr(logFilter.EndTime, TIME_TYPE.MINUTE), ((int)logFilter.LogType));
             }
 
             if (dbExecute.ExcuteQuery(sqlStr, out dataReader) == -1)
