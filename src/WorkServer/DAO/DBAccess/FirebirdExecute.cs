@@ -254,6 +254,7 @@ namespace Brilator.KMS.DAO.DBAccess
             firebirdBackup.Verbose = true;
             firebirdBackup.Options = FirebirdSql.Data.Services.FbBackupFlags.IgnoreLimbo;
             firebirdBackup.ServiceOutput += new EventHandler<ServiceOutputEventArgs>(this.ServiceOutput);
+            _handleProgress = HandleProgress;
             try
             {
                 firebirdBackup.Execute();
@@ -261,6 +262,10 @@ namespace Brilator.KMS.DAO.DBAccess
             catch
             {
                 throw new ApplicationException(ResPub.DaoDriver_BackupDB_Fail);
+            }
+            finally
+            {
+                _handleProgress = null;
             }
             return 0;
         }
@@ -273,23 +278,24 @@ namespace Brilator.KMS.DAO.DBAccess
             }
 
             string dir = ServerConfigOperate.GetDB_ServerName();/*2.建临时文件夹*/
-            string strHwattTempDir = String.Format("{0}\\RestoreDB", dir);
+            string strHwattTempDir = Path.Combine(dir, "RestoreDB");
             string strHwattFileName = "HWATT.GDB";
             if (!Directory.Exists(strHwattTempDir))
             {
                 Directory.CreateDirectory(strHwattTempDir);
             }
-            if (File.Exists(String.Format("{0}\\{1}", strHwattTempDir, strHwattFileName)))
+            if (File.Exists(Path.Combine(strHwattTempDir, strHwattFileName)))
             {
-                File.Delete(String.Format("{0}\\{1}", strHwattTempDir, strHwattFileName));
+                File.Delete(Path.Combine(strHwattTempDir, strHwattFileName));
             }
-            strHwattTempDir = String.Format("{0}\\{1}", strHwattTempDir, strHwattFileName);
+            strHwattTempDir = Path.Combine(strHwattTempDir, strHwattFileName);
 
             FirebirdSql.Data.FirebirdClient.FbConnectionStringBuilder connb = 
                 new FirebirdSql.Data.FirebirdClient.FbConnectionStringBuilder();
             connb.UserID = ServerConfigOperate.GetDB_Username();
             connb.Password = ServerConfigOperate.GetDB_Password();
             connb.Database = strHwattTempDir;
+            connb.DataSource = m_conn.DataSource;
 
             // 启动的任务对象。
             FbRestore firebirdRestore = new FbRestore();
