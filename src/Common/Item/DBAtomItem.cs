@@ -18,12 +18,6 @@ namespace Brilator.KMS.Common.Item
             TableId = tableId;
         }
 
-        /// <summary>数据项ID(同ItemId)</summary>
-        public string DBItemId
-        {
-            get { return ItemId; }
-        }
-
         /// <summary>显示名称</summary>
         public string ItemShowName { get; set; }
 

@@ -297,7 +297,7 @@ namespace Brilator.KMS.DAO.DBAccess
             param[0] = new FbParameter("@ReportID", FbDbType.Char) { Value = reportInfo.ReportID };
             param[1] = new FbParameter("@ReportName", FbDbType.VarChar) { Value = reportInfo.ReportName };
             param[2] = new FbParameter("@HWAdminID", FbDbType.Integer) { Value = DBNull.Value };
-            param[3] = new FbParameter("@CreateDate", FbDbType.TimeStamp) { Value = DateTime.Now.ToString() };
+            param[3] = new FbParameter("@CreateDate", FbDbType.TimeStamp) { Value = DateTime.Now };
             param[4] = new FbParameter("@IsShowWeek", FbDbType.SmallInt) { Value = reportInfo.IsShowWeek };
             param[5] = new FbParameter("@StartDay", FbDbType.SmallInt) { Value = reportInfo.StartDay };
             param[6] = new FbParameter("@ShowStyle", FbDbType.SmallInt) { Value = reportInfo.ShowStyle };
@@ -545,7 +545,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     string atomDefineType = idrItemInfo["DefineType"].ToString().Trim();
                     string atomTable = idrItemInfo["TableName"].ToString().Trim();
                     string atomTableId = idrItemInfo["TableID"].ToString().Trim();
-                    dbAtomItem = new DBAtomItem(itemId, shortName, atomDataType, atomDefineType, atomTable, atomTableId);
+                    dbAtomItem = new DBAtomItem(itemId, shortName, atomDataType, atomTable, atomDefineType, atomTableId);
                     DBItemInfo.Add(dbAtomItem);
                 }
 
@@ -1100,7 +1100,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
                         item.ItemShowName = idrItem["DEFINENAME"].ToString().Trim();
 
-                        dicItem.Add(item.DBItemId, item);
+                        dicItem.Add(item.ItemId, item);
                     }
                 }
                 catch (Exception ex)
@@ -1222,7 +1222,7 @@ namespace Brilator.KMS.DAO.DBAccess
                  while (idrItem.Read())
                  {
                      dicItem.Add(idrItem["DEFINEID"].ToString().Trim(), new DBExpressCalcutedItem(idrItem["DEFINEID"].ToString().Trim(),
-                        "", AllItemType.Express, new DBExpressCalcuted(idrItem["EXPRESSID"].ToString().Trim(),
+                        "", "", new DBExpressCalcuted(idrItem["EXPRESSID"].ToString().Trim(),
                          idrItem["EXPRESSNAME"].ToString().Trim(),
                          idrItem["EXPRESSSHOWNAME"].ToString().Trim()), new DBAtomItem(idrItem["DEFINE_LEFT"].ToString().Trim(), "", "", "", "", ""),
                          new DBAtomItem(idrItem["DEFINE_RIGHT"].ToString().Trim(), "", "", "", "", ""), AllItemType.Express)
