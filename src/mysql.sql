@@ -106,6 +106,145 @@ GO
 
 -- ===== Punch-card records =====
 
+-- one punch; IMGID 0 = no photo; IMGSTATUS 0 none, 1 has a photo, 2 photo checked; DEVCLASS = where it came from (From_check);
+-- MODIFYTYPE 0 from a device, 1 typed in by hand
+CREATE TABLE KQZ_CARD (
+    CARDID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    EMPLOYEEID BIGINT NOT NULL,
+    CARDTIME DATETIME NOT NULL,
+    CARDTYPEID SMALLINT NOT NULL DEFAULT 0,
+    DEVID BIGINT NOT NULL DEFAULT 0,
+    DEVCLASS SMALLINT NOT NULL DEFAULT 0,
+    IMGID BIGINT NOT NULL DEFAULT 0,
+    IMGSTATUS SMALLINT NOT NULL DEFAULT 0,
+    ISVALIDATE SMALLINT NOT NULL DEFAULT 0,
+    MODIFYUSER BIGINT NOT NULL DEFAULT 0,
+    MODIFYTYPE SMALLINT NOT NULL DEFAULT 0,
+    MODIFYTIME DATETIME,
+    FACEIDNO VARCHAR(50),
+    KEY (EMPLOYEEID, CARDTIME)
+)
+GO
+
+CREATE TABLE KQZ_IMG (
+    IMGID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IMGPHOTO LONGBLOB
+)
+GO
+
+-- a card operation (OPTYPE 2 = punches removed by a condition); STATUS 1 = cancelled (undone)
+CREATE TABLE KQZ_CARD_OP (
+    ID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    OPTYPE INT NOT NULL,
+    OPCONDITION VARCHAR(2000) NOT NULL,
+    OPEMPLOYEE BIGINT NOT NULL DEFAULT 0,
+    OPTIME DATETIME NOT NULL,
+    STATUS SMALLINT NOT NULL DEFAULT 0,
+    CANCELEMPLOYEE BIGINT
+)
+GO
+
+-- the punches a card operation removed, kept until the operation is cancelled
+CREATE TABLE KQZ_CARD_OPBAK (
+    OPID BIGINT NOT NULL,
+    CARDID BIGINT NOT NULL,
+    EMPLOYEEID BIGINT NOT NULL,
+    CARDTIME DATETIME NOT NULL,
+    CARDTYPEID SMALLINT NOT NULL,
+    DEVID BIGINT NOT NULL,
+    DEVCLASS SMALLINT NOT NULL,
+    IMGID BIGINT NOT NULL,
+    IMGSTATUS SMALLINT NOT NULL,
+    ISVALIDATE SMALLINT NOT NULL,
+    MODIFYUSER BIGINT NOT NULL,
+    MODIFYTYPE SMALLINT NOT NULL,
+    MODIFYTIME DATETIME,
+    FACEIDNO VARCHAR(50),
+    KEY (OPID)
+)
+GO
+
+-- saves a punch (RcdDao.Rcd_Add): the employee is found by code outside the recycle and deleted branches, or made in the
+-- unclassed branch; isnewrcd = the new CARDID, or -1 when the employee already has a punch at that time
+CREATE PROCEDURE PRO_ADDCARD (IN iismanual SMALLINT, IN ircdtime DATETIME, IN idevid BIGINT, IN iemployeecode VARCHAR(16),
+    IN iemployeename VARCHAR(250), IN iimagedata LONGBLOB, IN ircdtype SMALLINT, IN iimagestatus SMALLINT,
+    IN ifrom_check SMALLINT, IN ifaceidno VARCHAR(50), IN iadminid BIGINT, OUT isnewrcd BIGINT)
+BEGIN
+    DECLARE v_empid BIGINT;
+    DECLARE v_imgid BIGINT DEFAULT 0;
+    SET v_empid = (SELECT MIN(EMPLOYEEID) FROM KQZ_EMPLOYEE WHERE EMPLOYEECODE = iemployeecode AND BRCHID <> 2 AND BRCHID <> 3);
+    IF v_empid IS NULL THEN
+        INSERT INTO KQZ_EMPLOYEE (BRCHID, EMPLOYEECODE, REALEMPLOYEECODE, EMPLOYEENAME)
+            VALUES (1, iemployeecode, iemployeecode, IFNULL(iemployeename, ''));
+        SET v_empid = LAST_INSERT_ID();
+    END IF;
+    IF EXISTS (SELECT 1 FROM KQZ_CARD WHERE EMPLOYEEID = v_empid AND CARDTIME = ircdtime) THEN
+        SET isnewrcd = -1;
+    ELSE
+        IF iimagedata IS NOT NULL THEN
+            INSERT INTO KQZ_IMG (IMGPHOTO) VALUES (iimagedata);
+            SET v_imgid = LAST_INSERT_ID();
+        END IF;
+        INSERT INTO KQZ_CARD (EMPLOYEEID, CARDTIME, CARDTYPEID, DEVID, DEVCLASS, IMGID, IMGSTATUS, MODIFYUSER, MODIFYTYPE, MODIFYTIME, FACEIDNO)
+            VALUES (v_empid, ircdtime, ircdtype, idevid, ifrom_check, v_imgid, iimagestatus, iadminid, iismanual, NOW(), ifaceidno);
+        SET isnewrcd = LAST_INSERT_ID();
+    END IF;
+END
+GO
+
+-- saves a punch as PRO_ADDCARD does; an employee with no arrangement on the punch's day is put on the default normal
+-- shift of the branch (kqz_arrange IS4BRCH 2) for that day
+CREATE PROCEDURE PRO_ADDCARD_EMPTOSHIFT (IN iismanual SMALLINT, IN ircdtime DATETIME, IN idevid BIGINT, IN iemployeecode VARCHAR(16),
+    IN iemployeename VARCHAR(250), IN iimagedata LONGBLOB, IN ircdtype SMALLINT, IN iimagestatus SMALLINT,
+    IN ifrom_check SMALLINT, IN ifaceidno VARCHAR(50), IN iadminid BIGINT, OUT isnewrcd BIGINT)
+BEGIN
+    DECLARE v_empid BIGINT;
+    DECLARE v_day DATETIME;
+    CALL PRO_ADDCARD(iismanual, ircdtime, idevid, iemployeecode, iemployeename, iimagedata, ircdtype, iimagestatus,
+        ifrom_check, ifaceidno, iadminid, isnewrcd);
+    IF isnewrcd > 0 THEN
+        SET v_empid = (SELECT EMPLOYEEID FROM KQZ_CARD WHERE CARDID = isnewrcd);
+        SET v_day = DATE(ircdtime);
+        INSERT INTO KQZ_ARRANGE (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)
+            SELECT v_empid, 0, A.SHIFTTYPE, 0, A.SHIFTID, v_day, v_day, v_day + INTERVAL 1 DAY - INTERVAL 1 SECOND, 1
+            FROM KQZ_ARRANGE A INNER JOIN KQZ_EMPLOYEE E ON A.EMPLOYEEID = E.BRCHID
+            WHERE E.EMPLOYEEID = v_empid AND A.IS4BRCH = 2
+                AND NOT EXISTS (SELECT 1 FROM KQZ_ARRANGE R WHERE R.EMPLOYEEID = v_empid AND R.IS4BRCH = 0
+                    AND R.SHIFTBEGINTIME <= v_day AND R.SHIFTENDTIME >= v_day)
+            LIMIT 1;
+    END IF;
+END
+GO
+
+-- removes the punches matching istrcondition (e.g. CardTime between two times) as a card operation, keeping them so that
+-- cancelling the operation (RcdDao.CancelCardOP) puts them back
+CREATE PROCEDURE PRO_DELETECARD (IN ioptype INT, IN istrcondition VARCHAR(2000), IN iopemployee BIGINT)
+BEGIN
+    DECLARE v_opid BIGINT;
+    INSERT INTO KQZ_CARD_OP (OPTYPE, OPCONDITION, OPEMPLOYEE, OPTIME, STATUS) VALUES (ioptype, istrcondition, iopemployee, NOW(), 0);
+    SET v_opid = LAST_INSERT_ID();
+    EXECUTE IMMEDIATE CONCAT('INSERT INTO KQZ_CARD_OPBAK (OPID, CARDID, EMPLOYEEID, CARDTIME, CARDTYPEID, DEVID, DEVCLASS, IMGID, IMGSTATUS, ',
+        'ISVALIDATE, MODIFYUSER, MODIFYTYPE, MODIFYTIME, FACEIDNO) SELECT ', v_opid, ', CARDID, EMPLOYEEID, CARDTIME, CARDTYPEID, DEVID, ',
+        'DEVCLASS, IMGID, IMGSTATUS, ISVALIDATE, MODIFYUSER, MODIFYTYPE, MODIFYTIME, FACEIDNO FROM KQZ_CARD WHERE ', istrcondition);
+    EXECUTE IMMEDIATE CONCAT('DELETE FROM KQZ_CARD WHERE ', istrcondition);
+END
+GO
+
+-- cancelling a card operation (STATUS set to 1) puts its removed punches back, unless the employee has punched at that time since
+CREATE TRIGGER KQZ_CARD_OP_CANCEL AFTER UPDATE ON KQZ_CARD_OP FOR EACH ROW
+BEGIN
+    IF NEW.STATUS = 1 AND OLD.STATUS <> 1 THEN
+        INSERT INTO KQZ_CARD (CARDID, EMPLOYEEID, CARDTIME, CARDTYPEID, DEVID, DEVCLASS, IMGID, IMGSTATUS, ISVALIDATE, MODIFYUSER,
+            MODIFYTYPE, MODIFYTIME, FACEIDNO)
+            SELECT B.CARDID, B.EMPLOYEEID, B.CARDTIME, B.CARDTYPEID, B.DEVID, B.DEVCLASS, B.IMGID, B.IMGSTATUS, B.ISVALIDATE, B.MODIFYUSER,
+                B.MODIFYTYPE, B.MODIFYTIME, B.FACEIDNO
+            FROM KQZ_CARD_OPBAK B
+            WHERE B.OPID = NEW.ID AND NOT EXISTS (SELECT 1 FROM KQZ_CARD C WHERE C.EMPLOYEEID = B.EMPLOYEEID AND C.CARDTIME = B.CARDTIME);
+        DELETE FROM KQZ_CARD_OPBAK WHERE OPID = NEW.ID;
+    END IF;
+END
+GO
+
 -- ===== Attendance results =====
 
 -- ===== Reports =====

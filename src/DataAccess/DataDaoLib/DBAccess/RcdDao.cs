@@ -42,7 +42,7 @@ namespace Brilator.KMS.DAO.DBAccess
             dbparams[i++] = new FbParameter("@ircdtype", FbDbType.SmallInt) { Value = Convert.ToInt16(rcdObj.RcdType) };//打卡类型
             if (rcdObj.ImgID > 0)//照片状态
             {
-                dbparams[i++] = new FbParameter("@iImgStatus", FbDbType.SmallInt) { Value = (short)IMG_STATUS.HAD };
+                dbparams[i++] = new FbParameter("@iimagestatus", FbDbType.SmallInt) { Value = (short)IMG_STATUS.HAD };
             }
             else
             {
@@ -65,7 +65,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 isNewRcd = false;
                 return 0;
             }
-            return 0;
+            return iRet;
         }
         public long Rcd_AddList(ref List<RcdInfo> listRcd)
         {
@@ -111,7 +111,7 @@ namespace Brilator.KMS.DAO.DBAccess
             dbparams[i++] = new FbParameter("@ircdtype", FbDbType.SmallInt) { Value = Convert.ToInt16(rcdObj.RcdType) };//打卡类型
             if (rcdObj.ImgID > 0)//照片状态
             {
-                dbparams[i++] = new FbParameter("@iImgStatus", FbDbType.SmallInt) { Value = (short)IMG_STATUS.HAD };
+                dbparams[i++] = new FbParameter("@iimagestatus", FbDbType.SmallInt) { Value = (short)IMG_STATUS.HAD };
             }
             else
             {
@@ -134,7 +134,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 isNewRcd = false;
                 return 0;
             }
-            return 0;
+            return iRet;
         }
         public long Rcd_AddList_EmpToShift(ref List<RcdInfo> listRcd)
         {
@@ -417,7 +417,7 @@ namespace Brilator.KMS.DAO.DBAccess
             if (withImg)
             {
                 strSql += " select a.*,b.BrchID,c.BrchName,b.EmployeeCode,b.EmployeeName,d.* from kqz_Card as a inner join kqz_employee as b ";
-                strSql += " on a.EmployeeID=b.EmployeeID inner join kqz_brch as c on b.BrchID=c.BrchID inner join kqz_Img as d on a.ImgID=d.ImgID ";
+                strSql += " on a.EmployeeID=b.EmployeeID inner join kqz_brch as c on b.BrchID=c.BrchID left join kqz_Img as d on a.ImgID=d.ImgID ";
                 strSql += " where a.CardID= " + ((int)RcdID);
             }
             else
@@ -442,8 +442,8 @@ namespace Brilator.KMS.DAO.DBAccess
                 rcdObj.RcdTime = (DateTime)dr["CardTime"];
                 rcdObj.RcdType = (RCD_TYPE)((short)dr["CardTypeID"]);
                 rcdObj.DevID = Convert.ToInt64(dr["DevID"]);
-                rcdObj.From_check = (byte)dr["DevClass"];
-                rcdObj.From_door = (byte)dr["DevClass"];
+                rcdObj.From_check = (byte)((short)dr["DevClass"]);
+                rcdObj.From_door = (byte)((short)dr["DevClass"]);
                 if (withImg)
                 {
                     if (dr["ImgPhoto"] != DBNull.Value)
@@ -730,7 +730,7 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 dr.Close();
             }
-
+            lRet = 0;
             return lRet;
         }
 
