@@ -1,6 +1,7 @@
 -- Brilator KMS database for MySQL / MariaDB.
 -- Read by VersionDao.CreateDataBase through CommonDao.GetSqlScript: each statement ends with a line GO.
--- No DELIMITER lines (the statements go one by one to the server) and no @ or ? anywhere (MySql.Data reads them as parameters).
+-- No DELIMITER lines (the statements go one by one to the server), and no at-sign or question mark anywhere:
+-- MySql.Data reads them as parameters.
 
 -- ===== Version =====
 

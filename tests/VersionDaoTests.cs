@@ -43,10 +43,13 @@ namespace Brilator.KMS.DAO.Tests
             string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mysql.sql"));
             List<string> missing = new List<string>();
             DbExecute db = fixture.Open();
-            foreach (Match m in Regex.Matches(script, @"^CREATE (TABLE|VIEW|PROCEDURE) (\w+)", RegexOptions.Multiline))
+            foreach (Match m in Regex.Matches(script, @"^CREATE (TABLE|VIEW|PROCEDURE|TRIGGER) (\w+)", RegexOptions.Multiline))
             {
-                string sql = m.Groups[1].Value == "PROCEDURE"
+                string kind = m.Groups[1].Value;
+                string sql = kind == "PROCEDURE"
                     ? "SELECT ROUTINE_NAME FROM information_schema.ROUTINES WHERE ROUTINE_SCHEMA = DATABASE() AND ROUTINE_NAME = '" + m.Groups[2].Value + "'"
+                    : kind == "TRIGGER"
+                    ? "SELECT TRIGGER_NAME FROM information_schema.TRIGGERS WHERE TRIGGER_SCHEMA = DATABASE() AND TRIGGER_NAME = '" + m.Groups[2].Value + "'"
                     : "SELECT TABLE_NAME FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = '" + m.Groups[2].Value + "'";
                 IDataReader dr;
                 db.ExcuteQuery(sql, out dr);
