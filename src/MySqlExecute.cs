@@ -381,7 +381,11 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 else if (parameters[i].DbType == DbType.String)
                 {
-                    mysqlPara[i].MySqlDbType = MySqlDbType.String;
+                    // FbDbType.Char 也用来传 bool 和枚举：这两种保留按值推断的类型（写入 1/0 和枚举的数值）
+                    if (!(parameters[i].Value is bool || parameters[i].Value is Enum))
+                    {
+                        mysqlPara[i].MySqlDbType = MySqlDbType.String;
+                    }
                 }
                 else if (parameters[i].DbType == DbType.DateTime)
                 {

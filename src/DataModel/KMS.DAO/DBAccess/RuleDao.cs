@@ -123,7 +123,7 @@ namespace Brilator.KMS.DAO.DBAccess
             long result = 0;           
             if (attRule == null)
             {
-                throw new AbandonedMutexException(ResPub.Obj_Null);
+                throw new ApplicationException(ResPub.Obj_Null);
             }
             string sql = string.Format("INSERT INTO KQZ_ATTRULE (RULEID,RULENAME) VALUES (@RULEID,@RULENAME)");
             FbParameter[] parm = new FbParameter[2];
@@ -204,6 +204,7 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 AttRuleInfo attRule = new AttRuleInfo();
                 AttRule_GetByID(listAttRule[i].RuleID, out attRule);
+                attRule.RuleName = listAttRule[i].RuleName;
                 listAttRule[i] = attRule;
             }
             return result;
@@ -1280,11 +1281,11 @@ namespace Brilator.KMS.DAO.DBAccess
                 parm[3].Value = outShiftRatioInfo.ComputeByTimes;
                 parm[4] = new FbParameter("@ROUNDTYPE", FbDbType.Char);
                 parm[4].Value = outShiftRatioInfo.RoundType;
-                parm[5] = new FbParameter("@MINPERIOD", FbDbType.SmallInt);
+                parm[5] = new FbParameter("@MINPERIOD", FbDbType.Float);
                 parm[5].Value = outShiftRatioInfo.MinPeriod;
                 parm[6] = new FbParameter("@ABITEMSHOW", FbDbType.VarChar);
                 parm[6].Value = outShiftRatioInfo.AbItemShow;
-                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.SmallInt);
+                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.Float);
                 parm[7].Value = outShiftRatioInfo.AbItemRatio;
                 parm[8] = new FbParameter("@ABITEMNAME", FbDbType.VarChar);
                 parm[8].Value = outShiftRatioInfo.AbItemName;
@@ -1427,11 +1428,11 @@ namespace Brilator.KMS.DAO.DBAccess
                 parm[3].Value = vacationRatioInfo.ComputeByTimes;
                 parm[4] = new FbParameter("@ROUNDTYPE", FbDbType.Char);
                 parm[4].Value = vacationRatioInfo.RoundType;
-                parm[5] = new FbParameter("@MINPERIOD", FbDbType.SmallInt);
+                parm[5] = new FbParameter("@MINPERIOD", FbDbType.Float);
                 parm[5].Value = vacationRatioInfo.MinPeriod;
                 parm[6] = new FbParameter("@ABITEMSHOW", FbDbType.VarChar);
                 parm[6].Value = vacationRatioInfo.AbItemShow;
-                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.SmallInt);
+                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.Float);
                 parm[7].Value = vacationRatioInfo.AbItemRatio;
                 parm[8] = new FbParameter("@ABITEMNAME", FbDbType.VarChar);
                 parm[8].Value = vacationRatioInfo.AbItemName;
@@ -1571,11 +1572,11 @@ namespace Brilator.KMS.DAO.DBAccess
                 parm[3].Value = overTimeRatioInfo.ComputeByTimes;
                 parm[4] = new FbParameter("@ROUNDTYPE", FbDbType.Char);
                 parm[4].Value = overTimeRatioInfo.RoundType;
-                parm[5] = new FbParameter("@MINPERIOD", FbDbType.SmallInt);
+                parm[5] = new FbParameter("@MINPERIOD", FbDbType.Float);
                 parm[5].Value = overTimeRatioInfo.MinPeriod;
                 parm[6] = new FbParameter("@ABITEMSHOW", FbDbType.VarChar);
                 parm[6].Value = overTimeRatioInfo.AbItemShow;
-                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.SmallInt);
+                parm[7] = new FbParameter("@ABITEMRATIO", FbDbType.Float);
                 parm[7].Value = overTimeRatioInfo.AbItemRatio;
                 parm[8] = new FbParameter("@ABITEMNAME", FbDbType.VarChar);
                 parm[8].Value = overTimeRatioInfo.AbItemName;
