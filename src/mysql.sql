@@ -174,6 +174,173 @@ GO
 
 -- ===== Periods and shifts =====
 
+-- the library of normal time periods (IsWorkPeriod: OVERTIMESTATUS; the span columns in minutes; Color: ARGB)
+CREATE TABLE kqz_Period (
+    PeriodID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    PeriodName VARCHAR(100) NOT NULL,
+    IsWorkPeriod SMALLINT NOT NULL DEFAULT 0,
+    PeriodBegin DATETIME NOT NULL,
+    PeriodEnd DATETIME NOT NULL,
+    BeginSpanBegin SMALLINT NOT NULL DEFAULT 0,
+    BeginSpanEnd SMALLINT NOT NULL DEFAULT 0,
+    EndSpanBegin SMALLINT NOT NULL DEFAULT 0,
+    EndSpanEnd SMALLINT NOT NULL DEFAULT 0,
+    PeriodWorkTime SMALLINT NOT NULL DEFAULT 0,
+    PeriodBeginChk SMALLINT NOT NULL DEFAULT 0,
+    PeriodEndChk SMALLINT NOT NULL DEFAULT 0,
+    Color INT NOT NULL DEFAULT 0
+)
+GO
+
+-- normal shifts (ShiftID first: Shift_GetAll groups the rows by the first column)
+CREATE TABLE kqz_shift (
+    ShiftID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    ShiftName VARCHAR(100) NOT NULL,
+    ShortName VARCHAR(50) NOT NULL,
+    BeginTime DATETIME NOT NULL,
+    FestaID INT NOT NULL DEFAULT 0,
+    WeekendID INT NOT NULL DEFAULT 0,
+    Period SMALLINT NOT NULL,
+    PeriodUnit SMALLINT NOT NULL,
+    IsAutoOvertime SMALLINT NOT NULL DEFAULT 0,
+    IsFromOffduty SMALLINT NOT NULL DEFAULT 0,
+    DelayTime SMALLINT NOT NULL DEFAULT 0,
+    IsLeak2Absent SMALLINT NOT NULL DEFAULT 0,
+    absent2HalfDay SMALLINT NOT NULL DEFAULT 0,
+    absent2Day SMALLINT NOT NULL DEFAULT 0,
+    Comment VARCHAR(200) NOT NULL,
+    CheckAutoOvertime SMALLINT NOT NULL DEFAULT 0,
+    Span_midnight SMALLINT NOT NULL DEFAULT 0
+)
+GO
+
+-- the periods of a normal shift, one row a period a day of the cycle (ShiftOrder: the day, from 0)
+CREATE TABLE R_Shift_Prd (
+    ShiftID BIGINT NOT NULL,
+    ShiftOrder SMALLINT NOT NULL,
+    PeriodID BIGINT NOT NULL
+)
+GO
+
+-- sign-in shifts (ShiftSID first, as for kqz_shift)
+CREATE TABLE kqz_shiftSignin (
+    ShiftSID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    ShiftSName VARCHAR(100) NOT NULL,
+    ShortSName VARCHAR(50) NOT NULL,
+    FestaID INT NOT NULL DEFAULT 0,
+    WeekendID INT NOT NULL DEFAULT 0,
+    WorkTime SMALLINT NOT NULL DEFAULT 0,
+    Pattern SMALLINT NOT NULL DEFAULT 0,
+    BeginTime DATETIME NOT NULL,
+    EndTime DATETIME NOT NULL,
+    `Interval` SMALLINT NOT NULL DEFAULT 0,
+    Span SMALLINT NOT NULL DEFAULT 0,
+    Comment VARCHAR(200) NOT NULL,
+    Span_midnight SMALLINT NOT NULL DEFAULT 0
+)
+GO
+
+-- the periods of a sign-in shift (ShiftID: kqz_shiftSignin.ShiftSID)
+CREATE TABLE kqz_Period_signin (
+    PeriodSID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    PeriodSName VARCHAR(100) NOT NULL,
+    ShiftID BIGINT NOT NULL,
+    PeriodBegin DATETIME NOT NULL,
+    PeriodEnd DATETIME NOT NULL,
+    Color INT NOT NULL DEFAULT 0
+)
+GO
+
+-- sum shifts (StatMode: LOGPATTERN)
+CREATE TABLE kqz_shiftSum (
+    ShiftSumID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    ShiftSumName VARCHAR(100) NOT NULL,
+    ShortSumName VARCHAR(50) NOT NULL,
+    FestaID INT NOT NULL DEFAULT 0,
+    WeekendID INT NOT NULL DEFAULT 0,
+    StatMode SMALLINT NOT NULL DEFAULT 0,
+    OnWorkTime SMALLINT NOT NULL DEFAULT 0,
+    MaxWorkTime SMALLINT NOT NULL DEFAULT 0,
+    NPercent SMALLINT NOT NULL DEFAULT 100,
+    FPercent SMALLINT NOT NULL DEFAULT 100,
+    WPercent SMALLINT NOT NULL DEFAULT 100,
+    Comment VARCHAR(200) NOT NULL,
+    Span_midnight SMALLINT NOT NULL DEFAULT 0
+)
+GO
+
+-- the decomposition periods of a sum shift (Comment: the period's name)
+CREATE TABLE kqz_Sum_DecPeriod (
+    ShiftSumID BIGINT NOT NULL,
+    BeginTime DATETIME NOT NULL,
+    EndTime DATETIME NOT NULL,
+    Comment VARCHAR(200) NOT NULL
+)
+GO
+
+-- shift arrangements: EMPLOYEEID is an employee (IS4BRCH 0) or a branch (1 the branch pool, 2 its default);
+-- SHIFTTYPE -1 or 0 normal, 1 sign-in, 2 sum
+CREATE TABLE kqz_arrange (
+    ID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    EMPLOYEEID BIGINT NOT NULL,
+    IS4BRCH SMALLINT NOT NULL DEFAULT 0,
+    SHIFTTYPE SMALLINT NOT NULL,
+    BEGINPERIOD SMALLINT NOT NULL DEFAULT 0,
+    SHIFTID BIGINT NOT NULL,
+    BEGINPERIODDATE DATETIME,
+    SHIFTBEGINTIME DATETIME,
+    SHIFTENDTIME DATETIME,
+    ISDEFAULT SMALLINT
+)
+GO
+
+-- the employees arranged to each shift (their own arrangements)
+CREATE VIEW kqz_view_arrange_employee AS
+SELECT E.EMPLOYEEID, E.EMPLOYEECODE, E.EMPLOYEENAME, E.BRCHID, A.SHIFTID, A.SHIFTTYPE
+FROM kqz_arrange A INNER JOIN KQZ_EMPLOYEE E ON E.EMPLOYEEID = A.EMPLOYEEID
+WHERE A.IS4BRCH = 0
+GO
+
+-- results a removed shift takes with it (the attendance results section completes them)
+CREATE TABLE kqz_resultPeriod (
+    PeriodID BIGINT NOT NULL
+)
+GO
+
+CREATE TABLE kqz_resultSignin (
+    PeriodSID BIGINT NOT NULL
+)
+GO
+
+CREATE TABLE kqz_resultSum (
+    resultSumID BIGINT NOT NULL
+)
+GO
+
+-- saves a period from the shift editor: updates the period PeriodID when it exists, otherwise adds it;
+-- RESULT gives the period's ID
+CREATE PROCEDURE Pro_Change_Period(IN PeriodID BIGINT, IN PeriodName VARCHAR(100), IN IsWorkPeriod SMALLINT,
+    IN PeriodBegin DATETIME, IN PeriodEnd DATETIME, IN BeginSpanBegin SMALLINT, IN BeginSpanEnd SMALLINT,
+    IN EndSpanBegin SMALLINT, IN EndSpanEnd SMALLINT, IN PeriodWorkTime SMALLINT, IN PeriodBeginChk SMALLINT,
+    IN PeriodEndChk SMALLINT, IN Color INT, OUT RESULT BIGINT)
+BEGIN
+    IF EXISTS (SELECT 1 FROM kqz_Period P WHERE P.PeriodID = PeriodID) THEN
+        UPDATE kqz_Period P SET P.PeriodName = PeriodName, P.IsWorkPeriod = IsWorkPeriod, P.PeriodBegin = PeriodBegin,
+            P.PeriodEnd = PeriodEnd, P.BeginSpanBegin = BeginSpanBegin, P.BeginSpanEnd = BeginSpanEnd,
+            P.EndSpanBegin = EndSpanBegin, P.EndSpanEnd = EndSpanEnd, P.PeriodWorkTime = PeriodWorkTime,
+            P.PeriodBeginChk = PeriodBeginChk, P.PeriodEndChk = PeriodEndChk, P.Color = Color
+        WHERE P.PeriodID = PeriodID;
+        SET RESULT = PeriodID;
+    ELSE
+        INSERT INTO kqz_Period (PeriodName, IsWorkPeriod, PeriodBegin, PeriodEnd, BeginSpanBegin, BeginSpanEnd,
+            EndSpanBegin, EndSpanEnd, PeriodWorkTime, PeriodBeginChk, PeriodEndChk, Color)
+        VALUES (PeriodName, IsWorkPeriod, PeriodBegin, PeriodEnd, BeginSpanBegin, BeginSpanEnd,
+            EndSpanBegin, EndSpanEnd, PeriodWorkTime, PeriodBeginChk, PeriodEndChk, Color);
+        SET RESULT = LAST_INSERT_ID();
+    END IF;
+END
+GO
+
 -- ===== Shift arrangements =====
 
 -- ===== Adjustments =====

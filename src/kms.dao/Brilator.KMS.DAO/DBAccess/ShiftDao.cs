@@ -130,7 +130,7 @@ namespace Brilator.KMS.DAO.DBAccess
             param[11].Value = prdObj.PeriodEndChk;
             param[12] = new FbParameter("@Color", FbDbType.Integer);
             param[12].Value = prdObj.Color.ToArgb();
-            param[13] = new FbParameter("@RESULT", FbDbType.SmallInt);
+            param[13] = new FbParameter("@RESULT", FbDbType.BigInt);
             param[13].Direction = ParameterDirection.Output;
 
             object obj = dbExecute.ExecuteScalar("Pro_Change_Period", param);
@@ -255,7 +255,7 @@ namespace Brilator.KMS.DAO.DBAccess
             param[11].Value = prdObj.PeriodEndChk;
             param[12] = new FbParameter("@Color", FbDbType.Integer);
             param[12].Value = prdObj.Color.ToArgb();
-            param[13] = new FbParameter("@RESULT", FbDbType.SmallInt);
+            param[13] = new FbParameter("@RESULT", FbDbType.BigInt);
             param[13].Direction = ParameterDirection.Output;
 
             object obj = dbExecute.ExecuteScalar("Pro_Change_Period", param);
@@ -1092,7 +1092,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
             //1删除时段
             strSql = string.Format("delete from R_Shift_Prd where ShiftID={0}", shiftNomal.ShiftID);
-            if (dbExecute.ExecuteNonQuery(strSql, param) == -1)
+            if (dbExecute.ExecuteNonQuery(strSql, null) == -1)
             {
                 return -1;
             }
@@ -1248,7 +1248,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     }
                     else
                     {
-                        strPrdIDs += string.Format(",{0}", listItem[0].PeriodID);
+                        strPrdIDs += string.Format(",{0}", listItem[i].PeriodID);
                     }
                 }
 
@@ -1316,7 +1316,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
             //2删除时段
             strSql = string.Format("delete from kqz_Sum_DecPeriod where ShiftSumID={0}", shiftSum.ShiftID);
-            if (dbExecute.ExecuteNonQuery(strSql, param) == -1)
+            if (dbExecute.ExecuteNonQuery(strSql, null) == -1)
             {
                 return -1;
             }
@@ -2085,9 +2085,12 @@ namespace Brilator.KMS.DAO.DBAccess
             }
 
             long llID = 0;
-            while (dr.Read())
+            List<long> listID = new List<long>();
+            while (dr.Read()) listID.Add(Convert.ToInt64(dr[0]));
+            dr.Close();
+            foreach (long shiftID in listID)
             {
-                llID = Convert.ToInt64(dr[0]);
+                llID = shiftID;
                 ShiftInfo shift;
                 ret = this.Shift_Get_Normal(llID, SHIFT_TYPE.NORMAL, out shift);
                 if (0 != ret)
