@@ -250,6 +250,30 @@ namespace Brilator.KMS.DAO.Tests
         }
 
         [Fact]
+        public void PunchOfAnEmployeeWithoutShiftGivesTheBranchDefaultForThatDay()
+        {
+            // branch 210's default shift is normal shift 77; 王三 (503) works there, 张一 (501) is already arranged
+            DateTime day = new DateTime(2024, 7, 1);
+            fixture.Sql("INSERT INTO KQZ_ARRANGE (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID) VALUES (210, 2, 0, 0, 77)",
+                "INSERT INTO KQZ_ARRANGE (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)"
+                + " VALUES (2001, 0, 1, 0, 5, '2024-06-01', '2024-06-01', '2024-12-31 23:59:59', 0)");
+            bool isNew;
+            long id = dao.Rcd_Add_EmpToShift(new RcdInfo { EmployeeCode = "503", RcdTime = day.AddHours(8), DevID = 1 }, false, admin, out isNew);
+            Assert.True(isNew);
+            Assert.Equal("503", Get(id).EmployeeCode);
+
+            List<RcdInfo> list = new List<RcdInfo> { new RcdInfo { EmployeeCode = "503", RcdTime = day.AddHours(8) },
+                new RcdInfo { EmployeeCode = "503", RcdTime = day.AddHours(17) }, new RcdInfo { EmployeeCode = "501", RcdTime = day.AddHours(9) } };
+            Assert.Equal(0, dao.Rcd_AddList_EmpToShift(ref list));
+            Assert.Equal(2, list.Count);
+            Assert.All(list, r => Assert.Equal(r.EmployeeCode, Get(r.RcdID).EmployeeCode));
+
+            Assert.Equal("77,2024-07-01 00:00:00,2024-07-01 23:59:59", Scalar("SELECT CONCAT(SHIFTID, ',', SHIFTBEGINTIME, ',', SHIFTENDTIME) FROM KQZ_ARRANGE"
+                + " WHERE IS4BRCH = 0 AND EMPLOYEEID = 2003"));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM KQZ_ARRANGE WHERE IS4BRCH = 0 AND EMPLOYEEID IN (2001, 2003) AND SHIFTID = 77")));
+        }
+
+        [Fact]
         public void MissingListOrConditionGivesObjNull()
         {
             List<RcdInfo> list = null;
