@@ -547,7 +547,178 @@ GO
 
 -- ===== Shift arrangements =====
 
+-- the employees' arrangements (kqz_arrange IS4BRCH 0) with their shifts, as ArrangeDao.Arr_GetByCondition reads them
+-- through the ShiftDao readers: EMP is the employee; one row a period of a normal shift (SHIFTTYPE -1 or 0) or of a
+-- sign-in shift, one row a decomposition period of a sum shift (or one with ISNULLID null when it has none)
+CREATE VIEW KQZ_VIEW_ARRANGE_SHIFT AS
+SELECT A.EMPLOYEEID AS EMP, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODDATE, A.SHIFTBEGINTIME, A.SHIFTENDTIME,
+    A.ISDEFAULT, S.ShiftName, S.ShortName, S.BeginTime, NULL AS EndTime, S.FestaID, S.WeekendID, S.Comment, S.Span_midnight,
+    S.Period, S.PeriodUnit, S.IsAutoOvertime, S.IsFromOffduty, S.DelayTime, S.IsLeak2Absent, S.absent2HalfDay, S.absent2Day,
+    S.CheckAutoOvertime, R.ShiftOrder, P.PeriodID, P.PeriodName, P.IsWorkPeriod, P.PeriodBegin, P.PeriodEnd, P.BeginSpanBegin,
+    P.BeginSpanEnd, P.EndSpanBegin, P.EndSpanEnd, P.PeriodWorkTime, P.PeriodBeginChk, P.PeriodEndChk, P.Color,
+    NULL AS ShiftSID, NULL AS ShiftSName, NULL AS ShortSName, NULL AS WorkTime, NULL AS Pattern, NULL AS `Interval`, NULL AS Span,
+    NULL AS PeriodSID, NULL AS PeriodSName, NULL AS ShiftSumID, NULL AS ShiftSumName, NULL AS ShortSumName, NULL AS StatMode,
+    NULL AS OnWorkTime, NULL AS MaxWorkTime, NULL AS ISNULLID
+FROM kqz_arrange A INNER JOIN kqz_shift S ON S.ShiftID = A.SHIFTID
+    INNER JOIN R_Shift_Prd R ON R.ShiftID = S.ShiftID INNER JOIN kqz_Period P ON P.PeriodID = R.PeriodID
+WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE IN (-1, 0)
+UNION ALL
+SELECT A.EMPLOYEEID, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODDATE, A.SHIFTBEGINTIME, A.SHIFTENDTIME,
+    A.ISDEFAULT, NULL, NULL, S.BeginTime, S.EndTime, S.FestaID, S.WeekendID, S.Comment, S.Span_midnight,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, P.PeriodBegin, P.PeriodEnd,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, P.Color,
+    S.ShiftSID, S.ShiftSName, S.ShortSName, S.WorkTime, S.Pattern, S.`Interval`, S.Span, P.PeriodSID, P.PeriodSName,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL
+FROM kqz_arrange A INNER JOIN kqz_shiftSignin S ON S.ShiftSID = A.SHIFTID INNER JOIN kqz_Period_signin P ON P.ShiftID = S.ShiftSID
+WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE = 1
+UNION ALL
+SELECT A.EMPLOYEEID, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODDATE, A.SHIFTBEGINTIME, A.SHIFTENDTIME,
+    A.ISDEFAULT, NULL, NULL, D.BeginTime, D.EndTime, S.FestaID, S.WeekendID, D.Comment, S.Span_midnight,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
+    S.ShiftSumID, S.ShiftSumName, S.ShortSumName, S.StatMode, S.OnWorkTime, S.MaxWorkTime, D.ShiftSumID
+FROM kqz_arrange A INNER JOIN kqz_shiftSum S ON S.ShiftSumID = A.SHIFTID LEFT JOIN kqz_Sum_DecPeriod D ON D.ShiftSumID = S.ShiftSumID
+WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE = 2
+GO
+
+-- clears a period from the arrangements of the employees in employeeidstr (IDs separated by commas): the arrangements
+-- inside it go, those reaching into it are cut at begintimeless1s / endtimemore1s, one that holds it is split in two
+-- (both halves keep BEGINPERIODDATE, so the shift's cycle runs on); the adjustments beginning in the period go with them
+CREATE PROCEDURE PRO_DELETE_PERIOD_ARRANGE(IN employeeidstr VARCHAR(8000), IN shiftbegintime DATETIME, IN shiftendtime DATETIME,
+    IN begintimeless1s DATETIME, IN endtimemore1s DATETIME)
+BEGIN
+    DELETE FROM kqz_arrange WHERE kqz_arrange.IS4BRCH = 0 AND FIND_IN_SET(kqz_arrange.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_arrange.SHIFTBEGINTIME >= shiftbegintime AND kqz_arrange.SHIFTENDTIME <= shiftendtime;
+    UPDATE kqz_arrange A SET A.SHIFTENDTIME = begintimeless1s
+    WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+        AND A.SHIFTBEGINTIME < shiftbegintime AND A.SHIFTENDTIME >= shiftbegintime AND A.SHIFTENDTIME <= shiftendtime;
+    UPDATE kqz_arrange A SET A.SHIFTBEGINTIME = endtimemore1s
+    WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+        AND A.SHIFTBEGINTIME >= shiftbegintime AND A.SHIFTBEGINTIME <= shiftendtime AND A.SHIFTENDTIME >= shiftendtime;
+    INSERT INTO kqz_arrange (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)
+        SELECT A.EMPLOYEEID, 0, A.SHIFTTYPE, A.BEGINPERIOD, A.SHIFTID, A.BEGINPERIODDATE, endtimemore1s, A.SHIFTENDTIME, A.ISDEFAULT
+        FROM kqz_arrange A WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+            AND A.SHIFTBEGINTIME < shiftbegintime AND A.SHIFTENDTIME > shiftendtime;
+    UPDATE kqz_arrange A SET A.SHIFTENDTIME = begintimeless1s
+    WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+        AND A.SHIFTBEGINTIME < shiftbegintime AND A.SHIFTENDTIME > shiftendtime;
+    DELETE FROM kqz_addShift WHERE FIND_IN_SET(kqz_addShift.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_addShift.BEGINTIME BETWEEN shiftbegintime AND shiftendtime;
+    DELETE FROM kqz_overtime WHERE FIND_IN_SET(kqz_overtime.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_overtime.BEGINTIME BETWEEN shiftbegintime AND shiftendtime;
+    DELETE FROM kqz_out WHERE FIND_IN_SET(kqz_out.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_out.BEGINTIME BETWEEN shiftbegintime AND shiftendtime;
+    DELETE FROM kqz_break WHERE FIND_IN_SET(kqz_break.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_break.BEGINTIME BETWEEN shiftbegintime AND shiftendtime;
+    DELETE FROM kqz_vacation WHERE FIND_IN_SET(kqz_vacation.EMPLOYEEID, employeeidstr) > 0
+        AND kqz_vacation.BEGINTIME BETWEEN shiftbegintime AND shiftendtime;
+END
+GO
+
+-- arranges one shift to an employee from ShiftBeginTime to ShiftEndTime, in place of what the employee had in that time
+-- (ArrangeDao.ProcessMultiShift does the same for several shifts at once)
+CREATE PROCEDURE PRO_ADD_ARRANGE(IN EmployeeID BIGINT, IN ShiftID BIGINT, IN ShiftType SMALLINT, IN BeginPeriod SMALLINT,
+    IN BeginPeriodDate DATETIME, IN ShiftBeginTime DATETIME, IN ShiftEndTime DATETIME, IN IsDefault SMALLINT,
+    IN BEGINTIMELESS1S DATETIME, IN ENDTIMEMORE1S DATETIME)
+BEGIN
+    CALL PRO_DELETE_PERIOD_ARRANGE(CAST(EmployeeID AS CHAR), ShiftBeginTime, ShiftEndTime, BEGINTIMELESS1S, ENDTIMEMORE1S);
+    INSERT INTO kqz_arrange (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)
+        VALUES (EmployeeID, 0, ShiftType, BeginPeriod, ShiftID, BeginPeriodDate, ShiftBeginTime, ShiftEndTime, IsDefault);
+END
+GO
+
+-- divides the arrangements of the employees in employeeidstr at the edges of a period, so that the period has
+-- arrangements of its own (ending at shiftendtime, the next beginning at endtimemore1s); nothing is removed
+CREATE PROCEDURE PRO_DIVIDE_PERIOD_ARRANGE(IN employeeidstr VARCHAR(8000), IN shiftbegintime DATETIME, IN shiftendtime DATETIME,
+    IN begintimeless1s DATETIME, IN endtimemore1s DATETIME)
+BEGIN
+    INSERT INTO kqz_arrange (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)
+        SELECT A.EMPLOYEEID, 0, A.SHIFTTYPE, A.BEGINPERIOD, A.SHIFTID, A.BEGINPERIODDATE, shiftbegintime, A.SHIFTENDTIME, A.ISDEFAULT
+        FROM kqz_arrange A WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+            AND A.SHIFTBEGINTIME < shiftbegintime AND A.SHIFTENDTIME >= shiftbegintime;
+    UPDATE kqz_arrange A SET A.SHIFTENDTIME = begintimeless1s
+    WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+        AND A.SHIFTBEGINTIME < shiftbegintime AND A.SHIFTENDTIME >= shiftbegintime;
+    INSERT INTO kqz_arrange (EMPLOYEEID, IS4BRCH, SHIFTTYPE, BEGINPERIOD, SHIFTID, BEGINPERIODDATE, SHIFTBEGINTIME, SHIFTENDTIME, ISDEFAULT)
+        SELECT A.EMPLOYEEID, 0, A.SHIFTTYPE, A.BEGINPERIOD, A.SHIFTID, A.BEGINPERIODDATE, endtimemore1s, A.SHIFTENDTIME, A.ISDEFAULT
+        FROM kqz_arrange A WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+            AND A.SHIFTBEGINTIME <= shiftendtime AND A.SHIFTENDTIME > shiftendtime;
+    UPDATE kqz_arrange A SET A.SHIFTENDTIME = shiftendtime
+    WHERE A.IS4BRCH = 0 AND FIND_IN_SET(A.EMPLOYEEID, employeeidstr) > 0
+        AND A.SHIFTBEGINTIME <= shiftendtime AND A.SHIFTENDTIME > shiftendtime;
+END
+GO
+
 -- ===== Adjustments =====
+
+-- the adjustments of an employee's attendance, one table a kind: extra shifts (add-shift), overtime, out, breaks and
+-- leave (vacation). ISCHECK is where the adjustment came from (ADJUSTSOURCE), PRDSTATUS its OVERTIMESTATUS, PRDLEN its
+-- length in minutes; NEWBEGINTIME/NEWENDTIME and BEGINCHKSTATUS/ENDCHKSTATUS are the times and check states that the
+-- attendance calculation works with (the adding procedures start them from BEGINTIME/ENDTIME and BEGINCHK/ENDCHK)
+CREATE TABLE kqz_addShift (
+    ADDSHIFTID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    EMPLOYEEID BIGINT NOT NULL,
+    PRDSTATUS SMALLINT NOT NULL DEFAULT 0,
+    SHIFTDATE DATETIME NOT NULL,
+    BEGINTIME DATETIME NOT NULL,
+    ENDTIME DATETIME NOT NULL,
+    NEWBEGINTIME DATETIME,
+    NEWENDTIME DATETIME,
+    BEGINSPANBEGIN SMALLINT NOT NULL DEFAULT 0,
+    BEGINSPANEND SMALLINT NOT NULL DEFAULT 0,
+    ENDSPANBEGIN SMALLINT NOT NULL DEFAULT 0,
+    ENDSPANEND SMALLINT NOT NULL DEFAULT 0,
+    BEGINCHK SMALLINT NOT NULL DEFAULT 0,
+    ENDCHK SMALLINT NOT NULL DEFAULT 0,
+    BEGINCHKSTATUS SMALLINT NOT NULL DEFAULT 0,
+    ENDCHKSTATUS SMALLINT NOT NULL DEFAULT 0,
+    PRDLEN INT NOT NULL DEFAULT 0,
+    ISCHECK SMALLINT NOT NULL DEFAULT 0,
+    REASON VARCHAR(200),
+    KEY (EMPLOYEEID, BEGINTIME)
+)
+GO
+
+-- OVERTYPEID: the rule's overtime type; OVERSETTYPE 0 set by hand, 2 automatic overtime waiting to be confirmed
+CREATE TABLE kqz_overtime LIKE kqz_addShift
+GO
+
+ALTER TABLE kqz_overtime CHANGE ADDSHIFTID OVERTIMEID BIGINT NOT NULL AUTO_INCREMENT,
+    ADD OVERTYPEID INT NOT NULL DEFAULT 0 AFTER EMPLOYEEID, ADD OVERSETTYPE INT NOT NULL DEFAULT 0 AFTER OVERTYPEID
+GO
+
+-- ISDAYADJUST 1 = whole days
+CREATE TABLE kqz_break (
+    BREAKID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    EMPLOYEEID BIGINT NOT NULL,
+    PRDSTATUS SMALLINT NOT NULL DEFAULT 0,
+    SHIFTDATE DATETIME NOT NULL,
+    ISDAYADJUST SMALLINT NOT NULL DEFAULT 0,
+    BEGINTIME DATETIME NOT NULL,
+    ENDTIME DATETIME NOT NULL,
+    NEWBEGINTIME DATETIME,
+    NEWENDTIME DATETIME,
+    PRDLEN INT NOT NULL DEFAULT 0,
+    ISCHECK SMALLINT NOT NULL DEFAULT 0,
+    REASON VARCHAR(200),
+    KEY (EMPLOYEEID, BEGINTIME)
+)
+GO
+
+-- OUTTYPE: the rule's out type
+CREATE TABLE kqz_out LIKE kqz_break
+GO
+
+ALTER TABLE kqz_out CHANGE BREAKID OUTID BIGINT NOT NULL AUTO_INCREMENT, ADD OUTTYPE SMALLINT NOT NULL DEFAULT 0 AFTER EMPLOYEEID
+GO
+
+-- VACATIONTYPE: the rule's leave type
+CREATE TABLE kqz_vacation LIKE kqz_break
+GO
+
+ALTER TABLE kqz_vacation CHANGE BREAKID VACATIONID BIGINT NOT NULL AUTO_INCREMENT, ADD VACATIONTYPE SMALLINT NOT NULL DEFAULT 0 AFTER EMPLOYEEID
+GO
 
 -- ===== Punch-card records =====
 
