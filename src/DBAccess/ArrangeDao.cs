@@ -738,7 +738,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 sqlString = sqlString + " select a.*,b.PID,b.OLDID,b.TYPENAME from KQCX_BILL as a inner join KQZ_RULETYPE as b on a.BILLKIND=b.ID ";
                 sqlString = sqlString + " where a.STUFFID=" + str7 + " and a.BILLCHECK=1 ";
                 string str8 = sqlString;
-                sqlString = str8 + " and (a.BILLTIME >=" + strData + " and a.BILLTIME <=" + str2 + ") ";
+                sqlString = str8 + " and (a.BILLTIME >='" + strData + "' and a.BILLTIME <='" + str2 + "') ";
                 sqlString = sqlString + " order by a.BILLTIME";
                 if ((dataReader != null) && !dataReader.IsClosed)
                 {
@@ -789,7 +789,7 @@ namespace Brilator.KMS.DAO.DBAccess
                         ((PeriodRest) item).EmployeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
                         ((PeriodRest) item).ShiftDate = minValue.Date;
                         item.PeriodName = abItemName;
-                        if (((id == 4) || (id == 0x11)) || ((id == 5) || (id == 0x12)))
+                        if (pid == 9)
                         {
                             item.PrdType = PRD_TYPE.OUT;
                         }
@@ -2052,8 +2052,8 @@ namespace Brilator.KMS.DAO.DBAccess
         private string GetSetAdjustSpanMidnightState(string tableName, SPANMIDNIGHT spanMidnight)
         {
             string str;
-            string dateTimeStr = this.dbExecute.GetCastByColumnAndType("BEGINTIME", DATE_TYPE.DATETIME);
-            string castByColumnAndType = this.dbExecute.GetCastByColumnAndType("ENDTIME", DATE_TYPE.DATETIME);
+            string dateTimeStr = this.dbExecute.GetCastByColumnAndType("BEGINTIME", DATE_TYPE.DATE);
+            string castByColumnAndType = this.dbExecute.GetCastByColumnAndType("ENDTIME", DATE_TYPE.DATE);
             if (spanMidnight == SPANMIDNIGHT.ENDTIME_ADD)
             {
                 str = string.Format("update {0} set shiftDate = {1} where {1} < {2} AND BEGINTIME <> {1}", new object[] { tableName, dateTimeStr, castByColumnAndType });
