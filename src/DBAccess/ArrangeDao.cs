@@ -1820,7 +1820,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 parameters[3].Direction = ParameterDirection.Input;
                 parameters[4].Value = endDate.AddSeconds(1.0);
                 parameters[4].Direction = ParameterDirection.Input;
-                this.dbExecute.ExecuteScalar("PRO_DELETE_PERIOD_ARRANGE ", parameters);
+                this.dbExecute.ExecuteScalar("PRO_DELETE_PERIOD_ARRANGE", parameters);
             }
             return 0L;
         }
