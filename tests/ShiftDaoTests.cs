@@ -374,8 +374,8 @@ namespace Brilator.KMS.DAO.Tests
             ShiftInfo normal = Normal("删常规", new[] { am });
             ShiftInfoSignin signin = Signin("删签到", 8);
             ShiftInfoSum sum = Sum("删汇总", 8);
-            fixture.Sql("INSERT INTO kqz_resultPeriod (PeriodID) VALUES (" + am.PeriodID + ")",
-                "INSERT INTO kqz_resultSignin (PeriodSID) VALUES (" + signin.ListPrd[0].PeriodID + ")");
+            fixture.Sql("INSERT INTO kqz_resultPeriod (RESULTATTINFOID, PeriodID) VALUES (0, " + am.PeriodID + ")",
+                "INSERT INTO kqz_resultSignin (RESULTATTINFOID, PeriodSID) VALUES (0, " + signin.ListPrd[0].PeriodID + ")");
 
             Assert.Equal(0, dao.Shift_RemoveByID(SHIFT_TYPE.NORMAL, normal.ShiftID));
             Assert.Equal(0, dao.Shift_RemoveByID(SHIFT_TYPE.SIGNIN, signin.ShiftID));

@@ -123,7 +123,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     long shiftID = DaoHelper.GetLong(dr, "SHIFTID", 0);
                     short tmpShiftOrder = DaoHelper.GetShort(dr, "SHIFTORDER", 0);
                     short tmpShiftType = DaoHelper.GetShort(dr, "SHIFTTYPE", 0);
-                    foreach (ArrangeShift AS in allArrangeValues)
+                    foreach (ArrangeShift AS in attInfoList[k].ListShift)
                     {
                         if ((AS.Shift.ShiftType == SHIFT_TYPE.NORMAL)||((int)AS.Shift.ShiftType==-1))
                         {
@@ -194,7 +194,7 @@ namespace Brilator.KMS.DAO.DBAccess
                             prSignin.Rcd.RcdTime = DaoHelper.GetDateTime(dr, "CARDTIME", AttRuleInfo.MINDAY);
                         }
 
-                        foreach (ArrangeShift AS in allArrangeValues)
+                        foreach (ArrangeShift AS in attInfoList[k].ListShift)
                         {
                             if (AS.Shift.ShiftType == SHIFT_TYPE.SIGNIN)
                             {
@@ -521,7 +521,7 @@ namespace Brilator.KMS.DAO.DBAccess
             string strEmpList = DBCommon.GetConditionByList(calculateCondition.EmpList, "T.EMPLOYEEID");
             string strBegin =DBCommon.GetDateTimeStr(calculateCondition.BeginDate.AddDays(-calculateCondition.BeforeDays),TIME_TYPE.MINUTE);
             string strEnd = DBCommon.GetDateTimeStr(calculateCondition.EndDate.AddDays(calculateCondition.AfterDays), TIME_TYPE.MINUTE);
-            string strEmployeeIDorder = string.Format("{0} AS EMPORDER", this.dbExecute.GetCastByColumnAndType("T.EMPLOYEECODE", DATE_TYPE.CHAR));
+            string strEmployeeIDorder = string.Format("{0} AS EMPORDER", this.dbExecute.GetCastByColumnAndType("T.EMPLOYEECODE", DATE_TYPE.BIGINT));
             string strSql = string.Format(
              "select {0}, T.* from {1} T where {4} AND ShiftDate>='{2}' and ShiftDate<='{3}' {5} order by EMPORDER, ShiftDate asc,{6} asc",
              strEmployeeIDorder,
@@ -540,7 +540,7 @@ namespace Brilator.KMS.DAO.DBAccess
             string strEmpList = DBCommon.GetConditionByList(calculateCondition.EmpList, "T.EMPLOYEEID");
             string strBegin =DBCommon.GetDateTimeStr(calculateCondition.BeginDate.AddDays(-calculateCondition.BeforeDays),TIME_TYPE.MINUTE);
             string strEnd = DBCommon.GetDateTimeStr(calculateCondition.EndDate.AddDays(calculateCondition.AfterDays), TIME_TYPE.MINUTE);
-            string strEmployeeIDorder = string.Format("{0} AS EMPORDER", this.dbExecute.GetCastByColumnAndType("T.EMPLOYEECODE", DATE_TYPE.CHAR));
+            string strEmployeeIDorder = string.Format("{0} AS EMPORDER", this.dbExecute.GetCastByColumnAndType("T.EMPLOYEECODE", DATE_TYPE.BIGINT));
             string strSql = string.Format(
             "select {0}, T.* from {1} T where {4} AND ShiftDate>='{2}' and ShiftDate<='{3}' {5} order by EMPORDER, ShiftDate asc,{6} asc",
              strEmployeeIDorder,

@@ -335,6 +335,7 @@ namespace Brilator.KMS.DAO.DBAccess
             condition.EndDate = endDate;
             condition.BeforeDays = 1;
             condition.AfterDays = 1;
+            condition.StrCondition = string.Join(",", empList);
             attDao.Att_GetByID(condition, out attendList);
 
             Dictionary<long, List<RcdRet>> rcdDic;
