@@ -56,11 +56,12 @@ namespace Brilator.KMS.DAO.DBAccess
             if (employeeIDsTmp.Count < 1)
             {
                 retDt = null;
+                return;
             }
 
             string whereDateBegin = DBCommon.GetDateTimeStr(calculateCondition.BeginDate, TIME_TYPE.BEGIN);
             //补签信息
-            string whereDateEnd = DBCommon.GetDateTimeStr(calculateCondition.EndDate.AddDays(1).AddSeconds(-1), TIME_TYPE.BEGIN);
+            string whereDateEnd = DBCommon.GetDateTimeStr(calculateCondition.EndDate.AddDays(1).AddSeconds(-1), TIME_TYPE.MINUTE);
             string shiftdate1 = dbExecute.GetCastByColumnAndType("T1.SHIFTDATE", DATE_TYPE.DATE);
             string condition1 = DBCommon.GetConditionByList(employeeIDsTmp, " T1.EMPLOYEEID ");
             sqlAdj = string.Format(
