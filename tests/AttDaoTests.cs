@@ -119,34 +119,6 @@ namespace Brilator.KMS.DAO.Tests
             return day.ListPrdList[0][i];
         }
 
-        private static long Punch(string code, DateTime time)
-        {
-            IRcdDao rcdDao;
-            bool isNew;
-            IExecuteSql x = DaoManager.GetRcdDao(out rcdDao);
-            long id = rcdDao.Rcd_Add(new RcdInfo { EmployeeCode = code, RcdTime = time, DevID = 1 }, false, new AdminInfo(), out isNew);
-            DaoManager.Release_DbConnection(x);
-            return id;
-        }
-
-        private long Scalar(string sql)
-        {
-            DbExecute db = fixture.Open();
-            try
-            {
-                IDataReader dr;
-                db.ExcuteQuery(sql, out dr);
-                dr.Read();
-                long value = Convert.ToInt64(dr[0]);
-                dr.Close();
-                return value;
-            }
-            finally
-            {
-                DaoManager.Release_DbConnection(db);
-            }
-        }
-
         private long Calculated(long emp, DateTime date)
         {
             long ifCalculate;
@@ -179,12 +151,12 @@ namespace Brilator.KMS.DAO.Tests
             foreach (long e in new[] { e10, e9 })
             {
                 string code = e == e9 ? "9" : "10";
-                long p8 = Punch(code, d.AddHours(8)), p17 = Punch(code, d.AddHours(17)), p19 = Punch(code, d.AddHours(19));
+                long p8 = DbFixture.Punch(code, d.AddHours(8)), p17 = DbFixture.Punch(code, d.AddHours(17)), p19 = DbFixture.Punch(code, d.AddHours(19));
                 fixture.Sql(string.Format("INSERT INTO kqz_overtime (EMPLOYEEID, OVERTYPEID, PRDSTATUS, SHIFTDATE, BEGINTIME, ENDTIME, NEWBEGINTIME, NEWENDTIME, PRDLEN)"
                     + " VALUES ({0}, 1, 1, '2024-03-04', '2024-03-04 17:00', '2024-03-04 18:00', '2024-03-04 17:00', '2024-03-04 18:00', 60)", e),
                     string.Format("INSERT INTO kqz_vacation (EMPLOYEEID, VACATIONTYPE, PRDSTATUS, SHIFTDATE, BEGINTIME, ENDTIME, NEWBEGINTIME, NEWENDTIME, PRDLEN)"
                     + " VALUES ({0}, 2, 1, '2024-03-04', '2024-03-04 13:00', '2024-03-04 17:00', '2024-03-04 13:00', '2024-03-04 17:00', 240)", e));
-                long overtime = Scalar("SELECT MAX(OVERTIMEID) FROM kqz_overtime"), vacation = Scalar("SELECT MAX(VACATIONID) FROM kqz_vacation");
+                long overtime = Convert.ToInt64(fixture.Scalar("SELECT MAX(OVERTIMEID) FROM kqz_overtime")), vacation = Convert.ToInt64(fixture.Scalar("SELECT MAX(VACATIONID) FROM kqz_vacation"));
                 // a period of the shift, the overtime set, and one the calculation found (no ID yet: it is added as an adjustment)
                 ShiftResultNormal r = Normal(e, d, Work(Prd(0), p8, 0, d.AddHours(8), d.AddHours(12)),
                     Work(new PeriodWork { PeriodID = overtime, PrdType = PRD_TYPE.OVERTIME, PrdStatus = OVERTIMESTATUS.FINISH, OverType = (OVER_TYPE)1 }, p17, 0, d.AddHours(17), d.AddHours(18)),
@@ -238,7 +210,7 @@ namespace Brilator.KMS.DAO.Tests
         public void SigninAndSumResultsAreStoredAndReadBack()
         {
             DateTime d1 = Day(3, 5), d2 = Day(3, 20);
-            long p = Punch("11", d1.AddMinutes(510)), begin = Punch("11", d2.AddHours(9)), end = Punch("11", d2.AddHours(18));
+            long p = DbFixture.Punch("11", d1.AddMinutes(510)), begin = DbFixture.Punch("11", d2.AddHours(9)), end = DbFixture.Punch("11", d2.AddHours(18));
             List<ShiftResult> results = new List<ShiftResult>
             {
                 new ShiftResultSignin { EmployeeID = e11, ShiftDate = d1, Shift = signin, RestPeriods = new List<PeriodRest>(),
@@ -269,7 +241,7 @@ namespace Brilator.KMS.DAO.Tests
                 new ShiftResultSum { EmployeeID = e9, ShiftDate = d.AddDays(1), WorkPeriods = new List<PeriodResultBase>() } };
             Assert.Equal(ResPub.AttDao_DB_Error, Assert.Throws<ApplicationException>(() => dao.Att_UpdateShiftResult(results)).Message);
             Assert.Equal(0, Calculated(e9, d));
-            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM KQZ_RESULTATTINFO WHERE SHIFTDATE = '2024-03-25'"));
+            Assert.Equal(0, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_RESULTATTINFO WHERE SHIFTDATE = '2024-03-25'")));
         }
 
         [Fact]
@@ -288,7 +260,7 @@ namespace Brilator.KMS.DAO.Tests
                 WorkPeriods = new List<PeriodResultBase> { new PeriodResultSum { BeginRcd = new RcdRet(), EndRcd = new RcdRet() } } });
             dao.Att_UpdateShiftResult(results);
             fixture.Sql(string.Format("INSERT INTO kqz_overtime (EMPLOYEEID, OVERSETTYPE, PRDSTATUS, SHIFTDATE, BEGINTIME, ENDTIME) VALUES ({0}, 2, 0, '2024-04-04', '2024-04-04 18:00', '2024-04-04 19:00')", e9));
-            long[] punches = new[] { -2, -1, 0, 1, 2 }.Select(i => Punch("9", d.AddDays(i).AddHours(8))).ToArray();
+            long[] punches = new[] { -2, -1, 0, 1, 2 }.Select(i => DbFixture.Punch("9", d.AddDays(i).AddHours(8))).ToArray();
 
             ICalculatedDao cal;
             IExecuteSql x = DaoManager.GetCalculatedDao(out cal);
@@ -304,8 +276,8 @@ namespace Brilator.KMS.DAO.Tests
                 Assert.Equal(0, Calculated(e9, d));
                 Assert.Equal(1, Calculated(e9, d.AddDays(-1)));
                 Assert.Equal(1, Calculated(e11, d));
-                Assert.Equal(0, Scalar("SELECT COUNT(*) FROM kqz_overtime WHERE OVERSETTYPE = 2"));
-                Assert.Equal(1, Scalar("SELECT COUNT(*) FROM KQZ_RESULTSUM S INNER JOIN KQZ_RESULTATTINFO A ON A.RESULTATTINFOID = S.RESULTATTINFOID WHERE A.SHIFTDATE = '2024-04-04'"));
+                Assert.Equal(0, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_overtime WHERE OVERSETTYPE = 2")));
+                Assert.Equal(1, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_RESULTSUM S INNER JOIN KQZ_RESULTATTINFO A ON A.RESULTATTINFOID = S.RESULTATTINFOID WHERE A.SHIFTDATE = '2024-04-04'")));
 
                 // by code or name, only those employees
                 Assert.Equal(1, cal.Cal_GetCalculateNeedInfo(400, "10", d.AddDays(1), d.AddDays(1), out info, null));

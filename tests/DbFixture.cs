@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using Brilator.KMS.DAO.ConnCreatorImpl;
 using Brilator.KMS.DAO.DBAccess;
+using Brilator.KMS.Domain;
 using Brilator.KMS.Remoting;
 using Xunit;
 
@@ -64,6 +66,39 @@ namespace Brilator.KMS.DAO.Tests
             {
                 DaoManager.Release_DbConnection(db);
             }
+        }
+
+        /// <summary>
+        /// The first value a query gives (null when it gives no row), for checks of what a job stored.
+        /// </summary>
+        public object Scalar(string sql)
+        {
+            DbExecute db = Open();
+            try
+            {
+                IDataReader dr;
+                db.ExcuteQuery(sql, out dr);
+                object value = dr.Read() ? dr[0] : null;
+                dr.Close();
+                return value;
+            }
+            finally
+            {
+                DaoManager.Release_DbConnection(db);
+            }
+        }
+
+        /// <summary>
+        /// A punch of the employee with this code, saved by Rcd_Add; its CARDID.
+        /// </summary>
+        public static long Punch(string code, DateTime time)
+        {
+            IRcdDao rcdDao;
+            bool isNew;
+            IExecuteSql ex = DaoManager.GetRcdDao(out rcdDao);
+            long id = rcdDao.Rcd_Add(new RcdInfo { EmployeeCode = code, RcdTime = time, DevID = 1 }, false, new AdminInfo(), out isNew);
+            DaoManager.Release_DbConnection(ex);
+            return id;
         }
 
         public void Dispose()

@@ -66,23 +66,6 @@ namespace Brilator.KMS.DAO.Tests
             return rcd;
         }
 
-        private object Scalar(string sql)
-        {
-            DbExecute db = fixture.Open();
-            try
-            {
-                IDataReader dr;
-                db.ExcuteQuery(sql, out dr);
-                object value = dr.Read() ? dr[0] : null;
-                dr.Close();
-                return value;
-            }
-            finally
-            {
-                DaoManager.Release_DbConnection(db);
-            }
-        }
-
         [Fact]
         public void PunchTypedInByHandIsSavedOnceAndReadBack()
         {
@@ -94,7 +77,7 @@ namespace Brilator.KMS.DAO.Tests
 
             Assert.Equal(0, dao.Rcd_Add(rcd, false, admin, out isNew));
             Assert.False(isNew);
-            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM KQZ_CARD WHERE EMPLOYEEID = 2001 AND CARDTIME = '2024-01-08 08:59:30'")));
+            Assert.Equal(1L, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_CARD WHERE EMPLOYEEID = 2001 AND CARDTIME = '2024-01-08 08:59:30'")));
 
             RcdInfo back = Get(id);
             Assert.Equal(id, back.RcdID);
@@ -112,7 +95,7 @@ namespace Brilator.KMS.DAO.Tests
             // a code that is not a number never reaches the database
             Assert.Equal(-1, dao.Rcd_Add(new RcdInfo { EmployeeCode = "5O1", RcdTime = rcd.RcdTime }, true, admin, out isNew));
             Assert.False(isNew);
-            Assert.Null(Scalar("SELECT EMPLOYEEID FROM KQZ_EMPLOYEE WHERE EMPLOYEECODE = '5O1'"));
+            Assert.Null(fixture.Scalar("SELECT EMPLOYEEID FROM KQZ_EMPLOYEE WHERE EMPLOYEECODE = '5O1'"));
         }
 
         [Fact]
@@ -224,15 +207,15 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(0, Get(a).RcdID);
             Assert.Equal(0, Get(b).RcdID);
             Assert.Equal(c, Get(c).RcdID);
-            long op = Convert.ToInt64(Scalar("SELECT MAX(ID) FROM KQZ_CARD_OP WHERE OPEMPLOYEE = 9 AND STATUS = 0 AND OPTYPE = 2"));
+            long op = Convert.ToInt64(fixture.Scalar("SELECT MAX(ID) FROM KQZ_CARD_OP WHERE OPEMPLOYEE = 9 AND STATUS = 0 AND OPTYPE = 2"));
 
             Assert.Equal(0, dao.CancelCardOP(op, new AdminInfo { AdminID = 7 }));
             Assert.Equal(day.AddHours(8), Get(a).RcdTime);
             Assert.Equal("502", Get(b).EmployeeCode);
-            Assert.Equal(7L, Convert.ToInt64(Scalar("SELECT CANCELEMPLOYEE FROM KQZ_CARD_OP WHERE STATUS = 1 AND ID = " + op)));
+            Assert.Equal(7L, Convert.ToInt64(fixture.Scalar("SELECT CANCELEMPLOYEE FROM KQZ_CARD_OP WHERE STATUS = 1 AND ID = " + op)));
 
             dao.CancelCardOP(op, admin);
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM KQZ_CARD WHERE CARDID IN (" + a + "," + b + ")")));
+            Assert.Equal(2L, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_CARD WHERE CARDID IN (" + a + "," + b + ")")));
         }
 
         [Fact]
@@ -246,7 +229,7 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(b, Get(b).RcdID);
 
             Assert.Equal(0, dao.Rcd_RemoveAll());
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM KQZ_CARD")));
+            Assert.Equal(0L, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_CARD")));
         }
 
         [Fact]
@@ -268,9 +251,9 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(2, list.Count);
             Assert.All(list, r => Assert.Equal(r.EmployeeCode, Get(r.RcdID).EmployeeCode));
 
-            Assert.Equal("77,2024-07-01 00:00:00,2024-07-01 23:59:59", Scalar("SELECT CONCAT(SHIFTID, ',', SHIFTBEGINTIME, ',', SHIFTENDTIME) FROM KQZ_ARRANGE"
+            Assert.Equal("77,2024-07-01 00:00:00,2024-07-01 23:59:59", fixture.Scalar("SELECT CONCAT(SHIFTID, ',', SHIFTBEGINTIME, ',', SHIFTENDTIME) FROM KQZ_ARRANGE"
                 + " WHERE IS4BRCH = 0 AND EMPLOYEEID = 2003"));
-            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM KQZ_ARRANGE WHERE IS4BRCH = 0 AND EMPLOYEEID IN (2001, 2003) AND SHIFTID = 77")));
+            Assert.Equal(1L, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM KQZ_ARRANGE WHERE IS4BRCH = 0 AND EMPLOYEEID IN (2001, 2003) AND SHIFTID = 77")));
         }
 
         [Fact]

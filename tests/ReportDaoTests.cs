@@ -57,16 +57,6 @@ namespace Brilator.KMS.DAO.Tests
             DaoManager.Release_DbConnection(ex);
         }
 
-        private static long Punch(string code, DateTime time)
-        {
-            IRcdDao rcdDao;
-            bool isNew;
-            IExecuteSql x = DaoManager.GetRcdDao(out rcdDao);
-            long id = rcdDao.Rcd_Add(new RcdInfo { EmployeeCode = code, RcdTime = time, DevID = 1 }, false, new AdminInfo(), out isNew);
-            DaoManager.Release_DbConnection(x);
-            return id;
-        }
-
         private static CalculateCondition Condition(string codeOrName)
         {
             return new CalculateCondition { BrchID = 700, EmployeeCodeOrName = codeOrName, BeginDate = new DateTime(2024, 5, 31), EndDate = new DateTime(2024, 6, 2) };
@@ -76,11 +66,11 @@ namespace Brilator.KMS.DAO.Tests
         public void ExceptionsAreTheAdjustmentsAndTheOffDayPunchesWithoutOne()
         {
             DateTime friday = new DateTime(2024, 5, 31), sunday = new DateTime(2024, 6, 2);
-            Punch("71", friday.AddHours(8));
-            Punch("71", friday.AddHours(17));
-            Punch("72", friday.AddHours(8));
-            Punch("72", friday.AddHours(17));
-            long begin = Punch("72", sunday.AddHours(9)), end = Punch("72", sunday.AddHours(18));
+            DbFixture.Punch("71", friday.AddHours(8));
+            DbFixture.Punch("71", friday.AddHours(17));
+            DbFixture.Punch("72", friday.AddHours(8));
+            DbFixture.Punch("72", friday.AddHours(17));
+            long begin = DbFixture.Punch("72", sunday.AddHours(9)), end = DbFixture.Punch("72", sunday.AddHours(18));
 
             DataTable dt;
             dao.GetAbnormal(Condition(""), out dt);

@@ -98,18 +98,6 @@ namespace Brilator.KMS.DAO.Tests
             return shift;
         }
 
-        private long Rows(string tableAndCondition)
-        {
-            DbExecute db = fixture.Open();
-            IDataReader dr;
-            db.ExcuteQuery("SELECT COUNT(*) FROM " + tableAndCondition, out dr);
-            dr.Read();
-            long n = Convert.ToInt64(dr[0]);
-            dr.Close();
-            DaoManager.Release_DbConnection(db);
-            return n;
-        }
-
         private static string Names(IEnumerable<PeriodBase> list)
         {
             return string.Join(",", list.Select(p => p.PeriodName));
@@ -214,11 +202,11 @@ namespace Brilator.KMS.DAO.Tests
             Assert.True(read.PeriodEndChk);
             Assert.Equal(-65536, read.Color.ToArgb());
 
-            long before = Rows("kqz_Period");
+            long before = Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_Period"));
             prd.PeriodName = "P编-三";
             prd.PeriodBegin = At(10);
             Assert.Equal(id, dao.Prd_Modify_ToShift(prd));
-            Assert.Equal(before, Rows("kqz_Period"));
+            Assert.Equal(before, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_Period")));
             dao.Prd_GetByID(id, out read);
             Assert.Equal("P编-三", read.PeriodName);
             Assert.Equal(At(10), read.PeriodBegin);
@@ -386,7 +374,7 @@ namespace Brilator.KMS.DAO.Tests
                 "kqz_Period_signin WHERE ShiftID = " + signin.ShiftID, "kqz_resultSignin WHERE PeriodSID = " + signin.ListPrd[0].PeriodID,
                 "kqz_shiftSum WHERE ShiftSumID = " + sum.ShiftID, "kqz_Sum_DecPeriod WHERE ShiftSumID = " + sum.ShiftID })
             {
-                Assert.True(Rows(rows) == 0, rows);
+                Assert.True(Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM " + rows)) == 0, rows);
             }
             PeriodNormal read;
             dao.Prd_GetByID(am.PeriodID, out read);
@@ -473,12 +461,12 @@ namespace Brilator.KMS.DAO.Tests
                 string.Format("(900, 0, -1, 0, {0}), (901, 0, 0, 0, {0}), (201, 1, 0, 0, {0}), (902, 0, 1, 0, {0}), (900, 0, 2, 0, {0}), (902, 0, 0, 0, {1})", id, id + 1000));
 
             Assert.Equal(0, dao.Shift_RemoveArrangeByID(SHIFT_TYPE.NORMAL, id));
-            Assert.Equal(2, Rows("kqz_arrange WHERE SHIFTID = " + id));
-            Assert.Equal(1, Rows("kqz_arrange WHERE SHIFTID = " + (id + 1000)));
+            Assert.Equal(2, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_arrange WHERE SHIFTID = " + id)));
+            Assert.Equal(1, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_arrange WHERE SHIFTID = " + (id + 1000))));
             Assert.Equal(0, dao.Shift_RemoveArrangeByID(SHIFT_TYPE.SIGNIN, id));
-            Assert.Equal(1, Rows("kqz_arrange WHERE SHIFTTYPE = 2 AND SHIFTID = " + id));
+            Assert.Equal(1, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_arrange WHERE SHIFTTYPE = 2 AND SHIFTID = " + id)));
             Assert.Equal(0, dao.Shift_RemoveArrangeByID(SHIFT_TYPE.SUM, id));
-            Assert.Equal(0, Rows("kqz_arrange WHERE SHIFTID = " + id));
+            Assert.Equal(0, Convert.ToInt64(fixture.Scalar("SELECT COUNT(*) FROM kqz_arrange WHERE SHIFTID = " + id)));
         }
 
         [Fact]
