@@ -215,7 +215,7 @@ namespace Brilator.KMS.DAO.Tests
         {
             PeriodBase night = Adj(PRD_TYPE.OVERTIME, 1, 16, 22, 26);
             ((PeriodWork)night).ShiftDate = Mar(17);
-            Add(night, Adj(PRD_TYPE.BREAK, 1, 16, 9, 10));
+            Add(night, Adj(PRD_TYPE.OVERTIME, 1, 17, 19, 24), Adj(PRD_TYPE.BREAK, 1, 16, 9, 10));
             Func<string> dates = () =>
             {
                 List<PeriodBase> list;
@@ -223,9 +223,9 @@ namespace Brilator.KMS.DAO.Tests
                 return string.Join(",", list.Select(p => p.PrdType + " " + (p is PeriodWork ? ((PeriodWork)p).ShiftDate : ((PeriodRest)p).ShiftDate).ToString("dd HH:mm")));
             };
             Assert.Equal(0, dao.Adjust_SetAdjustSpanMidnightState(SPANMIDNIGHT.ENDTIME_ADD));
-            Assert.Equal("OVERTIME 16 00:00,BREAK 16 00:00", dates());
+            Assert.Equal("OVERTIME 16 00:00,OVERTIME 17 00:00,BREAK 16 00:00", dates());
             Assert.Equal(0, dao.Adjust_SetAdjustSpanMidnightState(SPANMIDNIGHT.BEGINTIME_SUB));
-            Assert.Equal("OVERTIME 17 00:00,BREAK 16 00:00", dates());
+            Assert.Equal("OVERTIME 17 00:00,OVERTIME 17 00:00,BREAK 16 00:00", dates());
         }
 
         private string RuleTypes()

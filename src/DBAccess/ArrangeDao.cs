@@ -2059,7 +2059,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 str = string.Format("update {0} set shiftDate = {1} where {1} < {2} AND BEGINTIME <> {1}", new object[] { tableName, dateTimeStr, castByColumnAndType });
                 return str;
             }
-            str = string.Format("update {0} set shiftDate = {1} where {2} < {1} AND ENDTIME <> {2}", new object[] { tableName, castByColumnAndType, dateTimeStr });
+            str = string.Format("update {0} set shiftDate = {1} where {2} < {1} AND ENDTIME <> {1}", new object[] { tableName, castByColumnAndType, dateTimeStr });
             return str;
         }
 
