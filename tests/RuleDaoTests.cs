@@ -150,9 +150,14 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal("Default rule", all.Single(r => r.RuleID == ENG).RuleName);
             Assert.Equal(Dump(Rule(CHS)), Dump(all.Single(r => r.RuleID == 21)));
 
+            AttRuleInfo saved = all.Single(r => r.RuleID == 21);
             Assert.Equal(0, dao.AttRule_Delete(21));
             dao.AttRule_GetAll(out all);
             Assert.DoesNotContain(all, r => r.RuleID == 21);
+            Assert.Equal(string.Join(" | ", new string[9]), Dump(Rule(21)));
+            Assert.Equal(Dump(saved), Dump(Rule(CHS)));
+            Assert.Equal(0, dao.AttRule_Add(saved));
+            Assert.Equal(Dump(saved), Dump(Rule(21)));
         }
 
         [Fact]
