@@ -75,6 +75,10 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal("8", Codes(list));
             dao.Employee_GetByBrchID(100, true, false, false, out list, 7);
             Assert.Equal("8,10", Codes(list));
+            dao.Employee_GetByBrchID(101, false, false, false, out list, 7);
+            Assert.Equal("10", Codes(list));
+            dao.Employee_GetByBrchID(110, false, false, false, out list, 7);
+            Assert.Empty(list);
 
             List<long> brchIDs = new List<long>();
             dao.Brch_GetChildBrchID(100, ref brchIDs, false, null);

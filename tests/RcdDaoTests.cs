@@ -147,14 +147,14 @@ namespace Brilator.KMS.DAO.Tests
             List<RcdInfo> list;
 
             Assert.Equal(0, dao.Rcd_GetByCondition(cond, out list, false, null));
-            Assert.Equal(new[] { a, h, b }, list.Select(r => r.RcdID));
+            Assert.Equal(new[] { a, h, b, c }, list.Select(r => r.RcdID));
             Assert.Equal(day.AddHours(18), list[2].RcdTime);
             Assert.Equal("501", list[2].EmployeeCode);
             Assert.Equal("总部", list[2].BrchName);
             Assert.Equal(new byte[] { 9 }, list[1].ImageData);
 
             dao.Rcd_GetByCondition(cond, out list, true, null);
-            Assert.Equal("501:" + a + ",501:" + h + ",501:" + b + ",504:0", string.Join(",", list.Select(r => r.EmployeeCode + ":" + r.RcdID)));
+            Assert.Equal("501:" + a + ",501:" + h + ",501:" + b + ",502:" + c + ",504:0", string.Join(",", list.Select(r => r.EmployeeCode + ":" + r.RcdID)));
 
             cond.ImgStatus = (short)IMG_STATUS.HAD;
             dao.Rcd_GetByCondition(cond, out list, false, null);

@@ -59,7 +59,8 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             else
             {
-                brchIDList.Add(brchID);
+                Brch_GetChildBrchID(brchID, ref brchIDList, true, onlineUserAdminID);
+                brchIDList.RemoveAll(id => id != brchID);
             }
             if (!isIncludeRecycle)
             {

@@ -83,14 +83,15 @@ namespace Brilator.KMS.Utils
         /// <summary>
         /// 得到部门中按工号或姓名查到的员工ID子查询，用于 EMPLOYEEID IN (...)
         /// </summary>
-        /// <param name="brchID">部门ID，小于等于0表示所有部门</param>
+        /// <param name="brchID">部门ID（含下级部门），小于等于0表示所有部门</param>
         /// <param name="employeeStr">工号或姓名，空表示部门所有员工</param>
         public static string GetConditionByBrchEmp(long brchID, string employeeStr)
         {
             string sql = "SELECT E.EMPLOYEEID FROM KQZ_EMPLOYEE E WHERE 1=1";
             if (brchID > 0)
             {
-                sql += string.Format(" AND E.BRCHID={0}", brchID);
+                sql += string.Format(" AND E.BRCHID IN (WITH RECURSIVE BR (BRCHID) AS (SELECT BRCHID FROM KQZ_BRCH WHERE BRCHID={0}"
+                    + " UNION SELECT B.BRCHID FROM KQZ_BRCH B INNER JOIN BR ON B.PARENTID = BR.BRCHID) SELECT BRCHID FROM BR)", brchID);
             }
             if (!string.IsNullOrEmpty(employeeStr))
             {
