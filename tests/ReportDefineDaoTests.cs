@@ -56,7 +56,7 @@ namespace Brilator.KMS.DAO.Tests
         private static ReportInfo NewReport(string id)
         {
             ReportInfo report = new ReportInfo { ReportID = id, ReportName = "部门员工" + id, Comment = "按部门", IsShowWeek = true, StartDay = 3, ShowStyle = true };
-            foreach (string item in new[] { "103", "105", "202" })
+            foreach (string item in new[] { "105", "103", "202" })
             {
                 report.ListID.Add(new ReportItem(id, item, ""));
             }
@@ -91,9 +91,10 @@ namespace Brilator.KMS.DAO.Tests
         public void ReportIsSavedAndReadBackWhole()
         {
             dao.SaveReport(NewReport("R1"));
+            dao.SaveReport(NewReport("R0"));
             ReportInfo report = Reports()["R1"];
             Assert.Equal("部门员工R1|按部门|True|3|True", string.Join("|", report.ReportName, report.Comment, report.IsShowWeek, report.StartDay, report.ShowStyle));
-            Assert.Equal("R1|103,R1|105,R1|202", Join(report.ListID.OrderBy(i => i.DefineId), i => i.ReportId + "|" + i.DefineId));
+            Assert.Equal("R1|105,R1|103,R1|202", Join(report.ListID, i => i.ReportId + "|" + i.DefineId));
             Assert.Equal("R1|103", Join(report.BaseColumns, c => c.ReportId + "|" + c.DefineId));
             Assert.Equal("R1|202", Join(report.HtoLColumns, c => c.ReportId + "|" + c.DefineId));
             Assert.Equal("R1|105|,", Join(report.ContentColumns, c => c.ReportId + "|" + c.DefineId + "|" + c.SplitValue));

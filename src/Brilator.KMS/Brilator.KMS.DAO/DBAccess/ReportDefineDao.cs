@@ -53,7 +53,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
             //执行查询sql加载所有报表集合
             string sql = @"SELECT T1.REPORTID,T1.REPORTNAME,T2.DEFINEID,T1.ISSHOWWEEK,T1.STARTDAY,T1.SHOWSTYLE,T1.COMMENT,T2.SEQUENCE
-                            FROM KQZ_DZ_REPORTINFO T1 INNER JOIN KQZ_DZ_REPORT_ITEMS T2 ON T1.REPORTID = T2.REPORTID ORDER BY T1.REPORTID";
+                            FROM KQZ_DZ_REPORTINFO T1 INNER JOIN KQZ_DZ_REPORT_ITEMS T2 ON T1.REPORTID = T2.REPORTID ORDER BY T1.REPORTID,T2.SEQUENCE";
             dbExecute.ExcuteQuery(sql, out dr);
 
             while (dr.Read())
@@ -314,7 +314,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 param = new FbParameter[3];
                 param[0] = new FbParameter("@ReportID", FbDbType.Char) { Value = reportInfo.ReportID };
                 param[1] = new FbParameter("@DefineID", FbDbType.Char) { Value = item.DefineId };
-                param[2] = new FbParameter("@Sequence", FbDbType.Integer) { Value = DBNull.Value };
+                param[2] = new FbParameter("@Sequence", FbDbType.Integer) { Value = reportInfo.ListID.IndexOf(item) };
 
                 dbExecute.ExecuteNonQuery(sql, param);
             }
