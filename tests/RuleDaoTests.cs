@@ -148,9 +148,9 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(0, dao.AttRule_GetAll(out all));
             Assert.Equal("缺省规则", all.Single(r => r.RuleID == 21).RuleName);
             Assert.Equal("Default rule", all.Single(r => r.RuleID == ENG).RuleName);
-            Assert.Equal(Dump(Rule(CHS)), Dump(all.Single(r => r.RuleID == 21)));
-
             AttRuleInfo saved = all.Single(r => r.RuleID == 21);
+            Assert.Equal(Dump(Rule(CHS)), Dump(saved));
+
             Assert.Equal(0, dao.AttRule_Delete(21));
             dao.AttRule_GetAll(out all);
             Assert.DoesNotContain(all, r => r.RuleID == 21);

@@ -309,12 +309,13 @@ namespace Brilator.KMS.DAO.DBAccess
             //保存报表主要存储列信息和判断条件信息
             sql = @"INSERT INTO KQZ_DZ_REPORT_ITEMS (ReportID,DefineID,Sequence) values (@ReportID,@DefineID,@Sequence)";
 
+            int sequence = 0;
             foreach (ReportItem item in reportInfo.ListID)
             {
                 param = new FbParameter[3];
                 param[0] = new FbParameter("@ReportID", FbDbType.Char) { Value = reportInfo.ReportID };
                 param[1] = new FbParameter("@DefineID", FbDbType.Char) { Value = item.DefineId };
-                param[2] = new FbParameter("@Sequence", FbDbType.Integer) { Value = reportInfo.ListID.IndexOf(item) };
+                param[2] = new FbParameter("@Sequence", FbDbType.Integer) { Value = sequence++ };
 
                 dbExecute.ExecuteNonQuery(sql, param);
             }
