@@ -231,6 +231,10 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(d2.AddHours(9), summed.BeginRcd.RcdTime);
             Assert.Equal(end, summed.EndRcd.RcdID);
             Assert.Equal(1, Calculated(e11, d2));
+
+            // read a week after the sign-in days: the sum result comes only with its arrangement
+            Assert.Equal(0, dao.Att_GetByID(new CalculateCondition { EmpList = new List<long> { e11 }, BeginDate = d1, EndDate = d1, AfterDays = 15 }, out list));
+            Assert.Equal(new[] { d1 }, list.Single().DictShiftRet.Keys);
         }
 
         [Fact]

@@ -104,10 +104,165 @@ namespace Brilator.KMS.DAO.DBAccess
                 attInfoList.Add(AttendInfo);
             }
 
-            #region 有考勤,填充每日考勤班次列表
-            if (!calculatedCondition.IsCalculateBefore)
+            try
             {
-                dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_normal", "", "NewBeginTime");
+                #region 有考勤,填充每日考勤班次列表
+                if (!calculatedCondition.IsCalculateBefore)
+                {
+                    dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_normal", "", "NewBeginTime");
+                    k = 0;
+                    while (dr.Read())
+                    {
+                        DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                        DateTime tmpShiftDate = shiftDate.Date;
+                        while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                        {
+                            k++;
+                        }
+
+                        PeriodResultWork prWork = GetPeriodResultWork(dr, true);
+                        tmpPrdID = DaoHelper.GetLong(dr,"PERIODID", 0);
+                        long shiftID = DaoHelper.GetLong(dr, "SHIFTID", 0);
+                        short tmpShiftOrder = DaoHelper.GetShort(dr, "SHIFTORDER", 0);
+                        short tmpShiftType = DaoHelper.GetShort(dr, "SHIFTTYPE", 0);
+                        foreach (ArrangeShift AS in attInfoList[k].ListShift)
+                        {
+                            if ((AS.Shift.ShiftType == SHIFT_TYPE.NORMAL)||((int)AS.Shift.ShiftType==-1))
+                            {
+                                if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
+                                {
+                                    if (AS.Shift.ShiftID == shiftID && (short)AS.Shift.ShiftType == tmpShiftType)
+                                    {
+                                        foreach (List<PeriodBase> workPeriodBaseList in (AS.Shift as ShiftInfo).ListPrdList)
+                                        {
+                                            tmpPrdList = workPeriodBaseList;
+                                            Predicate<PeriodBase> d3 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.NORMAL; };
+                                            PeriodNormal periodNormal = tmpPrdList.Find(d3) as PeriodNormal;
+                                            if (periodNormal != null)
+                                            {
+                                                prWork.Period = periodNormal;
+                                                if (attInfoList[k].DictShiftRet.ContainsKey(tmpShiftDate))
+                                                {
+                                                    attInfoList[k].DictShiftRet[tmpShiftDate].WorkPeriods.Add(prWork);
+                                                }
+                                                else
+                                                {
+                                                    ShiftResultNormal newSR = new ShiftResultNormal();
+                                                    newSR.Shift = AS.Shift;
+                                                    newSR.ShiftOrder = tmpShiftOrder;
+                                                    newSR.WorkPeriods = new List<PeriodResultBase>();
+                                                    newSR.WorkPeriods.Add(prWork);
+                                                    attInfoList[k].DictShiftRet.Add(tmpShiftDate, newSR);
+                                                }
+                                                break;
+                                            }
+                                        }
+                                        if (prWork.Period != null)
+                                        {
+                                            break;
+                                        }
+                                    }
+                                }                            
+                            }
+                        }
+                    }
+                    if (dr != null && !dr.IsClosed)
+                    {
+                        dr.Close();
+                    }
+                    //签到
+                    if (!calculatedCondition.IsCalculateBefore)
+                    {
+                        dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_signin", "", "PeriodBegin");
+                        k = 0;
+                        while (dr.Read())
+                        {
+                            DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                            DateTime tmpShiftDate = shiftDate.Date;
+                            while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                            {
+                                k++;
+                            }
+
+                            PeriodResultSignin prSignin = new PeriodResultSignin();
+                            tmpPrdID = DaoHelper.GetLong(dr, "PERIODSID", 0);
+                            long shiftSID = DaoHelper.GetLong(dr, "SHIFTSID", 0);
+
+                            if (dr["CARDTIME"] != DBNull.Value)
+                            {
+                                prSignin.Rcd = new RcdRet();
+
+                                prSignin.Rcd.RcdID = DaoHelper.GetLong(dr, "CARDID", 0);
+                                prSignin.Rcd.RcdTime = DaoHelper.GetDateTime(dr, "CARDTIME", AttRuleInfo.MINDAY);
+                            }
+
+                            foreach (ArrangeShift AS in attInfoList[k].ListShift)
+                            {
+                                if (AS.Shift.ShiftType == SHIFT_TYPE.SIGNIN)
+                                {
+                                    if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
+                                    {
+                                        if (AS.Shift.ShiftID == shiftSID)
+                                        {
+                                            tmpPrdList = (AS.Shift as ShiftInfoSignin).ListPrd;
+                                            Predicate<PeriodBase> d2 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.SIGNIN; };
+                                            prSignin.Period = tmpPrdList.Find(d2);
+                                            AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, prSignin, AS.Shift);
+                                            break;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    if (dr != null && !dr.IsClosed)
+                    {
+                        dr.Close();
+                    }
+                    //班次考勤
+                    if (!calculatedCondition.IsCalculateBefore)
+                    {
+                        dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_sum", "", "BeginCardTime");
+                        k = 0;
+                        while (dr.Read())
+                        {
+                            DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                            DateTime tmpShiftDate = shiftDate.Date;
+                            while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                            {
+                                k++;
+                            }
+
+                            PeriodResultSum sumPeriod = new PeriodResultSum();
+                            tmpPrdID = DaoHelper.GetLong(dr, "SHIFTSUMID", 0);
+                            if (dr["BEGINCARDTIME"] != DBNull.Value)
+                            {
+                                sumPeriod.BeginRcd = new RcdRet();
+                                sumPeriod.BeginRcd.RcdID = DaoHelper.GetLong(dr, "BEGINCARDID", 0);
+                                sumPeriod.BeginRcd.RcdTime = DaoHelper.GetDateTime(dr, "BEGINCARDTIME", AttRuleInfo.MINDAY);
+                            }
+                            if (dr["ENDCARDTIME"] != DBNull.Value)
+                            {
+                                sumPeriod.EndRcd = new RcdRet();
+                                sumPeriod.EndRcd.RcdID = DaoHelper.GetLong(dr, "ENDCARDID", 0);
+                                sumPeriod.EndRcd.RcdTime = DaoHelper.GetDateTime(dr, "ENDCARDTIME", AttRuleInfo.MINDAY);
+                            }
+                            ArrangeShift sumShift = allArrangeValues.Find(p => p.Shift.ShiftID == tmpPrdID && p.Shift.ShiftType == SHIFT_TYPE.SUM);
+                            if (sumShift != null)
+                            {
+                                AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, sumPeriod, sumShift.Shift);
+                            }
+                        }
+                    }
+                }
+                if (dr != null && !dr.IsClosed)
+                {
+                    dr.Close();
+                }
+                #endregion
+
+                #region 填充额外调整部分
+                dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_addShift", " and PRDSTATUS=1 ", "BeginTime");
                 k = 0;
                 while (dr.Read())
                 {
@@ -117,230 +272,89 @@ namespace Brilator.KMS.DAO.DBAccess
                     {
                         k++;
                     }
-
-                    PeriodResultWork prWork = GetPeriodResultWork(dr, true);
-                    tmpPrdID = DaoHelper.GetLong(dr,"PERIODID", 0);
-                    long shiftID = DaoHelper.GetLong(dr, "SHIFTID", 0);
-                    short tmpShiftOrder = DaoHelper.GetShort(dr, "SHIFTORDER", 0);
-                    short tmpShiftType = DaoHelper.GetShort(dr, "SHIFTTYPE", 0);
-                    foreach (ArrangeShift AS in attInfoList[k].ListShift)
-                    {
-                        if ((AS.Shift.ShiftType == SHIFT_TYPE.NORMAL)||((int)AS.Shift.ShiftType==-1))
-                        {
-                            if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
-                            {
-                                if (AS.Shift.ShiftID == shiftID && (short)AS.Shift.ShiftType == tmpShiftType)
-                                {
-                                    foreach (List<PeriodBase> workPeriodBaseList in (AS.Shift as ShiftInfo).ListPrdList)
-                                    {
-                                        tmpPrdList = workPeriodBaseList;
-                                        Predicate<PeriodBase> d3 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.NORMAL; };
-                                        PeriodNormal periodNormal = tmpPrdList.Find(d3) as PeriodNormal;
-                                        if (periodNormal != null)
-                                        {
-                                            prWork.Period = periodNormal;
-                                            if (attInfoList[k].DictShiftRet.ContainsKey(tmpShiftDate))
-                                            {
-                                                attInfoList[k].DictShiftRet[tmpShiftDate].WorkPeriods.Add(prWork);
-                                            }
-                                            else
-                                            {
-                                                ShiftResultNormal newSR = new ShiftResultNormal();
-                                                newSR.Shift = AS.Shift;
-                                                newSR.ShiftOrder = tmpShiftOrder;
-                                                newSR.WorkPeriods = new List<PeriodResultBase>();
-                                                newSR.WorkPeriods.Add(prWork);
-                                                attInfoList[k].DictShiftRet.Add(tmpShiftDate, newSR);
-                                            }
-                                            break;
-                                        }
-                                    }
-                                    if (prWork.Period != null)
-                                    {
-                                        break;
-                                    }
-                                }
-                            }                            
-                        }
-                    }
+                    AddToDictionary(attInfoList[k].DictAdd, GetPeriodResultWork(dr, PRD_TYPE.ADDSHIFT, "AddShiftID"), tmpShiftDate);
                 }
                 if (dr != null && !dr.IsClosed)
                 {
                     dr.Close();
                 }
-                //签到
-                if (!calculatedCondition.IsCalculateBefore)
+
+                dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_overTime", "and PRDSTATUS=1 ", "BeginTime");
+                k = 0;
+                while (dr.Read())
                 {
-                    dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_signin", "", "PeriodBegin");
-                    k = 0;
-                    while (dr.Read())
+                    DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                    DateTime tmpShiftDate = shiftDate.Date;
+                    while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
                     {
-                        DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                        DateTime tmpShiftDate = shiftDate.Date;
-                        while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
-                        {
-                            k++;
-                        }
-
-                        PeriodResultSignin prSignin = new PeriodResultSignin();
-                        tmpPrdID = DaoHelper.GetLong(dr, "PERIODSID", 0);
-                        long shiftSID = DaoHelper.GetLong(dr, "SHIFTSID", 0);
-
-                        if (dr["CARDTIME"] != DBNull.Value)
-                        {
-                            prSignin.Rcd = new RcdRet();
-
-                            prSignin.Rcd.RcdID = DaoHelper.GetLong(dr, "CARDID", 0);
-                            prSignin.Rcd.RcdTime = DaoHelper.GetDateTime(dr, "CARDTIME", AttRuleInfo.MINDAY);
-                        }
-
-                        foreach (ArrangeShift AS in attInfoList[k].ListShift)
-                        {
-                            if (AS.Shift.ShiftType == SHIFT_TYPE.SIGNIN)
-                            {
-                                if (tmpShiftDate <= AS.ShiftEndTime.Date && tmpShiftDate >= AS.ShiftBeginTime.Date)
-                                {
-                                    if (AS.Shift.ShiftID == shiftSID)
-                                    {
-                                        tmpPrdList = (AS.Shift as ShiftInfoSignin).ListPrd;
-                                        Predicate<PeriodBase> d2 = delegate(PeriodBase p) { return p.PeriodID == tmpPrdID && p.PrdType == PRD_TYPE.SIGNIN; };
-                                        prSignin.Period = tmpPrdList.Find(d2);
-                                        AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, prSignin, AS.Shift);
-                                        break;
-                                    }
-                                }
-                            }
-                        }
+                        k++;
                     }
+                    AddToDictionary(attInfoList[k].DictOverTime,GetPeriodResultWork(dr,PRD_TYPE.OVERTIME,"OvertimeID"), tmpShiftDate);
                 }
                 if (dr != null && !dr.IsClosed)
                 {
                     dr.Close();
                 }
-                //班次考勤
-                if (!calculatedCondition.IsCalculateBefore)
+
+                dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_break", " and PRDSTATUS=1 ", "BeginTime");
+                k = 0;
+                while (dr.Read())
                 {
-                    dr = GetPeriodmentRetInfo(calculatedCondition, "kqz_view_result_sum", "", "BeginCardTime");
-                    k = 0;
-                    while (dr.Read())
+                    DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                    DateTime tmpShiftDate = shiftDate.Date;
+                    while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
                     {
-                        DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                        DateTime tmpShiftDate = shiftDate.Date;
-                        while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
-                        {
-                            k++;
-                        }
-
-                        PeriodResultSum sumPeriod = new PeriodResultSum();
-                        tmpPrdID = DaoHelper.GetLong(dr, "SHIFTSUMID", 0);
-                        if (dr["BEGINCARDTIME"] != DBNull.Value)
-                        {
-                            sumPeriod.BeginRcd = new RcdRet();
-                            sumPeriod.BeginRcd.RcdID = DaoHelper.GetLong(dr, "BEGINCARDID", 0);
-                            sumPeriod.BeginRcd.RcdTime = DaoHelper.GetDateTime(dr, "BEGINCARDTIME", AttRuleInfo.MINDAY);
-                        }
-                        if (dr["ENDCARDTIME"] != DBNull.Value)
-                        {
-                            sumPeriod.EndRcd = new RcdRet();
-                            sumPeriod.EndRcd.RcdID = DaoHelper.GetLong(dr, "ENDCARDID", 0);
-                            sumPeriod.EndRcd.RcdTime = DaoHelper.GetDateTime(dr, "ENDCARDTIME", AttRuleInfo.MINDAY);
-                        }
-                        AddToDictionary(attInfoList[k].DictShiftRet, tmpShiftDate, sumPeriod, allArrangeValues.Find(p => p.Shift.ShiftID == tmpPrdID && p.Shift.ShiftType == SHIFT_TYPE.SUM).Shift);
+                        k++;
                     }
+                    AddToDictionary(attInfoList[k].DictBreak, GetPeriodRest(dr, PRD_TYPE.BREAK, "BreakID", string.Empty), tmpShiftDate);
                 }
-            }
-            if (dr != null && !dr.IsClosed)
-            {
-                dr.Close();
-            }
-            #endregion
-
-            #region 填充额外调整部分
-            dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_addShift", " and PRDSTATUS=1 ", "BeginTime");
-            k = 0;
-            while (dr.Read())
-            {
-                DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                DateTime tmpShiftDate = shiftDate.Date;
-                while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                if (dr != null && !dr.IsClosed)
                 {
-                    k++;
+                    dr.Close();
                 }
-                AddToDictionary(attInfoList[k].DictAdd, GetPeriodResultWork(dr, PRD_TYPE.ADDSHIFT, "AddShiftID"), tmpShiftDate);
-            }
-            if (dr != null && !dr.IsClosed)
-            {
-                dr.Close();
-            }
 
-            dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_overTime", "and PRDSTATUS=1 ", "BeginTime");
-            k = 0;
-            while (dr.Read())
-            {
-                DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                DateTime tmpShiftDate = shiftDate.Date;
-                while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_vacation", " and PRDSTATUS=1 ", "BeginTime");
+                k = 0;
+                while (dr.Read())
                 {
-                    k++;
+                    DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                    DateTime tmpShiftDate = shiftDate.Date;
+                    while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                    {
+                        k++;
+                    }
+                    AddToDictionary(attInfoList[k].DictVacation, GetPeriodRest(dr,PRD_TYPE.VACATION, "vacationID", "VACATIONTYPE"), tmpShiftDate);
                 }
-                AddToDictionary(attInfoList[k].DictOverTime,GetPeriodResultWork(dr,PRD_TYPE.OVERTIME,"OvertimeID"), tmpShiftDate);
-            }
-            if (dr != null && !dr.IsClosed)
-            {
-                dr.Close();
-            }
+                if (dr != null && !dr.IsClosed)
+                {
+                    dr.Close();
+                }
 
-            dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_break", " and PRDSTATUS=1 ", "BeginTime");
-            k = 0;
-            while (dr.Read())
-            {
-                DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                DateTime tmpShiftDate = shiftDate.Date;
-                while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_out", " and PRDSTATUS=1 ", "BeginTime");
+                k = 0;
+                while (dr.Read())
                 {
-                    k++;
+                    DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
+                    DateTime tmpShiftDate = shiftDate.Date;
+                    while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                    {
+                        k++;
+                    }
+                    AddToDictionary(attInfoList[k].DictOut, GetPeriodRest(dr,PRD_TYPE.OUT, "OutID", "OUTTYPE"), tmpShiftDate);
                 }
-                AddToDictionary(attInfoList[k].DictBreak, GetPeriodRest(dr, PRD_TYPE.BREAK, "BreakID", string.Empty), tmpShiftDate);
-            }
-            if (dr != null && !dr.IsClosed)
-            {
-                dr.Close();
-            }
-
-            dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_vacation", " and PRDSTATUS=1 ", "BeginTime");
-            k = 0;
-            while (dr.Read())
-            {
-                DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                DateTime tmpShiftDate = shiftDate.Date;
-                while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                if (dr != null && !dr.IsClosed)
                 {
-                    k++;
+                    dr.Close();
                 }
-                AddToDictionary(attInfoList[k].DictVacation, GetPeriodRest(dr,PRD_TYPE.VACATION, "vacationID", "VACATIONTYPE"), tmpShiftDate);
+                #endregion
             }
-            if (dr != null && !dr.IsClosed)
+            finally
             {
-                dr.Close();
-            }
-
-            dr = GetAdjustmentRetInfo(calculatedCondition, "kqz_view_result_out", " and PRDSTATUS=1 ", "BeginTime");
-            k = 0;
-            while (dr.Read())
-            {
-                DateTime shiftDate = Convert.ToDateTime(dr["SHIFTDATE"]);
-                DateTime tmpShiftDate = shiftDate.Date;
-                while (Convert.ToInt64(dr["EMPLOYEEID"]) != attInfoList[k].EmployeeID)
+                if (dr != null && !dr.IsClosed)
                 {
-                    k++;
+                    dr.Close();
                 }
-                AddToDictionary(attInfoList[k].DictOut, GetPeriodRest(dr,PRD_TYPE.OUT, "OutID", "OUTTYPE"), tmpShiftDate);
             }
-            if (dr != null && !dr.IsClosed)
-            {
-                dr.Close();
-            }
-            #endregion
 
             //应用闲置考勤
             //按照班次信息，再次修改班次参数、员工个性化信息
@@ -476,6 +490,11 @@ namespace Brilator.KMS.DAO.DBAccess
                     if (ret != -1 && sr.WorkPeriods.Count > 0)
                     {
                         ret = insertCalculated(sr.EmployeeID, sr.ShiftDate, sr.ShiftDate);
+                    }
+                    if (ret == -1)
+                    {
+                        dbExecute.RollbackTran();
+                        return ret;
                     }
                 }
                 dbExecute.CommitTran();
@@ -860,8 +879,8 @@ namespace Brilator.KMS.DAO.DBAccess
                 new FbParameter("@EndSpanEnd",FbDbType.SmallInt){Value=tmpPeriod.EndSpanEnd},
                 new FbParameter("@BeginChk",FbDbType.SmallInt){Value=tmpPeriod.PeriodBeginChk},
                 new FbParameter("@EndChk",FbDbType.SmallInt){Value=tmpPeriod.PeriodEndChk},
-                new FbParameter("@BEGINCHKSTATUS",FbDbType.SmallInt){Value=tmpPeriod.PeriodBeginChk},
-                new FbParameter("@ENDCHKSTATUS",FbDbType.SmallInt){Value=tmpPeriod.PeriodEndChk},
+                new FbParameter("@BEGINCHKSTATUS",FbDbType.SmallInt){Value=prwork.BeginChkStatus},
+                new FbParameter("@ENDCHKSTATUS",FbDbType.SmallInt){Value=prwork.EndChkStatus},
                 new FbParameter("@PrdLen",FbDbType.Integer){Value=Convert.ToInt32(tmpPeriod.PeriodLen)},
                 new FbParameter("@ISCHECK",FbDbType.SmallInt){Value=(short)tmpPeriod.IsCheck},
                 new FbParameter("@OVERTIMEID",FbDbType.BigInt){Value=0,Direction =ParameterDirection.Output}
