@@ -162,6 +162,11 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal("", Kinds(ByEmployees(6, 4, 5)));
             AddedAdjustReturningInfo none;
             Assert.Equal(ResPub.Obj_Null, Assert.Throws<ApplicationException>(() => dao.Adjust_Add(new List<PeriodBase>(), out none)).Message);
+
+            // a batch that fails on an employee no longer there keeps nothing, and the next batch is added
+            Assert.ThrowsAny<Exception>(() => dao.Adjust_Add(new List<PeriodBase> { Adj(PRD_TYPE.OUT, 2, 6, 9, 10), Adj(PRD_TYPE.OUT, 99, 6, 9, 10) }, out none));
+            Assert.Equal(1, Add(Adj(PRD_TYPE.OUT, 2, 6, 13, 14)).SucceededCount);
+            Assert.Equal("2 OUT 13-14", Kinds(ByEmployees(6, 2)));
         }
 
         [Fact]

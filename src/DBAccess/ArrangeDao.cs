@@ -42,132 +42,140 @@ namespace Brilator.KMS.DAO.DBAccess
             List<AdjustErrorInfo> adjustErrorInfoList = new List<AdjustErrorInfo>();
             long num = 0L;
             this.dbExecute.StartTran();
-            for (int i = 0; i < adjustObjList.Count; i++)
+            try
             {
-                PRD_TYPE prd_type = adjustObjList[i].PrdType;
-                switch (prd_type)
+                for (int i = 0; i < adjustObjList.Count; i++)
                 {
-                    case PRD_TYPE.ADDSHIFT:
+                    PRD_TYPE prd_type = adjustObjList[i].PrdType;
+                    switch (prd_type)
                     {
-                        PeriodWork work = new PeriodWork();
-                        work = (PeriodWork)adjustObjList[i];
-                        work.PeriodLen = (short)(work.PeriodEnd - work.PeriodBegin).TotalMinutes;
-                        FbParameter[] parameterArray = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                        parameterArray[0].Value = work.EmployeeID;
-                        parameterArray[1].Value = work.PrdStatus;
-                        parameterArray[2].Value = work.ShiftDate;
-                        parameterArray[3].Value = work.PeriodBegin;
-                        parameterArray[4].Value = work.PeriodEnd;
-                        parameterArray[5].Value = work.PeriodBegin;
-                        parameterArray[6].Value = work.PeriodEnd;
-                        parameterArray[7].Value = work.BeginSpanBegin;
-                        parameterArray[8].Value = work.BeginSpanEnd;
-                        parameterArray[9].Value = work.EndSpanBegin;
-                        parameterArray[10].Value = work.EndSpanEnd;
-                        parameterArray[11].Value = work.PeriodBeginChk;
-                        parameterArray[12].Value = work.PeriodEndChk;
-                        parameterArray[13].Value = work.PeriodBeginChk;
-                        parameterArray[14].Value = work.PeriodEndChk;
-                        parameterArray[15].Value = Convert.ToInt32(work.PeriodLen);
-                        parameterArray[0x10].Value = (short)1;
-                        parameterArray[0x11].Value = work.Reason;
-                        parameterArray[0x12].Direction = ParameterDirection.Output;
-                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_ADDSHIFT", parameterArray));
-                        break;
+                        case PRD_TYPE.ADDSHIFT:
+                        {
+                            PeriodWork work = new PeriodWork();
+                            work = (PeriodWork)adjustObjList[i];
+                            work.PeriodLen = (short)(work.PeriodEnd - work.PeriodBegin).TotalMinutes;
+                            FbParameter[] parameterArray = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameterArray[0].Value = work.EmployeeID;
+                            parameterArray[1].Value = work.PrdStatus;
+                            parameterArray[2].Value = work.ShiftDate;
+                            parameterArray[3].Value = work.PeriodBegin;
+                            parameterArray[4].Value = work.PeriodEnd;
+                            parameterArray[5].Value = work.PeriodBegin;
+                            parameterArray[6].Value = work.PeriodEnd;
+                            parameterArray[7].Value = work.BeginSpanBegin;
+                            parameterArray[8].Value = work.BeginSpanEnd;
+                            parameterArray[9].Value = work.EndSpanBegin;
+                            parameterArray[10].Value = work.EndSpanEnd;
+                            parameterArray[11].Value = work.PeriodBeginChk;
+                            parameterArray[12].Value = work.PeriodEndChk;
+                            parameterArray[13].Value = work.PeriodBeginChk;
+                            parameterArray[14].Value = work.PeriodEndChk;
+                            parameterArray[15].Value = Convert.ToInt32(work.PeriodLen);
+                            parameterArray[0x10].Value = (short)1;
+                            parameterArray[0x11].Value = work.Reason;
+                            parameterArray[0x12].Direction = ParameterDirection.Output;
+                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_ADDSHIFT", parameterArray));
+                            break;
+                        }
+                        case PRD_TYPE.OVERTIME:
+                        {
+                            PeriodWork work2 = new PeriodWork();
+                            work2 = (PeriodWork)adjustObjList[i];
+                            work2.PeriodLen = (short)(work2.PeriodEnd - work2.PeriodBegin).TotalMinutes;
+                            FbParameter[] parameterArray2 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OverTypeID", FbDbType.Integer), new FbParameter("@OverSetType", FbDbType.Integer), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameterArray2[0].Value = work2.EmployeeID;
+                            parameterArray2[1].Value = Convert.ToInt32(work2.OverType);
+                            parameterArray2[2].Value = Convert.ToInt32(work2.OverSetType);
+                            parameterArray2[3].Value = work2.PrdStatus;
+                            parameterArray2[4].Value = work2.ShiftDate;
+                            parameterArray2[5].Value = work2.PeriodBegin;
+                            parameterArray2[6].Value = work2.PeriodEnd;
+                            parameterArray2[7].Value = work2.PeriodBegin;
+                            parameterArray2[8].Value = work2.PeriodEnd;
+                            parameterArray2[9].Value = work2.BeginSpanBegin;
+                            parameterArray2[10].Value = work2.BeginSpanEnd;
+                            parameterArray2[11].Value = work2.EndSpanBegin;
+                            parameterArray2[12].Value = work2.EndSpanEnd;
+                            parameterArray2[13].Value = work2.PeriodBeginChk;
+                            parameterArray2[14].Value = work2.PeriodEndChk;
+                            parameterArray2[15].Value = work2.PeriodBeginChk;
+                            parameterArray2[0x10].Value = work2.PeriodEndChk;
+                            parameterArray2[0x11].Value = Convert.ToInt32(work2.PeriodLen);
+                            parameterArray2[0x12].Value = (short)work2.IsCheck;
+                            parameterArray2[0x13].Value = work2.Reason;
+                            parameterArray2[20].Direction = ParameterDirection.Output;
+                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OVERTIME", parameterArray2));
+                            break;
+                        }
+                        case PRD_TYPE.OUT:
+                        {
+                            PeriodRest rest = new PeriodRest();
+                            rest = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameterArray3 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OutType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameterArray3[0].Value = rest.EmployeeID;
+                            parameterArray3[1].Value = (short)rest.RestType;
+                            parameterArray3[2].Value = rest.PrdStatus;
+                            parameterArray3[3].Value = rest.ShiftDate;
+                            parameterArray3[4].Value = Convert.ToInt16(rest.IsDayAdjust);
+                            parameterArray3[5].Value = rest.PeriodBegin;
+                            parameterArray3[6].Value = rest.PeriodEnd;
+                            parameterArray3[7].Value = Convert.ToInt32(rest.PeriodLen);
+                            parameterArray3[8].Value = (short)rest.IsCheck;
+                            parameterArray3[9].Value = rest.Reason;
+                            parameterArray3[10].Direction = ParameterDirection.Output;
+                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OUT", parameterArray3));
+                            break;
+                        }
+                        case PRD_TYPE.BREAK:
+                        {
+                            PeriodRest rest2 = new PeriodRest();
+                            rest2 = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameterArray4 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameterArray4[0].Value = rest2.EmployeeID;
+                            parameterArray4[1].Value = rest2.PrdStatus;
+                            parameterArray4[2].Value = rest2.ShiftDate;
+                            parameterArray4[3].Value = Convert.ToInt16(rest2.IsDayAdjust);
+                            parameterArray4[4].Value = rest2.PeriodBegin;
+                            parameterArray4[5].Value = rest2.PeriodEnd;
+                            parameterArray4[6].Value = Convert.ToInt32(rest2.PeriodLen);
+                            parameterArray4[7].Value = (short)1;
+                            parameterArray4[8].Value = rest2.Reason;
+                            parameterArray4[9].Direction = ParameterDirection.Output;
+                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_BREAK", parameterArray4));
+                            break;
+                        }
+                        case PRD_TYPE.VACATION:
+                        {
+                            PeriodRest rest3 = new PeriodRest();
+                            rest3 = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameterArray5 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@VacationType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameterArray5[0].Value = rest3.EmployeeID;
+                            parameterArray5[1].Value = (short)rest3.RestType;
+                            parameterArray5[2].Value = rest3.PrdStatus;
+                            parameterArray5[3].Value = rest3.ShiftDate;
+                            parameterArray5[4].Value = Convert.ToInt16(rest3.IsDayAdjust);
+                            parameterArray5[5].Value = rest3.PeriodBegin;
+                            parameterArray5[6].Value = rest3.PeriodEnd;
+                            parameterArray5[7].Value = Convert.ToInt32(rest3.PeriodLen);
+                            parameterArray5[8].Value = (short)rest3.IsCheck;
+                            parameterArray5[9].Value = rest3.Reason;
+                            parameterArray5[10].Direction = ParameterDirection.Output;
+                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_VACATION", parameterArray5));
+                            break;
+                        }
                     }
-                    case PRD_TYPE.OVERTIME:
+                    if (num != 0L)
                     {
-                        PeriodWork work2 = new PeriodWork();
-                        work2 = (PeriodWork)adjustObjList[i];
-                        work2.PeriodLen = (short)(work2.PeriodEnd - work2.PeriodBegin).TotalMinutes;
-                        FbParameter[] parameterArray2 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OverTypeID", FbDbType.Integer), new FbParameter("@OverSetType", FbDbType.Integer), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                        parameterArray2[0].Value = work2.EmployeeID;
-                        parameterArray2[1].Value = Convert.ToInt32(work2.OverType);
-                        parameterArray2[2].Value = Convert.ToInt32(work2.OverSetType);
-                        parameterArray2[3].Value = work2.PrdStatus;
-                        parameterArray2[4].Value = work2.ShiftDate;
-                        parameterArray2[5].Value = work2.PeriodBegin;
-                        parameterArray2[6].Value = work2.PeriodEnd;
-                        parameterArray2[7].Value = work2.PeriodBegin;
-                        parameterArray2[8].Value = work2.PeriodEnd;
-                        parameterArray2[9].Value = work2.BeginSpanBegin;
-                        parameterArray2[10].Value = work2.BeginSpanEnd;
-                        parameterArray2[11].Value = work2.EndSpanBegin;
-                        parameterArray2[12].Value = work2.EndSpanEnd;
-                        parameterArray2[13].Value = work2.PeriodBeginChk;
-                        parameterArray2[14].Value = work2.PeriodEndChk;
-                        parameterArray2[15].Value = work2.PeriodBeginChk;
-                        parameterArray2[0x10].Value = work2.PeriodEndChk;
-                        parameterArray2[0x11].Value = Convert.ToInt32(work2.PeriodLen);
-                        parameterArray2[0x12].Value = (short)work2.IsCheck;
-                        parameterArray2[0x13].Value = work2.Reason;
-                        parameterArray2[20].Direction = ParameterDirection.Output;
-                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OVERTIME", parameterArray2));
-                        break;
-                    }
-                    case PRD_TYPE.OUT:
-                    {
-                        PeriodRest rest = new PeriodRest();
-                        rest = (PeriodRest)adjustObjList[i];
-                        FbParameter[] parameterArray3 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OutType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                        parameterArray3[0].Value = rest.EmployeeID;
-                        parameterArray3[1].Value = (short)rest.RestType;
-                        parameterArray3[2].Value = rest.PrdStatus;
-                        parameterArray3[3].Value = rest.ShiftDate;
-                        parameterArray3[4].Value = Convert.ToInt16(rest.IsDayAdjust);
-                        parameterArray3[5].Value = rest.PeriodBegin;
-                        parameterArray3[6].Value = rest.PeriodEnd;
-                        parameterArray3[7].Value = Convert.ToInt32(rest.PeriodLen);
-                        parameterArray3[8].Value = (short)rest.IsCheck;
-                        parameterArray3[9].Value = rest.Reason;
-                        parameterArray3[10].Direction = ParameterDirection.Output;
-                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OUT", parameterArray3));
-                        break;
-                    }
-                    case PRD_TYPE.BREAK:
-                    {
-                        PeriodRest rest2 = new PeriodRest();
-                        rest2 = (PeriodRest)adjustObjList[i];
-                        FbParameter[] parameterArray4 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                        parameterArray4[0].Value = rest2.EmployeeID;
-                        parameterArray4[1].Value = rest2.PrdStatus;
-                        parameterArray4[2].Value = rest2.ShiftDate;
-                        parameterArray4[3].Value = Convert.ToInt16(rest2.IsDayAdjust);
-                        parameterArray4[4].Value = rest2.PeriodBegin;
-                        parameterArray4[5].Value = rest2.PeriodEnd;
-                        parameterArray4[6].Value = Convert.ToInt32(rest2.PeriodLen);
-                        parameterArray4[7].Value = (short)1;
-                        parameterArray4[8].Value = rest2.Reason;
-                        parameterArray4[9].Direction = ParameterDirection.Output;
-                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_BREAK", parameterArray4));
-                        break;
-                    }
-                    case PRD_TYPE.VACATION:
-                    {
-                        PeriodRest rest3 = new PeriodRest();
-                        rest3 = (PeriodRest)adjustObjList[i];
-                        FbParameter[] parameterArray5 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@VacationType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                        parameterArray5[0].Value = rest3.EmployeeID;
-                        parameterArray5[1].Value = (short)rest3.RestType;
-                        parameterArray5[2].Value = rest3.PrdStatus;
-                        parameterArray5[3].Value = rest3.ShiftDate;
-                        parameterArray5[4].Value = Convert.ToInt16(rest3.IsDayAdjust);
-                        parameterArray5[5].Value = rest3.PeriodBegin;
-                        parameterArray5[6].Value = rest3.PeriodEnd;
-                        parameterArray5[7].Value = Convert.ToInt32(rest3.PeriodLen);
-                        parameterArray5[8].Value = (short)rest3.IsCheck;
-                        parameterArray5[9].Value = rest3.Reason;
-                        parameterArray5[10].Direction = ParameterDirection.Output;
-                        num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_VACATION", parameterArray5));
-                        break;
+                        long employeeIdFromAdjust = this.getEmployeeIdFromAdjust(adjustObjList[i]);
+                        AdjustErrorInfo item = new AdjustErrorInfo(adjustObjList[i], dictionary[employeeIdFromAdjust], num);
+                        adjustErrorInfoList.Add(item);
                     }
                 }
-                if (num != 0L)
-                {
-                    long employeeIdFromAdjust = this.getEmployeeIdFromAdjust(adjustObjList[i]);
-                    AdjustErrorInfo item = new AdjustErrorInfo(adjustObjList[i], dictionary[employeeIdFromAdjust], num);
-                    adjustErrorInfoList.Add(item);
-                }
+            }
+            catch
+            {
+                this.dbExecute.RollbackTran();
+                throw;
             }
             this.dbExecute.CommitTran();
             addedAdjustReturningInfo = new AddedAdjustReturningInfo(adjustObjList.Count, adjustObjList.Count - adjustErrorInfoList.Count, adjustErrorInfoList.Count, this.getAddingErrorInfo(adjustErrorInfoList));
@@ -1013,15 +1021,30 @@ namespace Brilator.KMS.DAO.DBAccess
         public long Adjust_SetAdjustSpanMidnightState(SPANMIDNIGHT spanMidnight)
         {
             string sqlString = this.GetSetAdjustSpanMidnightState("kqz_overtime", spanMidnight);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             sqlString = this.GetSetAdjustSpanMidnightState("kqz_addShift", spanMidnight);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             sqlString = this.GetSetAdjustSpanMidnightState("kqz_break", spanMidnight);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             sqlString = this.GetSetAdjustSpanMidnightState("kqz_out", spanMidnight);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             sqlString = this.GetSetAdjustSpanMidnightState("kqz_vacation", spanMidnight);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             return 0L;
         }
 
@@ -1243,12 +1266,18 @@ namespace Brilator.KMS.DAO.DBAccess
                 DateTime shiftEndTime = (DateTime) row["ShiftEndTime"];
                 if (shiftType != arrInfoList[0].ShiftType)
                 {
-                    this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, shiftBeginTime, shiftEndTime);
+                    if (this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, shiftBeginTime, shiftEndTime) == -1L)
+                    {
+                        return -1L;
+                    }
                 }
             }
             if (count == 0)
             {
-                this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime);
+                if (this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime) == -1L)
+                {
+                    return -1L;
+                }
             }
             else
             {
@@ -1344,12 +1373,19 @@ namespace Brilator.KMS.DAO.DBAccess
                     return -1L;
                 }
             }
-            this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime);
+            if (this.Arr_Adjust_Remove(arrInfoList[0].EmployeeID, arrInfoList[0].ShiftBeginTime, arrInfoList[0].ShiftEndTime) == -1L)
+            {
+                return -1L;
+            }
             return 0L;
         }
 
         public long Arr_Remove(List<long> idList)
         {
+            if (idList.Count == 0)
+            {
+                return 0L;
+            }
             int count = 1;
             string str = "";
             foreach (long id in idList)
@@ -1364,7 +1400,10 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             str = str.Remove(str.Length - 1);
             string sqlString = string.Format("DELETE FROM KQZ_ARRANGE WHERE ID IN ({0})", str);
-            this.dbExecute.ExecuteNonQuery(sqlString, null);
+            if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
+            {
+                return -1L;
+            }
             return 0L;
         }
 
