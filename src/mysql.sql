@@ -547,8 +547,9 @@ GO
 -- ===== Shift arrangements =====
 
 -- the employees' arrangements (kqz_arrange IS4BRCH 0) with their shifts, as ArrangeDao.Arr_GetByCondition reads them
--- through the ShiftDao readers: EMP is the employee; one row a period of a normal shift (SHIFTTYPE -1 or 0) or of a
--- sign-in shift, one row a decomposition period of a sum shift (or one with ISNULLID null when it has none)
+-- through the ShiftDao readers: EMP is the employee; one row a period of a normal shift (SHIFTTYPE -1 or 0; one with
+-- PeriodID null when it has none) or of a sign-in shift, one row a decomposition period of a sum shift (or one with
+-- ISNULLID null when it has none; SUMCOMMENT the sum shift's own comment)
 CREATE VIEW KQZ_VIEW_ARRANGE_SHIFT AS
 SELECT A.EMPLOYEEID AS EMP, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODDATE, A.SHIFTBEGINTIME, A.SHIFTENDTIME,
     A.ISDEFAULT, S.ShiftName, S.ShortName, S.BeginTime, NULL AS EndTime, S.FestaID, S.WeekendID, S.Comment, S.Span_midnight,
@@ -557,9 +558,9 @@ SELECT A.EMPLOYEEID AS EMP, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGIN
     P.BeginSpanEnd, P.EndSpanBegin, P.EndSpanEnd, P.PeriodWorkTime, P.PeriodBeginChk, P.PeriodEndChk, P.Color,
     NULL AS ShiftSID, NULL AS ShiftSName, NULL AS ShortSName, NULL AS WorkTime, NULL AS Pattern, NULL AS `Interval`, NULL AS Span,
     NULL AS PeriodSID, NULL AS PeriodSName, NULL AS ShiftSumID, NULL AS ShiftSumName, NULL AS ShortSumName, NULL AS StatMode,
-    NULL AS OnWorkTime, NULL AS MaxWorkTime, NULL AS ISNULLID
+    NULL AS OnWorkTime, NULL AS MaxWorkTime, NULL AS ISNULLID, NULL AS SUMCOMMENT
 FROM kqz_arrange A INNER JOIN kqz_shift S ON S.ShiftID = A.SHIFTID
-    INNER JOIN R_Shift_Prd R ON R.ShiftID = S.ShiftID INNER JOIN kqz_Period P ON P.PeriodID = R.PeriodID
+    LEFT JOIN R_Shift_Prd R ON R.ShiftID = S.ShiftID LEFT JOIN kqz_Period P ON P.PeriodID = R.PeriodID
 WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE IN (-1, 0)
 UNION ALL
 SELECT A.EMPLOYEEID, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODDATE, A.SHIFTBEGINTIME, A.SHIFTENDTIME,
@@ -567,7 +568,7 @@ SELECT A.EMPLOYEEID, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODD
     NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, P.PeriodBegin, P.PeriodEnd,
     NULL, NULL, NULL, NULL, NULL, NULL, NULL, P.Color,
     S.ShiftSID, S.ShiftSName, S.ShortSName, S.WorkTime, S.Pattern, S.`Interval`, S.Span, P.PeriodSID, P.PeriodSName,
-    NULL, NULL, NULL, NULL, NULL, NULL, NULL
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL
 FROM kqz_arrange A INNER JOIN kqz_shiftSignin S ON S.ShiftSID = A.SHIFTID INNER JOIN kqz_Period_signin P ON P.ShiftID = S.ShiftSID
 WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE = 1
 UNION ALL
@@ -576,7 +577,7 @@ SELECT A.EMPLOYEEID, A.ID, A.SHIFTID, A.SHIFTTYPE, A.BEGINPERIOD, A.BEGINPERIODD
     NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
     NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
     NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
-    S.ShiftSumID, S.ShiftSumName, S.ShortSumName, S.StatMode, S.OnWorkTime, S.MaxWorkTime, D.ShiftSumID
+    S.ShiftSumID, S.ShiftSumName, S.ShortSumName, S.StatMode, S.OnWorkTime, S.MaxWorkTime, D.ShiftSumID, S.Comment
 FROM kqz_arrange A INNER JOIN kqz_shiftSum S ON S.ShiftSumID = A.SHIFTID LEFT JOIN kqz_Sum_DecPeriod D ON D.ShiftSumID = S.ShiftSumID
 WHERE A.IS4BRCH = 0 AND A.SHIFTTYPE = 2
 GO

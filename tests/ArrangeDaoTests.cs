@@ -22,8 +22,9 @@ namespace Brilator.KMS.DAO.Tests
     public class ArrangeDaoTests : IDisposable
     {
         // branches 300 一部 > 301 二部, 302 三部, 303 四部 (administrator 5 sees 300 only); each test has employees of its own
-        // (codes numeric, so that they sort by number); shifts: two normal ones, a sign-in one and a sum one
-        private static ShiftInfo day, night;
+        // (codes numeric, so that they sort by number); shifts: two normal ones, one of rest days only (no period), a sign-in
+        // one and a sum one
+        private static ShiftInfo day, night, rest;
         private static ShiftInfoSignin signin;
         private static ShiftInfoSum sum;
         private readonly ArrangeDb fixture;
@@ -55,10 +56,11 @@ namespace Brilator.KMS.DAO.Tests
             };
             day = normal("白班", new[] { period("上午", 8, 12), period("下午", 13, 17) });
             night = normal("夜班", new[] { period("夜", 20, 23) });
+            rest = normal("休息", new PeriodNormal[0]);
             signin = new ShiftInfoSignin { ShiftName = "签到", ShortName = "签", ShiftType = SHIFT_TYPE.SIGNIN, BeginTime = At(7), EndTime = At(19), Comment = "",
                 ListPrd = new List<PeriodBase> { new PeriodBase { PeriodName = "签12", PeriodBegin = At(12), PeriodEnd = At(13) }, new PeriodBase { PeriodName = "签8", PeriodBegin = At(8), PeriodEnd = At(9) } } };
-            sum = new ShiftInfoSum { ShiftName = "汇总", ShortName = "汇", ShiftType = SHIFT_TYPE.SUM, Comment = "", ListDecPrd = new List<PeriodBase>() };
-            foreach (ShiftInfoBase s in new ShiftInfoBase[] { day, night, signin, sum })
+            sum = new ShiftInfoSum { ShiftName = "汇总", ShortName = "汇", ShiftType = SHIFT_TYPE.SUM, Comment = "按月", ListDecPrd = new List<PeriodBase>() };
+            foreach (ShiftInfoBase s in new ShiftInfoBase[] { day, night, rest, signin, sum })
             {
                 Assert.True(shiftDao.Shift_Add(s) > 0);
             }
@@ -164,16 +166,19 @@ namespace Brilator.KMS.DAO.Tests
         public void ArrangementsAreReadWithTheirShiftsAndEmployees()
         {
             Employees(301, 31, 3);
-            Employees(302, 32);
+            Employees(302, 32, 33);
             dao.Arr_Add(Arr(31, day, 1, 10));
             dao.Arr_Add(Arr(31, signin, 11, 20));
             dao.Arr_Add(Arr(3, sum, 1, 31));
+            dao.Arr_Add(Arr(33, rest, 1, 31));
 
             List<ArrangeShift> list;
-            Assert.Equal(0, dao.Arr_GetByEmpIDlist(new List<long> { 31, 32, 3 }, Mar(5), Mar(15), true, out list));
+            Assert.Equal(0, dao.Arr_GetByEmpIDlist(new List<long> { 31, 32, 3, 33 }, Mar(5), Mar(15), true, out list));
             // employee 3 before 31: codes sort by number; 32 has no arrangement and comes with no shift
-            Assert.Equal("3 汇总,31 白班,31 签到,32 ", string.Join(",", list.Select(a => a.employeeShortInfo.EmployeeCode + " " + (a.Shift == null ? "" : a.Shift.ShiftName))));
+            Assert.Equal("3 汇总,31 白班,31 签到,32 ,33 休息", string.Join(",", list.Select(a => a.employeeShortInfo.EmployeeCode + " " + (a.Shift == null ? "" : a.Shift.ShiftName))));
             Assert.Equal("三部", list[3].employeeShortInfo.BranchName);
+            Assert.Empty(Assert.IsType<ShiftInfo>(list[4].Shift).ListPrdList[0]);
+            Assert.Equal("按月", list[0].Shift.Comment);
             ShiftInfo normal = Assert.IsType<ShiftInfo>(list[1].Shift);
             Assert.Equal("上午,下午", string.Join(",", normal.ListPrdList[0].OrderBy(p => p.PeriodBegin).Select(p => p.PeriodName)));
             Assert.Equal("签8,签12", string.Join(",", Assert.IsType<ShiftInfoSignin>(list[2].Shift).ListPrd.Select(p => p.PeriodName)));

@@ -265,6 +265,12 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(0, dao.Shift_GetByName("常规甲", out got));
             Assert.Equal(shift.ShiftID, got.ShiftID);
             Assert.Equal("N-上午,N-下午", Day(((ShiftInfo)got).ListPrdList[0]));
+
+            // a shift of rest days only, with no period
+            ShiftInfo rest = Normal("常规休", new PeriodNormal[0], new PeriodNormal[0]);
+            Assert.Equal(0, dao.Shift_GetByID(SHIFT_TYPE.NORMAL, rest.ShiftID, out got));
+            Assert.Equal("常规休", got.ShiftName);
+            Assert.Equal(new[] { 0, 0 }, ((ShiftInfo)got).ListPrdList.Select(d => d.Count));
         }
 
         [Fact]
@@ -300,6 +306,7 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(0, dao.Shift_GetByID(SHIFT_TYPE.SUM, shift.ShiftID, out got));
             ShiftInfoSum read = Assert.IsType<ShiftInfoSum>(got);
             Assert.Equal("汇总甲", read.ShiftName);
+            Assert.Equal("汇总", read.Comment);
             Assert.Equal(new short[] { 420, 600 }, new[] { read.OnWorkTime, read.MaxWorkTime });
             Assert.Equal(5, read.WeekendID);
             Assert.Equal("段8,段14", Names(read.ListDecPrd));
@@ -391,11 +398,14 @@ namespace Brilator.KMS.DAO.Tests
             Signin("全签到二", 10);
             Sum("全汇总一", 8);
             Sum("全汇总二");
+            Normal("全常规休", new PeriodNormal[0]);
 
             List<ShiftInfoBase> all;
             Assert.Equal(0, dao.Shift_GetAll(out all));
             Dictionary<string, ShiftInfoBase> byName = all.Where(s => s.ShiftName.StartsWith("全")).ToDictionary(s => s.ShiftName);
-            Assert.Equal(6, byName.Count);
+            Assert.Equal(7, byName.Count);
+            Assert.Empty(((ShiftInfo)byName["全常规休"]).ListPrdList[0]);
+            Assert.Equal("汇总", byName["全汇总二"].Comment);
             Assert.Equal("A-上午,A-下午", Day(((ShiftInfo)byName["全常规一"]).ListPrdList[0]));
             Assert.Equal("A-下午", Names(((ShiftInfo)byName["全常规二"]).ListPrdList[0]));
             Assert.Equal("签8,签9", Names(((ShiftInfoSignin)byName["全签到一"]).ListPrd));

@@ -1701,7 +1701,7 @@ namespace Brilator.KMS.DAO.DBAccess
             shiftInfo = new ShiftInfo();
             IDataReader dr = null;
 
-            string strSql = "select * from kqz_shift t1 inner join R_Shift_Prd t2 on t1.shiftid = t2.shiftid inner join kqz_Period t3 on t2.periodid = t3.periodid ";
+            string strSql = "select * from kqz_shift t1 left join R_Shift_Prd t2 on t1.shiftid = t2.shiftid left join kqz_Period t3 on t2.periodid = t3.periodid ";
             strSql += string.Format(" WHERE t1.shiftid = {0} ORDER BY SHIFTORDER", shiftID);
             if (dbExecute.ExcuteQuery(strSql, out dr) == -1)
             {
@@ -1763,7 +1763,7 @@ namespace Brilator.KMS.DAO.DBAccess
             shiftInfo = new ShiftInfoSum();
             IDataReader dr = null;
             string strSql = @"select  T1.SHIFTSUMID, T1.SHIFTSUMNAME,T1.SHORTSUMNAME, T1.FESTAID,T1.WEEKENDID,T1.STATMODE, T1.ONWORKTIME,T1.MAXWORKTIME, T1.NPERCENT,T1.FPERCENT,T1.WPERCENT,T1.SPAN_MIDNIGHT,
-            T2.BEGINTIME,T2.ENDTIME,T2.COMMENT,T2.shiftsumid ISNULLID from kqz_shiftSum T1 LEFT JOIN kqz_Sum_DecPeriod T2 ON T1.shiftsumid = T2.shiftsumid";
+            T2.BEGINTIME,T2.ENDTIME,T2.COMMENT,T2.shiftsumid ISNULLID,T1.COMMENT SUMCOMMENT from kqz_shiftSum T1 LEFT JOIN kqz_Sum_DecPeriod T2 ON T1.shiftsumid = T2.shiftsumid";
             strSql += string.Format(" WHERE T1.shiftsumid = {0}", shiftID);
 
             if (dbExecute.ExcuteQuery(strSql, out dr) == -1)
@@ -1828,6 +1828,12 @@ namespace Brilator.KMS.DAO.DBAccess
                     List<PeriodBase> sublistPrd = new List<PeriodBase>();
                     shiftInfo.ListPrdList.Add(sublistPrd);
                 }
+            }
+
+            //没有时段的班次
+            if (drShift["PeriodID"] == System.DBNull.Value)
+            {
+                return 0;
             }
 
             PeriodNormal objPrd = new PeriodNormal();
@@ -1903,6 +1909,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 shiftInfo.LogPattern = (LOGPATTERN)(short)drShift["StatMode"];
                 shiftInfo.OnWorkTime = (short)drShift["OnWorkTime"];
                 shiftInfo.MaxWorkTime = (short)drShift["MaxWorkTime"];
+                shiftInfo.Comment = (string)drShift["SUMCOMMENT"];
                 shiftInfo.Span_midnight = (SPANMIDNIGHT)(short)drShift["Span_midnight"];
             }
 
@@ -1971,8 +1978,8 @@ namespace Brilator.KMS.DAO.DBAccess
 
             IDataReader dr = null;
             //1查询得到正常班次表数据
-            string strSql = @"SELECT * FROM KQZ_SHIFT T1 INNER JOIN R_SHIFT_PRD T2 ON T1.SHIFTID = T2.SHIFTID 
-                            INNER JOIN KQZ_PERIOD T3 ON T2.PERIODID = T3.PERIODID ORDER BY T1.SHIFTID,T2.SHIFTORDER";
+            string strSql = @"SELECT * FROM KQZ_SHIFT T1 LEFT JOIN R_SHIFT_PRD T2 ON T1.SHIFTID = T2.SHIFTID 
+                            LEFT JOIN KQZ_PERIOD T3 ON T2.PERIODID = T3.PERIODID ORDER BY T1.SHIFTID,T2.SHIFTORDER";
             if (dbExecute.ExcuteQuery(strSql, out dr) == -1)
             {
                 return -1;
@@ -2029,7 +2036,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
             //3得到汇总班
             strSql = @"select  T1.SHIFTSUMID, T1.SHIFTSUMNAME,T1.SHORTSUMNAME, T1.FESTAID,T1.WEEKENDID,T1.STATMODE, T1.ONWORKTIME,T1.MAXWORKTIME, T1.NPERCENT,T1.FPERCENT,T1.WPERCENT,T1.SPAN_MIDNIGHT,
-            T2.BEGINTIME,T2.ENDTIME,T2.COMMENT,T2.SHIFTSUMID ISNULLID FROM KQZ_SHIFTSUM T1 LEFT JOIN KQZ_SUM_DECPERIOD T2 
+            T2.BEGINTIME,T2.ENDTIME,T2.COMMENT,T2.SHIFTSUMID ISNULLID,T1.COMMENT SUMCOMMENT FROM KQZ_SHIFTSUM T1 LEFT JOIN KQZ_SUM_DECPERIOD T2 
                                 ON T1.SHIFTSUMID = T2.SHIFTSUMID  ORDER BY T1.SHIFTSUMID";
             if (dbExecute.ExcuteQuery(strSql, out dr) == -1)
             {
