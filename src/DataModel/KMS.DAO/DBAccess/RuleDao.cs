@@ -137,15 +137,18 @@ namespace Brilator.KMS.DAO.DBAccess
             }
 
             //把具体的规则值放入过程表中
-            AttRule_BasicInfo_Add(attRule.listBasicInfo);
-            AttRule_ShiftRule_Add(attRule.listShiftRuleInfo);
-            AttRule_LaterLevel_Add(attRule.listLateLevel);
-            AttRule_EarlyLevel_Add(attRule.listLeaveEarlyLevel);
-            AttRule_UnNormalDay_Add(attRule.listUnnormaldayInfo);
-            AttRule_OutShiftRatio_Add(attRule.listOutShiftRatio);
-            AttRule_OverTimeShiftRatio_Add(attRule.listOverTimeShiftRatio);
-            AttRule_VacationShiftRatio_Add(attRule.listVacationShiftRatio); 
-            AttRule_ReportItem_Add(attRule.listReportItem);     
+            if (AttRule_BasicInfo_Add(attRule.listBasicInfo) == -1
+                || AttRule_ShiftRule_Add(attRule.listShiftRuleInfo) == -1
+                || AttRule_LaterLevel_Add(attRule.listLateLevel) == -1
+                || AttRule_EarlyLevel_Add(attRule.listLeaveEarlyLevel) == -1
+                || AttRule_UnNormalDay_Add(attRule.listUnnormaldayInfo) == -1
+                || AttRule_OutShiftRatio_Add(attRule.listOutShiftRatio) == -1
+                || AttRule_OverTimeShiftRatio_Add(attRule.listOverTimeShiftRatio) == -1
+                || AttRule_VacationShiftRatio_Add(attRule.listVacationShiftRatio) == -1
+                || AttRule_ReportItem_Add(attRule.listReportItem) == -1)
+            {
+                return -1;
+            }
             return result;
         }
 
@@ -855,7 +858,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
             }
 
-            AttRule_ShiftRule_Add(listShiftRuleInfo);
+            result = AttRule_ShiftRule_Add(listShiftRuleInfo);
 
             return result;
         }
@@ -915,7 +918,7 @@ namespace Brilator.KMS.DAO.DBAccess
         /// <returns></returns>
         public long AttRule_UnNormalDay_Add(List<UnNormalDayInfo> listUnNormalDay)
         {
-            long result = -1;
+            long result = 0;
             if (listUnNormalDay == null)
             {
                 result = -1;
@@ -1366,7 +1369,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
             }
 
-            AttRule_OutShiftRatio_Add(listOutShiftRatio);
+            result = AttRule_OutShiftRatio_Add(listOutShiftRatio);
 
             return result;
         }
@@ -1512,7 +1515,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
             }
 
-            AttRule_VacationShiftRatio_Add(listVacationRatio);
+            result = AttRule_VacationShiftRatio_Add(listVacationRatio);
 
             return result;
         }
@@ -1656,7 +1659,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
             }
 
-            AttRule_OverTimeShiftRatio_Add(listOverTimeRatio);
+            result = AttRule_OverTimeShiftRatio_Add(listOverTimeRatio);
 
             return result;
         }
