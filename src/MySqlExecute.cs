@@ -74,7 +74,8 @@ namespace Brilator.KMS.DAO.DBAccess
                 if (query.ToUpper().Trim().StartsWith("EXECUTE"))
                 {
                     query = query.Replace("EXECUTE", "CALL");
-                    mysqlcmd.CommandType = CommandType.StoredProcedure;
+                    mysqlcmd.CommandText = query;//CALL 语句按文本执行
+                    mysqlcmd.CommandType = CommandType.Text;
                 }
                 else
                 {
@@ -85,7 +86,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 {
                     for (int i = 0; i < parameters.Length; i++)
                     {
-                        param11 += parameters[i].Value.ToString() + ",";
+                        param11 += Convert.ToString(parameters[i].Value) + ",";
                         mysqlcmd.Parameters.Add(parameters[i]);
                     }
                 }
@@ -190,7 +191,8 @@ namespace Brilator.KMS.DAO.DBAccess
                 if (query.ToLower().StartsWith("execute"))
                 {
                     query = query.Replace("EXECUTE", "CALL");
-                    mysqlcmd.CommandType = CommandType.StoredProcedure;
+                    mysqlcmd.CommandText = query;//CALL 语句按文本执行
+                    mysqlcmd.CommandType = CommandType.Text;
                 }
                 else
                 {
@@ -228,14 +230,24 @@ namespace Brilator.KMS.DAO.DBAccess
                     }
                 }
 
-                MySqlDataAdapter ad = new MySqlDataAdapter(mysqlcmd);
-                ad.Fill(dt);
+                using (MySqlDataAdapter ad = new MySqlDataAdapter(mysqlcmd))
+                {
+                    ad.Fill(dt);
+                }
 
             }
             catch (Exception e)
             {
                 DBCommon.writeLog(query, e.ToString());
                 throw new ApplicationException(ResPub.AttDao_DB_Error);
+            }
+            finally
+            {
+                if (mysqlcmd != null)
+                {
+                    mysqlcmd.Dispose();
+                    mysqlcmd = null;
+                }
             }
             return 0;
         }
@@ -413,7 +425,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 else
                 {
-                    mysqlPara[i].MySqlDbType = (MySqlDbType)(parameters[i].DbType);
+                    mysqlPara[i].DbType = parameters[i].DbType;
                 }
             }
             return mysqlPara;
@@ -516,6 +528,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     return 8;
                 case "int16":
                     return 7;
+                case "int64":
                 case "uint64":
                     return 16;
                 case "string":
@@ -546,7 +559,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     return 35;
                 default:
                     Dictionary<string, int> allDataType = GetAllDbDataType();
-                    return allDataType[strType];
+                    return allDataType[strType.ToUpper()];
             }
         }
 

@@ -6,6 +6,7 @@ using Brilator.KMS.DAO.DBAccess;
 using Brilator.KMS.Domain;
 using Brilator.KMS.Remoting;
 using Brilator.KMS.Types.Arrange;
+using Brilator.KMS.Types.Rules;
 using Xunit;
 
 namespace Brilator.KMS.DAO.Tests
@@ -179,6 +180,7 @@ namespace Brilator.KMS.DAO.Tests
                 PeriodResultWork w = Assert.IsType<PeriodResultWork>(Assert.IsType<ShiftResultNormal>(a.DictShiftRet.Single().Value).WorkPeriods.Single());
                 Assert.Equal(d.AddHours(8), w.BeginRcd.RcdTime);
                 Assert.Equal(0, w.EndRcd.RcdID);
+                Assert.Equal(AttRuleInfo.MINDAY, w.EndRcd.RcdTime);
                 Assert.Equal(240, w.NewPrdLen);
                 // the employee's own period, under the employee's sign-in rule
                 Assert.Same(((ShiftInfo)a.ListShift.Single().Shift).ListPrdList[0][0], w.Period);

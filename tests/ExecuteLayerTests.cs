@@ -65,6 +65,21 @@ namespace Brilator.KMS.DAO.Tests
         }
 
         [Fact]
+        public void ExecuteStatementAndDoubleParameterRun()
+        {
+            db.ExecuteUpdateDB("DROP PROCEDURE IF EXISTS PRO_TEST_ADD");
+            db.ExecuteUpdateDB("CREATE PROCEDURE PRO_TEST_ADD(IN IID BIGINT, IN INAME VARCHAR(50)) BEGIN INSERT INTO T_EXEC (ID, NAME) VALUES (IID, INAME); END");
+            Assert.Equal(0, db.ExecuteNonQuery("EXECUTE PRO_TEST_ADD(@ID, @NAME)", new FbParameter("@ID", FbDbType.BigInt) { Value = 1L },
+                new FbParameter("@NAME", FbDbType.Double) { Value = 2.5 }));
+            db.ExecuteUpdateDB("EXECUTE PRO_TEST_ADD(2, 'b')");
+            IDataReader dr;
+            db.ExcuteQuery("SELECT GROUP_CONCAT(NAME ORDER BY ID) FROM T_EXEC", out dr);
+            dr.Read();
+            Assert.Equal("2.5,b", dr[0]);
+            dr.Close();
+        }
+
+        [Fact]
         public void RolledBackTransactionLeavesNothing()
         {
             db.StartTran();

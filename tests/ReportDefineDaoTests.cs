@@ -326,6 +326,9 @@ namespace Brilator.KMS.DAO.Tests
             Dictionary<string, DBCastItem> casts = dao.GetAllCastInfo();
             Assert.Equal("103|Int32|0|6", string.Join("|", casts["T1"].DefineItem.ItemId, casts["T1"].CastParam.DataType, casts["T1"].CastTypeLength, casts["T1"].DefineType));
             Assert.Equal("101|VarChar|20", string.Join("|", casts["T2"].DefineItem.ItemId, casts["T2"].CastParam.DataType, casts["T2"].CastTypeLength));
+            // a type the executor names in another case than its own list (Binary, BINARY)
+            dao.SaveDbItem(new DBCastItem("T3", "编号字节", AllItemType.Character, Atom("101"), AllItemType.Cast, new DBDataType(MySqlDbType.Binary), 8));
+            Assert.Equal(MySqlDbType.Binary, dao.GetAllCastInfo()["T3"].CastParam.DataType);
             Assert.Equal("工号数字|Numeric|6", Registered("T1"));
             dao.RemoveDbItem(number, false);
             Assert.False(dao.GetAllCastInfo().ContainsKey("T1"));

@@ -28,7 +28,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static DateTime GetDateTime(IDataReader dr, string fieldName, DateTime defaultValue) {
             DateTime time = defaultValue;
             if ((dr != null) && (dr[fieldName] != null)) {
-                DateTime.TryParse(dr[fieldName].ToString(), out time);
+                if (!DateTime.TryParse(dr[fieldName].ToString(), out time)) {
+                    time = defaultValue;
+                }
             }
             return time;
         }
@@ -36,7 +38,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static DateTime GetDateTime(IDataReader dr, int index, DateTime defaultValue) {
             DateTime time = defaultValue;
             if ((dr != null) && (dr[index] != null)) {
-                DateTime.TryParse(dr[index].ToString(), out time);
+                if (!DateTime.TryParse(dr[index].ToString(), out time)) {
+                    time = defaultValue;
+                }
             }
             return time;
         }
@@ -44,7 +48,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static int GetInteger(IDataReader dr, string fieldName, int defaultValue) {
             int num = defaultValue;
             if ((dr != null) && (dr[fieldName] != null)) {
-                int.TryParse(dr[fieldName].ToString(), out num);
+                if (!int.TryParse(dr[fieldName].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }
@@ -52,7 +58,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static int GetInteger(IDataReader dr, int index, int defaultValue) {
             int num = defaultValue;
             if ((dr != null) && (dr[index] != null)) {
-                int.TryParse(dr[index].ToString(), out num);
+                if (!int.TryParse(dr[index].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }
@@ -60,7 +68,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static long GetLong(IDataReader dr, string fieldName, long defaultValue) {
             long num = defaultValue;
             if ((dr != null) && (dr[fieldName] != null)) {
-                long.TryParse(dr[fieldName].ToString(), out num);
+                if (!long.TryParse(dr[fieldName].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }
@@ -68,7 +78,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static long GetLong(IDataReader dr, int index, long defaultValue) {
             long num = defaultValue;
             if ((dr != null) && (dr[index] != null)) {
-                long.TryParse(dr[index].ToString(), out num);
+                if (!long.TryParse(dr[index].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }
@@ -76,7 +88,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static short GetShort(IDataReader dr, string fieldName, short defaultValue) {
             short num = defaultValue;
             if ((dr != null) && (dr[fieldName] != null)) {
-                short.TryParse(dr[fieldName].ToString(), out num);
+                if (!short.TryParse(dr[fieldName].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }
@@ -84,7 +98,9 @@ namespace Brilator.KMS.DAO.DBAccess {
         public static short GetShort(IDataReader dr, int index, short defaultValue) {
             short num = defaultValue;
             if ((dr != null) && (dr[index] != null)) {
-                short.TryParse(dr[index].ToString(), out num);
+                if (!short.TryParse(dr[index].ToString(), out num)) {
+                    num = defaultValue;
+                }
             }
             return num;
         }

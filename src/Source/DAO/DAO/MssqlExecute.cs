@@ -209,7 +209,7 @@ namespace Brilator.KMS.DAO.DBAccess {
             try {
                 SetCommand(query);
                 if (query.ToLower().StartsWith("execute")) {
-                    Mssqlcmd.CommandType = CommandType.StoredProcedure;
+                    Mssqlcmd.CommandType = CommandType.Text;//EXECUTE 语句按文本执行
                 } else {
                     Mssqlcmd.CommandType = CommandType.Text;
                 }
@@ -241,12 +241,18 @@ namespace Brilator.KMS.DAO.DBAccess {
                         Mssqlcmd.Parameters.Add(parameters[i]);
                     }
                 }
-                SqlDataAdapter adp = new SqlDataAdapter(Mssqlcmd);
-                adp.Fill(ds);
+                using (SqlDataAdapter adp = new SqlDataAdapter(Mssqlcmd)) {
+                    adp.Fill(ds);
+                }
                 dt = ds.Tables[0];
             } catch (SqlException exp) {
                 DBCommon.writeLog(query, exp.ToString());
                 throw new ApplicationException(ResPub.AttDao_DB_Error);
+            } finally {
+                if (Mssqlcmd != null) {
+                    Mssqlcmd.Dispose();
+                    Mssqlcmd = null;
+                }
             }
             return 0;
         }
@@ -271,7 +277,8 @@ namespace Brilator.KMS.DAO.DBAccess {
                 bk.Files = BackupFileName;
                 bk.Database = m_conn.Database;
                 bk.SQLBackup(cnSqlServer);
-            } catch {
+            } catch (Exception exp) {
+                DBCommon.writeLog("BackupDB " + BackupFileName, exp.ToString());
                 return -1;
             } finally {
                 cnSqlServer.DisConnect();
@@ -331,7 +338,8 @@ namespace Brilator.KMS.DAO.DBAccess {
                 // 强迫还原
                 rs.ReplaceDatabase = true;
                 rs.SQLRestore(cnSqlServer);
-            } catch {
+            } catch (Exception exp) {
+                DBCommon.writeLog("RestoreDB " + BackupFileName, exp.ToString());
                 return -1;
             } finally {
                 cnSqlServer.DisConnect();
@@ -466,10 +474,12 @@ namespace Brilator.KMS.DAO.DBAccess {
             if (value == "userID") {
                 begin = connectionString.IndexOf("User ID=");
                 end = connectionString.IndexOf(";", begin);
+                if (end == -1) end = connectionString.Length;
                 ret = connectionString.Substring(begin + 8, end - begin - 8);
             } else {
                 begin = connectionString.IndexOf("Password=");
                 end = connectionString.IndexOf(";", begin);
+                if (end == -1) end = connectionString.Length;
                 ret = connectionString.Substring(begin + 9, end - begin - 9);
             }
             return ret;
@@ -511,7 +521,7 @@ namespace Brilator.KMS.DAO.DBAccess {
                 } else if (parameters[i].DbType == DbType.Single) {
                     sqlParameters[i].SqlDbType = SqlDbType.Float;
                 } else {
-                    sqlParameters[i].SqlDbType = (SqlDbType)parameters[i].DbType;
+                    sqlParameters[i].DbType = parameters[i].DbType;
                 }
             }
             return sqlParameters;
@@ -636,6 +646,7 @@ namespace Brilator.KMS.DAO.DBAccess {
                     return 8; //int
                 case "int16":
                     return 7; //small int
+                case "int64":
                 case "uint64":
                     return 16; //int64
                 case "string":
@@ -666,7 +677,7 @@ namespace Brilator.KMS.DAO.DBAccess {
                     return 35;//datetime
                 default:
                     Dictionary<string, int> dict = GetAllDbDataType();
-                    return dict[strType];
+                    return dict[strType.ToUpper()];
             }
         }
         #endregion

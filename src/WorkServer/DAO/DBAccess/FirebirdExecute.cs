@@ -232,8 +232,10 @@ namespace Brilator.KMS.DAO.DBAccess
                     for (int i = 0; i < parameters.Length; i++)
                         Fbcmd.Parameters.Add(parameters[i]);
                 }
-                FirebirdSql.Data.FirebirdClient.FbDataAdapter adapter = new FirebirdSql.Data.FirebirdClient.FbDataAdapter(Fbcmd);
-                adapter.Fill(dt);
+                using (FirebirdSql.Data.FirebirdClient.FbDataAdapter adapter = new FirebirdSql.Data.FirebirdClient.FbDataAdapter(Fbcmd))
+                {
+                    adapter.Fill(dt);
+                }
                 
                 return 0;
             }
@@ -241,6 +243,14 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 DBCommon.writeLog(query, e.ToString());
                 throw new ApplicationException(ResPub.AttDao_DB_Error);
+            }
+            finally
+            {
+                if (Fbcmd != null)
+                {
+                    Fbcmd.Dispose();
+                    Fbcmd = null;
+                }
             }
         }
 
@@ -520,6 +530,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     return (int)KMSDataTypeId.Int32;
                 case "int16":
                     return (int)KMSDataTypeId.Int16;
+                case "int64":
                 case "uint64":
                     return (int)KMSDataTypeId.UInt64;
                 case "string":
@@ -550,7 +561,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     return (int)KMSDataTypeId.DateTime;
                 default:
                     Dictionary<string, int> dict = GetAllDbDataType();
-                    return dict[strType];
+                    return dict[strType.ToUpper()];
             }
         }
 
