@@ -204,6 +204,7 @@ namespace Brilator.KMS.DAO.DBAccess
             catch (MySqlException e)
             {
                 DBCommon.writeLog(query, e.ToString());
+                return -1;
             }
             finally
             {

@@ -105,11 +105,11 @@ namespace Brilator.KMS.DAO.Tests
         }
 
         [Fact]
-        public void ScriptRunsPastAFailingStatement()
+        public void ScriptRunsPastAFailingStatementAndReportsIt()
         {
             IversionDao dao;
             IExecuteSql ex = DaoManager.GetVersionDao(out dao);
-            dao.ExcuteSqlScript(new string[] { "CREATE TABLE T_SCRIPT (ID INT)", "INSERT INTO NO_SUCH_TABLE VALUES (1)", "INSERT INTO T_SCRIPT VALUES (5)" });
+            Assert.Equal(-1, dao.ExcuteSqlScript(new string[] { "CREATE TABLE T_SCRIPT (ID INT)", "INSERT INTO NO_SUCH_TABLE VALUES (1)", "INSERT INTO T_SCRIPT VALUES (5)" }));
             IDataReader dr;
             ((DbExecute)ex).ExcuteQuery("SELECT ID FROM T_SCRIPT", out dr);
             Assert.True(dr.Read());

@@ -51,25 +51,30 @@ namespace Brilator.KMS.DAO.DBAccess
             }
         }
         /// <summary>
-        /// 执行SQL脚本文件
+        /// 执行SQL脚本文件，某句失败时仍执行其余各句
         /// </summary>
         /// <param name="strSql">SQL语句</param>
+        /// <returns>0成功，-1有语句失败</returns>
         public long ExcuteSqlScript(string[] strSql)
         {
-            long i, count;
+            long i, count, ret = 0;
             count = strSql.Length;
             for (i = 0; i < count; i++)
             {
                 try
                 {
-                    dbExecute.ExecuteUpdateDB(strSql[i]);
+                    if (dbExecute.ExecuteUpdateDB(strSql[i]) == -1)
+                    {
+                        ret = -1;
+                    }
                 }
                 catch
                 {
+                    ret = -1;
                 }
                
             }
-            return 0;
+            return ret;
         }
 
         public long GetDbVersion(out long dbVersion)
@@ -168,7 +173,10 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 try
                 {
-                    ExcuteSqlScript(sqlText);
+                    if (ExcuteSqlScript(sqlText) == -1)
+                    {
+                        throw new ApplicationException(ResPub.VersionDao_DBScriptError);
+                    }
                 }
                 catch
                 {

@@ -216,6 +216,7 @@ namespace Brilator.KMS.DAO.DBAccess {
                 Mssqlcmd.ExecuteNonQuery();
             } catch (SqlException exp) {
                 DBCommon.writeLog(query, exp.ToString());
+                return -1;
             } finally {
                 if (Mssqlcmd != null) {
                     Mssqlcmd.Dispose();

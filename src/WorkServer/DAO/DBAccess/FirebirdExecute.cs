@@ -205,6 +205,7 @@ namespace Brilator.KMS.DAO.DBAccess
             catch (Exception e)
             {
                 DBCommon.writeLog(query, e.ToString());
+                return -1;
             }
             finally
             {
