@@ -100,6 +100,15 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal("R1|105|,", Join(report.ContentColumns, c => c.ReportId + "|" + c.DefineId + "|" + c.SplitValue));
             Assert.Equal("R1|202|1|生产部|1|1|1|0||,R1|106|1|1|2|2|0|1|202|生产部", Conditions(report));
             Assert.Equal("R1|1|1", Joins(report));
+
+            // a report with no item yet, only its condition and columns
+            ReportInfo bare = NewReport("R7");
+            bare.ListID.Clear();
+            dao.SaveReport(bare);
+            report = Reports()["R7"];
+            Assert.Empty(report.ListID);
+            Assert.Equal(2, report.ListReportInfoWhere.Count);
+            Assert.Equal("R7|103", Join(report.BaseColumns, c => c.ReportId + "|" + c.DefineId));
         }
 
         [Fact]

@@ -53,146 +53,157 @@ namespace Brilator.KMS.DAO.DBAccess
 
             //执行查询sql加载所有报表集合
             string sql = @"SELECT T1.REPORTID,T1.REPORTNAME,T2.DEFINEID,T1.ISSHOWWEEK,T1.STARTDAY,T1.SHOWSTYLE,T1.COMMENT,T2.SEQUENCE
-                            FROM KQZ_DZ_REPORTINFO T1 INNER JOIN KQZ_DZ_REPORT_ITEMS T2 ON T1.REPORTID = T2.REPORTID ORDER BY T1.REPORTID,T2.SEQUENCE";
-            dbExecute.ExcuteQuery(sql, out dr);
-
-            while (dr.Read())
+                            FROM KQZ_DZ_REPORTINFO T1 LEFT JOIN KQZ_DZ_REPORT_ITEMS T2 ON T1.REPORTID = T2.REPORTID ORDER BY T1.REPORTID,T2.SEQUENCE";
+            try
             {
-                if (prevReportId == string.Empty)
+                dbExecute.ExcuteQuery(sql, out dr);
+
+                while (dr.Read())
                 {
-                    report = new ReportInfo();
+                    if (prevReportId == string.Empty)
+                    {
+                        report = new ReportInfo();
+                    }
+                    else if (prevReportId != Convert.ToString(dr["REPORTID"]))
+                    {
+                        dicReprotInfo.Add(report.ReportID, report);
+                        report = new ReportInfo();                        
+                    }
+                    //为报表 对象赋值
+                    report.ReportID = Convert.ToString(dr["REPORTID"]);
+                    report.ReportName = Convert.ToString(dr["REPORTNAME"]);
+
+                    //为报表集合对象赋值（报表没有项目时不加）
+                    if (!(dr["DEFINEID"] is DBNull))
+                    {
+                        ReportItem item = new ReportItem(report.ReportID, Convert.ToString(dr["DEFINEID"]), Convert.ToString(dr["SEQUENCE"]));
+                        report.ListID.Add(item);
+                    }
+
+                    if (!(dr["ISSHOWWEEK"] is DBNull))
+                        report.IsShowWeek = Convert.ToBoolean(dr["ISSHOWWEEK"]);
+
+                    if (!(dr["STARTDAY"] is DBNull))
+                        report.StartDay = Convert.ToInt16(dr["STARTDAY"]);
+
+                    if (!(dr["SHOWSTYLE"] is DBNull))
+                        report.ShowStyle = Convert.ToBoolean(dr["SHOWSTYLE"]);
+
+                    report.Comment = Convert.ToString(dr["COMMENT"]);
+
+                    prevReportId = report.ReportID;
                 }
-                else if (prevReportId != Convert.ToString(dr["REPORTID"]))
-                {
+
+                if (report != null)
                     dicReprotInfo.Add(report.ReportID, report);
-                    report = new ReportInfo();                        
+
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
+                #endregion
+
+                #region 给报表附属信息赋值
+                #region 集合对象赋值
+                //sql指令
+                sql = @"SELECT REPORTID,DEFINEID,CALID,CALVALUE,JOINID,SEQ,DefineIDParent,calValueParent,
+                            HASLEFTBRA,HASRIGHTBRA FROM KQZ_DZ_REPORT_WHERE";
+
+                dbExecute.ExcuteQuery(sql, out dr);
+
+                while (dr.Read())
+                {
+                    ReportInfoWhere reportInfoWhere = new ReportInfoWhere();
+
+                    reportInfoWhere.ReportId = Convert.ToString(dr["REPORTID"]);
+                    reportInfoWhere.DefineId = Convert.ToString(dr["DEFINEID"]);
+                    reportInfoWhere.CalId = Convert.ToString(dr["CALID"]);
+                    reportInfoWhere.CalValue = Convert.ToString(dr["CALVALUE"]);
+                    reportInfoWhere.JoinId = Convert.ToString(dr["JOINID"]);
+                    reportInfoWhere.Seq = Convert.ToInt32(dr["SEQ"]);
+                    reportInfoWhere.HasLeftBra = Convert.ToInt32(dr["HASLEFTBRA"]);
+                    reportInfoWhere.HasRightBra = Convert.ToInt32(dr["HASRIGHTBRA"]);
+                    reportInfoWhere.ParentItemID = Convert.ToString(dr["DefineIDParent"]);
+                    reportInfoWhere.CalValueparentID = Convert.ToString(dr["calValueParent"]);
+
+                    dicReprotInfo[reportInfoWhere.ReportId].ListReportInfoWhere.Add(reportInfoWhere);
                 }
-                //为报表 对象赋值
-                report.ReportID = Convert.ToString(dr["REPORTID"]);
-                report.ReportName = Convert.ToString(dr["REPORTNAME"]);
 
-                //为报表集合对象赋值
-                ReportItem item = new ReportItem(report.ReportID, Convert.ToString(dr["DEFINEID"]), Convert.ToString(dr["SEQUENCE"]));
-                report.ListID.Add(item);
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
+                #endregion
 
-                if (!(dr["ISSHOWWEEK"] is DBNull))
-                    report.IsShowWeek = Convert.ToBoolean(dr["ISSHOWWEEK"]);
+                #region 基础列 非基础列 内容列赋值
 
-                if (!(dr["STARTDAY"] is DBNull))
-                    report.StartDay = Convert.ToInt16(dr["STARTDAY"]);
+                sql = "SELECT REPORTID,DEFINEID FROM KQZ_DZ_REPORT_BASECOL";
+                dbExecute.ExcuteQuery(sql, out dr);
 
-                if (!(dr["SHOWSTYLE"] is DBNull))
-                    report.ShowStyle = Convert.ToBoolean(dr["SHOWSTYLE"]);
+                while (dr.Read())
+                {
+                    reportId = Convert.ToString(dr["REPORTID"]);
+                    ReportBaseCol baseCol = new ReportBaseCol(reportId, Convert.ToString(dr["DEFINEID"]));
+                    dicReprotInfo[reportId].BaseColumns.Add(baseCol);
+                }
 
-                report.Comment = Convert.ToString(dr["COMMENT"]);
-
-                prevReportId = report.ReportID;
-            }
-
-            if (report != null)
-                dicReprotInfo.Add(report.ReportID, report);
-
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
-            #endregion
-
-            #region 给报表附属信息赋值
-            #region 集合对象赋值
-            //sql指令
-            sql = @"SELECT REPORTID,DEFINEID,CALID,CALVALUE,JOINID,SEQ,DefineIDParent,calValueParent,
-                        HASLEFTBRA,HASRIGHTBRA FROM KQZ_DZ_REPORT_WHERE";
-
-            dbExecute.ExcuteQuery(sql, out dr);
-
-            while (dr.Read())
-            {
-                ReportInfoWhere reportInfoWhere = new ReportInfoWhere();
-
-                reportInfoWhere.ReportId = Convert.ToString(dr["REPORTID"]);
-                reportInfoWhere.DefineId = Convert.ToString(dr["DEFINEID"]);
-                reportInfoWhere.CalId = Convert.ToString(dr["CALID"]);
-                reportInfoWhere.CalValue = Convert.ToString(dr["CALVALUE"]);
-                reportInfoWhere.JoinId = Convert.ToString(dr["JOINID"]);
-                reportInfoWhere.Seq = Convert.ToInt32(dr["SEQ"]);
-                reportInfoWhere.HasLeftBra = Convert.ToInt32(dr["HASLEFTBRA"]);
-                reportInfoWhere.HasRightBra = Convert.ToInt32(dr["HASRIGHTBRA"]);
-                reportInfoWhere.ParentItemID = Convert.ToString(dr["DefineIDParent"]);
-                reportInfoWhere.CalValueparentID = Convert.ToString(dr["calValueParent"]);
-
-                dicReprotInfo[reportInfoWhere.ReportId].ListReportInfoWhere.Add(reportInfoWhere);
-            }
-
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
-            #endregion
-
-            #region 基础列 非基础列 内容列赋值
-
-            sql = "SELECT REPORTID,DEFINEID FROM KQZ_DZ_REPORT_BASECOL";
-            dbExecute.ExcuteQuery(sql, out dr);
-
-            while (dr.Read())
-            {
-                reportId = Convert.ToString(dr["REPORTID"]);
-                ReportBaseCol baseCol = new ReportBaseCol(reportId, Convert.ToString(dr["DEFINEID"]));
-                dicReprotInfo[reportId].BaseColumns.Add(baseCol);
-            }
-
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
 
 
-            sql = "SELECT REPORTID,DEFINEID FROM KQZ_DZ_REPORT_HOL";
-            dbExecute.ExcuteQuery(sql, out dr);
+                sql = "SELECT REPORTID,DEFINEID FROM KQZ_DZ_REPORT_HOL";
+                dbExecute.ExcuteQuery(sql, out dr);
 
-            while (dr.Read())
-            {
-                reportId = Convert.ToString(dr["REPORTID"]);
-                ReportHol holCol = new ReportHol(reportId, Convert.ToString(dr["DEFINEID"]));                           
-                dicReprotInfo[reportId].HtoLColumns.Add(holCol);
-            }
+                while (dr.Read())
+                {
+                    reportId = Convert.ToString(dr["REPORTID"]);
+                    ReportHol holCol = new ReportHol(reportId, Convert.ToString(dr["DEFINEID"]));                           
+                    dicReprotInfo[reportId].HtoLColumns.Add(holCol);
+                }
 
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
                      
 
-            //查询内容列定义子Id和分隔值并赋值.
-            sql = "SELECT REPORTID,DEFINEID,SPLITVALUE FROM KQZ_DZ_REPORT_CONTENT";
+                //查询内容列定义子Id和分隔值并赋值.
+                sql = "SELECT REPORTID,DEFINEID,SPLITVALUE FROM KQZ_DZ_REPORT_CONTENT";
 
-            dbExecute.ExcuteQuery(sql, out dr);
+                dbExecute.ExcuteQuery(sql, out dr);
 
-            while (dr.Read())
-            {
-                reportId = Convert.ToString(dr["REPORTID"]);
-                ReportContent cntCol = new ReportContent(reportId, Convert.ToString(dr["DEFINEID"]),
-                    Convert.ToString(dr["SPLITVALUE"]));
+                while (dr.Read())
+                {
+                    reportId = Convert.ToString(dr["REPORTID"]);
+                    ReportContent cntCol = new ReportContent(reportId, Convert.ToString(dr["DEFINEID"]),
+                        Convert.ToString(dr["SPLITVALUE"]));
               
-                dicReprotInfo[reportId].ContentColumns.Add(cntCol);
-            }
+                    dicReprotInfo[reportId].ContentColumns.Add(cntCol);
+                }
 
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
 
-            #endregion
+                #endregion
 
-            #region 多表连接查询dr
-            //查询报表表连接关系信息
-            sql = @"SELECT REPORTID,TABLERELATIONID,SHOWSTYLE FROM KQZ_DZ_REPORT_TABLEJOIN";
-            dbExecute.ExcuteQuery(sql, out dr);
+                #region 多表连接查询dr
+                //查询报表表连接关系信息
+                sql = @"SELECT REPORTID,TABLERELATIONID,SHOWSTYLE FROM KQZ_DZ_REPORT_TABLEJOIN";
+                dbExecute.ExcuteQuery(sql, out dr);
 
-            while (dr.Read())
-            {
-                ReportTableJoin reportTableJoin = new ReportTableJoin();
-                reportTableJoin.ReportId = Convert.ToString(dr["REPORTID"]);
-                reportTableJoin.TableRelationId = Convert.ToString(dr["TABLERELATIONID"]);
-                reportTableJoin.ShowStyle = Convert.ToInt32(dr["SHOWSTYLE"]);
+                while (dr.Read())
+                {
+                    ReportTableJoin reportTableJoin = new ReportTableJoin();
+                    reportTableJoin.ReportId = Convert.ToString(dr["REPORTID"]);
+                    reportTableJoin.TableRelationId = Convert.ToString(dr["TABLERELATIONID"]);
+                    reportTableJoin.ShowStyle = Convert.ToInt32(dr["SHOWSTYLE"]);
                   
-                dicReprotInfo[reportTableJoin.ReportId].ListTableJoin.Add(reportTableJoin);
+                    dicReprotInfo[reportTableJoin.ReportId].ListTableJoin.Add(reportTableJoin);
+                }
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
+                #endregion
+                #endregion
             }
-            if (dr != null && !dr.IsClosed)
-                dr.Close();
-            #endregion
-            #endregion
+            finally
+            {
+                if (dr != null && !dr.IsClosed)
+                    dr.Close();
+            }
         }
 
         /// <summary>
@@ -436,9 +447,11 @@ namespace Brilator.KMS.DAO.DBAccess
                     currentPosb = strSql.LastIndexOf("WHERE") + 5;
                     strSql = strSql.Substring(0, currentPosb) + " 1=2 AND " + strSql.Substring(currentPosb);
                 }
-                else //不包含 where
+                else //不包含 where，放到 GROUP BY / ORDER BY 前
                 {
-                    strSql = strSql + " WHERE 1 = 2";
+                    currentPosb = formPart.IndexOf("GROUP BY") >= 0 ? formPart.IndexOf("GROUP BY") : formPart.IndexOf("ORDER BY");
+                    currentPosb = currentPosa + (currentPosb >= 0 ? currentPosb : formPart.Length);
+                    strSql = strSql.Substring(0, currentPosb) + " WHERE 1 = 2 " + strSql.Substring(currentPosb);
                 }
             dbExecute.ExcuteQuery(strSql,out idr);
             idr.Close();
