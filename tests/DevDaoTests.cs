@@ -101,7 +101,8 @@ namespace Brilator.KMS.DAO.Tests
         [Fact]
         public void DeviceAdministratorGroups()
         {
-            DevAdminInfo group = new DevAdminInfo { DevAdminCode = "G1", DevAdminName = "一组", Comment = "", DevType = "KQ-200", AdminInfo = new byte[] { 1, 2, 3 } };
+            // a group saved with no comment
+            DevAdminInfo group = new DevAdminInfo { DevAdminCode = "G1", DevAdminName = "一组", DevType = "KQ-200", AdminInfo = new byte[] { 1, 2, 3 } };
             long id = dao.DevAdmin_Add(group);
             Assert.True(id > 0);
             long second = dao.DevAdmin_Add(new DevAdminInfo { DevAdminCode = "G2", DevAdminName = "二组", Comment = "" });

@@ -413,6 +413,7 @@ namespace Brilator.KMS.DAO.DBAccess
             catch
             {
                 devObj = null;
+                dr.Close();
                 throw new ApplicationException(ResPub.DevDao_Read_error);
             }
         }
@@ -747,7 +748,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     devAdmin.AdminInfo = (byte[])ndr["AdminInfo"];
                 }
 
-                devAdmin.Comment = (string)ndr["Comment"];
+                devAdmin.Comment = ndr["Comment"] == DBNull.Value ? string.Empty : (string)ndr["Comment"];
             }
 
             if (ndr != null && !ndr.IsClosed)
@@ -806,7 +807,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     devAdmin.AdminInfo = (byte[])ndr["AdminInfo"];
                 }
 
-                devAdmin.Comment = (string)ndr["Comment"];
+                devAdmin.Comment = ndr["Comment"] == DBNull.Value ? string.Empty : (string)ndr["Comment"];
 
                 devAdminList.Add(devAdmin);
             }
@@ -856,7 +857,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     devAdmin.AdminInfo = (byte[])ndr["AdminInfo"];
                 }
 
-                devAdmin.Comment = (string)ndr["Comment"];
+                devAdmin.Comment = ndr["Comment"] == DBNull.Value ? string.Empty : (string)ndr["Comment"];
 
                 devAdminList.Add(devAdmin);
             }
