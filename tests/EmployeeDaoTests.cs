@@ -48,6 +48,26 @@ namespace Brilator.KMS.DAO.Tests
         }
 
         [Fact]
+        public void EmployeesAddedAtOnceEachGetTheirOwnID()
+        {
+            // two clients add employees at the same time, each on its own connection
+            System.Threading.Tasks.Parallel.For(0, 2, client =>
+            {
+                IEmployeeDao other;
+                IExecuteSql x = DaoManager.GetEmployeeDao(out other);
+                for (int i = 0; i < 100; i++)
+                {
+                    EmployeeInfo employee = new EmployeeInfo { EmployeeCode = (5000 + client * 100 + i).ToString(), BrchID = 110 };
+                    other.Employee_Add(employee);
+                    List<EmployeeInfo> list;
+                    other.Employee_GetByID(new List<long> { employee.EmployeeID }, out list);
+                    Assert.Equal(employee.EmployeeCode, list.Single().EmployeeCode);
+                }
+                DaoManager.Release_DbConnection(x);
+            });
+        }
+
+        [Fact]
         public void EmployeesByIdComeBackInCodeOrder()
         {
             List<EmployeeInfo> list;

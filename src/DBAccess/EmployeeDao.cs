@@ -121,7 +121,9 @@ namespace Brilator.KMS.DAO.DBAccess
             dbExecute.ExecuteNonQuery(strSql, param);
 
             IDataReader dr;
-            dbExecute.ExcuteQuery("SELECT MAX(EMPLOYEEID) AS LASTID FROM KQZ_EMPLOYEE", out dr);
+            //MySQL 取本连接插入的ID，别的客户端同时新增也不会取错
+            dbExecute.ExcuteQuery(dbExecute.dbType == DB_TYPE.MYSQL ? "SELECT LAST_INSERT_ID() AS LASTID"
+                : "SELECT MAX(EMPLOYEEID) AS LASTID FROM KQZ_EMPLOYEE", out dr);
             if (dr.Read())
             {
                 employee.EmployeeID = Convert.ToInt64(dr["LASTID"]);
@@ -222,24 +224,30 @@ namespace Brilator.KMS.DAO.DBAccess
                 + " ORDER BY " + dbExecute.GetCastByColumnAndType("E.EMPLOYEECODE", DATE_TYPE.BIGINT) + ", E.EMPLOYEEID";
             IDataReader dr;
             dbExecute.ExcuteQuery(strSql, out dr);
-            while (dr.Read())
+            try
             {
-                EmployeeInfo employee = new EmployeeInfo();
-                employee.EmployeeID = DaoHelper.GetLong(dr, "EMPLOYEEID", 0);
-                employee.BrchID = DaoHelper.GetLong(dr, "BRCHID", 0);
-                employee.BranchName = DaoHelper.GetString(dr, "BRCHNAME", "");
-                employee.EmployeeCode = DaoHelper.GetString(dr, "EMPLOYEECODE", "");
-                employee.RealEmployeeCode = DaoHelper.GetString(dr, "REALEMPLOYEECODE", "");
-                employee.EmployeeName = DaoHelper.GetString(dr, "EMPLOYEENAME", "");
-                employee.IsCheck = DaoHelper.GetBoolean(dr, "ISCHECK", true);
-                employee.CanOvertime = DaoHelper.GetBoolean(dr, "CANOVERTIME", false);
-                employee.OnRule = (SIGNIN_RULE)DaoHelper.GetShort(dr, "ONRULE", 0);
-                employee.OffRule = (SIGNIN_RULE)DaoHelper.GetShort(dr, "OFFRULE", 0);
-                employee.BeginAttDate = dr["BEGINATTDATE"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dr["BEGINATTDATE"]);
-                employee.EndAttDate = dr["ENDATTDATE"] == DBNull.Value ? DateTime.MaxValue : Convert.ToDateTime(dr["ENDATTDATE"]);
-                listEmployee.Add(employee);
+                while (dr.Read())
+                {
+                    EmployeeInfo employee = new EmployeeInfo();
+                    employee.EmployeeID = DaoHelper.GetLong(dr, "EMPLOYEEID", 0);
+                    employee.BrchID = DaoHelper.GetLong(dr, "BRCHID", 0);
+                    employee.BranchName = DaoHelper.GetString(dr, "BRCHNAME", "");
+                    employee.EmployeeCode = DaoHelper.GetString(dr, "EMPLOYEECODE", "");
+                    employee.RealEmployeeCode = DaoHelper.GetString(dr, "REALEMPLOYEECODE", "");
+                    employee.EmployeeName = DaoHelper.GetString(dr, "EMPLOYEENAME", "");
+                    employee.IsCheck = DaoHelper.GetBoolean(dr, "ISCHECK", true);
+                    employee.CanOvertime = DaoHelper.GetBoolean(dr, "CANOVERTIME", false);
+                    employee.OnRule = (SIGNIN_RULE)DaoHelper.GetShort(dr, "ONRULE", 0);
+                    employee.OffRule = (SIGNIN_RULE)DaoHelper.GetShort(dr, "OFFRULE", 0);
+                    employee.BeginAttDate = dr["BEGINATTDATE"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dr["BEGINATTDATE"]);
+                    employee.EndAttDate = dr["ENDATTDATE"] == DBNull.Value ? DateTime.MaxValue : Convert.ToDateTime(dr["ENDATTDATE"]);
+                    listEmployee.Add(employee);
+                }
             }
-            dr.Close();
+            finally
+            {
+                dr.Close();
+            }
             return 0;
         }
 

@@ -60,7 +60,8 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 return -1;
             }
-            sqlStr = "SELECT MAX(LOGID) As LastID from kzq_log";
+            //MySQL 取本连接插入的ID，别的客户端同时记日志也不会取错
+            sqlStr = dbExecute.dbType == DB_TYPE.MYSQL ? "SELECT LAST_INSERT_ID() As LastID" : "SELECT MAX(LOGID) As LastID from kzq_log";
             if (dbExecute.ExcuteQuery(sqlStr, out dataReader) == -1)
             {
                 return -1;
@@ -114,33 +115,39 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 return -1;
             }
-            while (dataReader.Read())
+            try
             {
-                SysLogItem log = new SysLogItem();
+                while (dataReader.Read())
+                {
+                    SysLogItem log = new SysLogItem();
 
-                log.LogID = Convert.ToInt64(dataReader["LogID"]);
-                short temp1 = (short)dataReader["LogType"];
-                log.LogType = (SysLogType)temp1;
-                log.LogTime = (DateTime)dataReader["LogTime"];
-                log.LogDetail = (string)dataReader["LogDetail"];
-                if (!(dataReader["Reserved1"] is DBNull))
-                {
-                    log.Reserved1 = (string)dataReader["Reserved1"];
-                }
-                if (!(dataReader["Reserved2"] is DBNull))
-                {
-                    log.Reserved2 = (string)dataReader["Reserved2"];
-                }
+                    log.LogID = Convert.ToInt64(dataReader["LogID"]);
+                    short temp1 = (short)dataReader["LogType"];
+                    log.LogType = (SysLogType)temp1;
+                    log.LogTime = (DateTime)dataReader["LogTime"];
+                    log.LogDetail = (string)dataReader["LogDetail"];
+                    if (!(dataReader["Reserved1"] is DBNull))
+                    {
+                        log.Reserved1 = (string)dataReader["Reserved1"];
+                    }
+                    if (!(dataReader["Reserved2"] is DBNull))
+                    {
+                        log.Reserved2 = (string)dataReader["Reserved2"];
+                    }
 
-                if (listLog == null)
-                {
-                    listLog = new List<SysLogItem>();
+                    if (listLog == null)
+                    {
+                        listLog = new List<SysLogItem>();
+                    }
+                    listLog.Add(log);
                 }
-                listLog.Add(log);
             }
-            if (dataReader != null)
+            finally
             {
-                dataReader.Close();
+                if (dataReader != null)
+                {
+                    dataReader.Close();
+                }
             }
             return 0;
         }
