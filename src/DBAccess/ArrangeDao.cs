@@ -34,13 +34,13 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             List<EmployeeShortInfo> empInfoList = new List<EmployeeShortInfo>();
             this.empDao.EmployeeShort_GetByListID(new List<long>(), out empInfoList);
-            Dictionary<long, EmployeeShortInfo> dictionary = new Dictionary<long, EmployeeShortInfo>();
+            Dictionary<long, EmployeeShortInfo> empDictionary = new Dictionary<long, EmployeeShortInfo>();
             foreach (EmployeeShortInfo info in empInfoList)
             {
-                dictionary.Add(info.EmployeeID, info);
+                empDictionary.Add(info.EmployeeID, info);
             }
             List<AdjustErrorInfo> adjustErrorInfoList = new List<AdjustErrorInfo>();
-            long num = 0L;
+            long result = 0L;
             this.dbExecute.StartTran();
             try
             {
@@ -51,123 +51,118 @@ namespace Brilator.KMS.DAO.DBAccess
                     {
                         case PRD_TYPE.ADDSHIFT:
                         {
-                            PeriodWork work = new PeriodWork();
-                            work = (PeriodWork)adjustObjList[i];
+                            PeriodWork work = (PeriodWork)adjustObjList[i];
                             work.PeriodLen = (short)(work.PeriodEnd - work.PeriodBegin).TotalMinutes;
-                            FbParameter[] parameterArray = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                            parameterArray[0].Value = work.EmployeeID;
-                            parameterArray[1].Value = work.PrdStatus;
-                            parameterArray[2].Value = work.ShiftDate;
-                            parameterArray[3].Value = work.PeriodBegin;
-                            parameterArray[4].Value = work.PeriodEnd;
-                            parameterArray[5].Value = work.PeriodBegin;
-                            parameterArray[6].Value = work.PeriodEnd;
-                            parameterArray[7].Value = work.BeginSpanBegin;
-                            parameterArray[8].Value = work.BeginSpanEnd;
-                            parameterArray[9].Value = work.EndSpanBegin;
-                            parameterArray[10].Value = work.EndSpanEnd;
-                            parameterArray[11].Value = work.PeriodBeginChk;
-                            parameterArray[12].Value = work.PeriodEndChk;
-                            parameterArray[13].Value = work.PeriodBeginChk;
-                            parameterArray[14].Value = work.PeriodEndChk;
-                            parameterArray[15].Value = Convert.ToInt32(work.PeriodLen);
-                            parameterArray[0x10].Value = (short)1;
-                            parameterArray[0x11].Value = work.Reason;
-                            parameterArray[0x12].Direction = ParameterDirection.Output;
-                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_ADDSHIFT", parameterArray));
+                            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameters[0].Value = work.EmployeeID;
+                            parameters[1].Value = work.PrdStatus;
+                            parameters[2].Value = work.ShiftDate;
+                            parameters[3].Value = work.PeriodBegin;
+                            parameters[4].Value = work.PeriodEnd;
+                            parameters[5].Value = work.PeriodBegin;
+                            parameters[6].Value = work.PeriodEnd;
+                            parameters[7].Value = work.BeginSpanBegin;
+                            parameters[8].Value = work.BeginSpanEnd;
+                            parameters[9].Value = work.EndSpanBegin;
+                            parameters[10].Value = work.EndSpanEnd;
+                            parameters[11].Value = work.PeriodBeginChk;
+                            parameters[12].Value = work.PeriodEndChk;
+                            parameters[13].Value = work.PeriodBeginChk;
+                            parameters[14].Value = work.PeriodEndChk;
+                            parameters[15].Value = Convert.ToInt32(work.PeriodLen);
+                            parameters[16].Value = (short)ADJUSTSOURCE.MACHINE;
+                            parameters[17].Value = work.Reason;
+                            parameters[18].Direction = ParameterDirection.Output;
+                            result = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_ADDSHIFT", parameters));
                             break;
                         }
                         case PRD_TYPE.OVERTIME:
                         {
-                            PeriodWork work2 = new PeriodWork();
-                            work2 = (PeriodWork)adjustObjList[i];
-                            work2.PeriodLen = (short)(work2.PeriodEnd - work2.PeriodBegin).TotalMinutes;
-                            FbParameter[] parameterArray2 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OverTypeID", FbDbType.Integer), new FbParameter("@OverSetType", FbDbType.Integer), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                            parameterArray2[0].Value = work2.EmployeeID;
-                            parameterArray2[1].Value = Convert.ToInt32(work2.OverType);
-                            parameterArray2[2].Value = Convert.ToInt32(work2.OverSetType);
-                            parameterArray2[3].Value = work2.PrdStatus;
-                            parameterArray2[4].Value = work2.ShiftDate;
-                            parameterArray2[5].Value = work2.PeriodBegin;
-                            parameterArray2[6].Value = work2.PeriodEnd;
-                            parameterArray2[7].Value = work2.PeriodBegin;
-                            parameterArray2[8].Value = work2.PeriodEnd;
-                            parameterArray2[9].Value = work2.BeginSpanBegin;
-                            parameterArray2[10].Value = work2.BeginSpanEnd;
-                            parameterArray2[11].Value = work2.EndSpanBegin;
-                            parameterArray2[12].Value = work2.EndSpanEnd;
-                            parameterArray2[13].Value = work2.PeriodBeginChk;
-                            parameterArray2[14].Value = work2.PeriodEndChk;
-                            parameterArray2[15].Value = work2.PeriodBeginChk;
-                            parameterArray2[0x10].Value = work2.PeriodEndChk;
-                            parameterArray2[0x11].Value = Convert.ToInt32(work2.PeriodLen);
-                            parameterArray2[0x12].Value = (short)work2.IsCheck;
-                            parameterArray2[0x13].Value = work2.Reason;
-                            parameterArray2[20].Direction = ParameterDirection.Output;
-                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OVERTIME", parameterArray2));
+                            PeriodWork work = (PeriodWork)adjustObjList[i];
+                            work.PeriodLen = (short)(work.PeriodEnd - work.PeriodBegin).TotalMinutes;
+                            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OverTypeID", FbDbType.Integer), new FbParameter("@OverSetType", FbDbType.Integer), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@NewBeginTime", FbDbType.TimeStamp), new FbParameter("@NewEndTime", FbDbType.TimeStamp), new FbParameter("@BeginSpanBegin", FbDbType.SmallInt), new FbParameter("@BeginSpanEnd", FbDbType.SmallInt), new FbParameter("@EndSpanBegin", FbDbType.SmallInt), new FbParameter("@EndSpanEnd", FbDbType.SmallInt), new FbParameter("@BeginChk", FbDbType.SmallInt), new FbParameter("@EndChk", FbDbType.SmallInt), new FbParameter("@BEGINCHKSTATUS", FbDbType.SmallInt), new FbParameter("@ENDCHKSTATUS", FbDbType.SmallInt), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameters[0].Value = work.EmployeeID;
+                            parameters[1].Value = Convert.ToInt32(work.OverType);
+                            parameters[2].Value = Convert.ToInt32(work.OverSetType);
+                            parameters[3].Value = work.PrdStatus;
+                            parameters[4].Value = work.ShiftDate;
+                            parameters[5].Value = work.PeriodBegin;
+                            parameters[6].Value = work.PeriodEnd;
+                            parameters[7].Value = work.PeriodBegin;
+                            parameters[8].Value = work.PeriodEnd;
+                            parameters[9].Value = work.BeginSpanBegin;
+                            parameters[10].Value = work.BeginSpanEnd;
+                            parameters[11].Value = work.EndSpanBegin;
+                            parameters[12].Value = work.EndSpanEnd;
+                            parameters[13].Value = work.PeriodBeginChk;
+                            parameters[14].Value = work.PeriodEndChk;
+                            parameters[15].Value = work.PeriodBeginChk;
+                            parameters[16].Value = work.PeriodEndChk;
+                            parameters[17].Value = Convert.ToInt32(work.PeriodLen);
+                            parameters[18].Value = (short)work.IsCheck;
+                            parameters[19].Value = work.Reason;
+                            parameters[20].Direction = ParameterDirection.Output;
+                            result = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OVERTIME", parameters));
                             break;
                         }
                         case PRD_TYPE.OUT:
                         {
-                            PeriodRest rest = new PeriodRest();
-                            rest = (PeriodRest)adjustObjList[i];
-                            FbParameter[] parameterArray3 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OutType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                            parameterArray3[0].Value = rest.EmployeeID;
-                            parameterArray3[1].Value = (short)rest.RestType;
-                            parameterArray3[2].Value = rest.PrdStatus;
-                            parameterArray3[3].Value = rest.ShiftDate;
-                            parameterArray3[4].Value = Convert.ToInt16(rest.IsDayAdjust);
-                            parameterArray3[5].Value = rest.PeriodBegin;
-                            parameterArray3[6].Value = rest.PeriodEnd;
-                            parameterArray3[7].Value = Convert.ToInt32(rest.PeriodLen);
-                            parameterArray3[8].Value = (short)rest.IsCheck;
-                            parameterArray3[9].Value = rest.Reason;
-                            parameterArray3[10].Direction = ParameterDirection.Output;
-                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OUT", parameterArray3));
+                            PeriodRest rest = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@OutType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameters[0].Value = rest.EmployeeID;
+                            parameters[1].Value = (short)rest.RestType;
+                            parameters[2].Value = rest.PrdStatus;
+                            parameters[3].Value = rest.ShiftDate;
+                            parameters[4].Value = Convert.ToInt16(rest.IsDayAdjust);
+                            parameters[5].Value = rest.PeriodBegin;
+                            parameters[6].Value = rest.PeriodEnd;
+                            parameters[7].Value = Convert.ToInt32(rest.PeriodLen);
+                            parameters[8].Value = (short)rest.IsCheck;
+                            parameters[9].Value = rest.Reason;
+                            parameters[10].Direction = ParameterDirection.Output;
+                            result = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_OUT", parameters));
                             break;
                         }
                         case PRD_TYPE.BREAK:
                         {
-                            PeriodRest rest2 = new PeriodRest();
-                            rest2 = (PeriodRest)adjustObjList[i];
-                            FbParameter[] parameterArray4 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                            parameterArray4[0].Value = rest2.EmployeeID;
-                            parameterArray4[1].Value = rest2.PrdStatus;
-                            parameterArray4[2].Value = rest2.ShiftDate;
-                            parameterArray4[3].Value = Convert.ToInt16(rest2.IsDayAdjust);
-                            parameterArray4[4].Value = rest2.PeriodBegin;
-                            parameterArray4[5].Value = rest2.PeriodEnd;
-                            parameterArray4[6].Value = Convert.ToInt32(rest2.PeriodLen);
-                            parameterArray4[7].Value = (short)1;
-                            parameterArray4[8].Value = rest2.Reason;
-                            parameterArray4[9].Direction = ParameterDirection.Output;
-                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_BREAK", parameterArray4));
+                            PeriodRest rest = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameters[0].Value = rest.EmployeeID;
+                            parameters[1].Value = rest.PrdStatus;
+                            parameters[2].Value = rest.ShiftDate;
+                            parameters[3].Value = Convert.ToInt16(rest.IsDayAdjust);
+                            parameters[4].Value = rest.PeriodBegin;
+                            parameters[5].Value = rest.PeriodEnd;
+                            parameters[6].Value = Convert.ToInt32(rest.PeriodLen);
+                            parameters[7].Value = (short)ADJUSTSOURCE.MACHINE;
+                            parameters[8].Value = rest.Reason;
+                            parameters[9].Direction = ParameterDirection.Output;
+                            result = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_BREAK", parameters));
                             break;
                         }
                         case PRD_TYPE.VACATION:
                         {
-                            PeriodRest rest3 = new PeriodRest();
-                            rest3 = (PeriodRest)adjustObjList[i];
-                            FbParameter[] parameterArray5 = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@VacationType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
-                            parameterArray5[0].Value = rest3.EmployeeID;
-                            parameterArray5[1].Value = (short)rest3.RestType;
-                            parameterArray5[2].Value = rest3.PrdStatus;
-                            parameterArray5[3].Value = rest3.ShiftDate;
-                            parameterArray5[4].Value = Convert.ToInt16(rest3.IsDayAdjust);
-                            parameterArray5[5].Value = rest3.PeriodBegin;
-                            parameterArray5[6].Value = rest3.PeriodEnd;
-                            parameterArray5[7].Value = Convert.ToInt32(rest3.PeriodLen);
-                            parameterArray5[8].Value = (short)rest3.IsCheck;
-                            parameterArray5[9].Value = rest3.Reason;
-                            parameterArray5[10].Direction = ParameterDirection.Output;
-                            num = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_VACATION", parameterArray5));
+                            PeriodRest rest = (PeriodRest)adjustObjList[i];
+                            FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@VacationType", FbDbType.SmallInt), new FbParameter("@PrdStatus", FbDbType.SmallInt), new FbParameter("@ShiftDate", FbDbType.TimeStamp), new FbParameter("@IsDayAdjust", FbDbType.SmallInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp), new FbParameter("@PrdLen", FbDbType.Integer), new FbParameter("@ISCHECK", FbDbType.SmallInt), new FbParameter("@REASON", FbDbType.VarChar), new FbParameter("@RESULT", FbDbType.BigInt) };
+                            parameters[0].Value = rest.EmployeeID;
+                            parameters[1].Value = (short)rest.RestType;
+                            parameters[2].Value = rest.PrdStatus;
+                            parameters[3].Value = rest.ShiftDate;
+                            parameters[4].Value = Convert.ToInt16(rest.IsDayAdjust);
+                            parameters[5].Value = rest.PeriodBegin;
+                            parameters[6].Value = rest.PeriodEnd;
+                            parameters[7].Value = Convert.ToInt32(rest.PeriodLen);
+                            parameters[8].Value = (short)rest.IsCheck;
+                            parameters[9].Value = rest.Reason;
+                            parameters[10].Direction = ParameterDirection.Output;
+                            result = Convert.ToInt64(this.dbExecute.ExecuteScalar("PRO_ADD_ADJUST_VACATION", parameters));
                             break;
                         }
                     }
-                    if (num != 0L)
+                    if (result != 0L)
                     {
                         long employeeIdFromAdjust = this.getEmployeeIdFromAdjust(adjustObjList[i]);
-                        AdjustErrorInfo item = new AdjustErrorInfo(adjustObjList[i], dictionary[employeeIdFromAdjust], num);
+                        AdjustErrorInfo item = new AdjustErrorInfo(adjustObjList[i], empDictionary[employeeIdFromAdjust], result);
                         adjustErrorInfoList.Add(item);
                     }
                 }
@@ -189,12 +184,12 @@ namespace Brilator.KMS.DAO.DBAccess
 
         private string getAddingErrorInfo(List<AdjustErrorInfo> adjustErrorInfoList)
         {
-            string str = "";
+            string errorInfo = "";
             foreach (AdjustErrorInfo info in adjustErrorInfoList)
             {
-                str = str + info.Employee.BranchName + "\t" + info.Employee.EmployeeName + "\t" + info.Employee.EmployeeCode + "\t" + info.Adjust.PeriodBegin.ToString() + "--" + info.Adjust.PeriodEnd.ToString() + "\t" + this.getAdjustType(info.Adjust) + "\t" + this.getErrorTypeMessage(info.ErrorType) + "\n";
+                errorInfo = errorInfo + info.Employee.BranchName + "\t" + info.Employee.EmployeeName + "\t" + info.Employee.EmployeeCode + "\t" + info.Adjust.PeriodBegin.ToString() + "--" + info.Adjust.PeriodEnd.ToString() + "\t" + this.getAdjustType(info.Adjust) + "\t" + this.getErrorTypeMessage(info.ErrorType) + "\n";
             }
-            return str;
+            return errorInfo;
         }
 
         private string getAdjustType(PeriodBase period)
@@ -248,20 +243,19 @@ namespace Brilator.KMS.DAO.DBAccess
             this.Arr_GetByBrchIDList(brchID, empCode, beginDate, endDate, true, out ListArrShift, onlineUserAdminID);
             listAdjust = new List<PeriodBase>();
             string sqlString = "";
-            string str2 = "";
+            string timeCondition = "";
             IDataReader dataReader = null;
-            string str3 = "";
-            string str4 = "";
-            str3 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            str4 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = "";
+            string endStr = "";
+            beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             string conditionByBrchID = this.GetConditionByBrchID(brchID, empCode, onlineUserAdminID);
-            object obj2 = str2;
-            str2 = string.Concat(new object[] { obj2, " ((BeginTime>='", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>'", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime>='", str3, "'  ", " and BeginTime<'", str4, "'  ", " and EndTime>='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>='", str4, "' )) " });
+            timeCondition = string.Concat(new object[] { timeCondition, " ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             if (conditionByBrchID != "")
             {
                 conditionByBrchID = conditionByBrchID + " AND ";
             }
-            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T2 INNER JOIN KQZ_EMPLOYEE T1 ON T1.EMPLOYEEID=T2.EMPLOYEEID WHERE {0} {1} ORDER BY T2.EMPLOYEEID,T2.BEGINTIME", conditionByBrchID, str2);
+            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T2 INNER JOIN KQZ_EMPLOYEE T1 ON T1.EMPLOYEEID=T2.EMPLOYEEID WHERE {0} {1} ORDER BY T2.EMPLOYEEID,T2.BEGINTIME", conditionByBrchID, timeCondition);
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
@@ -270,7 +264,7 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 switch (Convert.ToInt32(dataReader["PRDTYPE"]))
                 {
-                    case 3:
+                    case (int)PRD_TYPE.ADDSHIFT:
                     {
                         PeriodWork item = new PeriodWork {
                             PeriodID = Convert.ToInt64(dataReader["PeriodID"]),
@@ -291,9 +285,9 @@ namespace Brilator.KMS.DAO.DBAccess
                         listAdjust.Add(item);
                         break;
                     }
-                    case 4:
+                    case (int)PRD_TYPE.OVERTIME:
                     {
-                        PeriodWork item2 = new PeriodWork {
+                        PeriodWork item = new PeriodWork {
                             PeriodID = Convert.ToInt64(dataReader["PeriodID"]),
                             EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                             OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
@@ -311,7 +305,7 @@ namespace Brilator.KMS.DAO.DBAccess
                             PrdType = PRD_TYPE.OVERTIME,
                             IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
                         };
-                        listAdjust.Add(item2);
+                        listAdjust.Add(item);
                         break;
                     }
                     default:
@@ -329,15 +323,15 @@ namespace Brilator.KMS.DAO.DBAccess
                         rest.IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]);
                         rest.PeriodBegin = (DateTime) dataReader["BeginTime"];
                         rest.PeriodEnd = (DateTime) dataReader["EndTime"];
-                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == 5)
+                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.OUT)
                         {
                             rest.PrdType = PRD_TYPE.OUT;
                         }
-                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 6)
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.BREAK)
                         {
                             rest.PrdType = PRD_TYPE.BREAK;
                         }
-                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 7)
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.VACATION)
                         {
                             rest.PrdType = PRD_TYPE.VACATION;
                         }
@@ -359,20 +353,19 @@ namespace Brilator.KMS.DAO.DBAccess
             this.Arr_GetByEmpIDlist(empList, beginDate, endDate, true, out ListArrShift);
             listAdjust = new List<PeriodBase>();
             string sqlString = "";
-            string str2 = "";
+            string timeCondition = "";
             IDataReader dataReader = null;
-            string str3 = "";
-            string str4 = "";
-            str3 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            str4 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = "";
+            string endStr = "";
+            beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             string conditionByList = DBCommon.GetConditionByList(empList, " T1.EMPLOYEEID ");
-            object obj2 = str2;
-            str2 = string.Concat(new object[] { obj2, " ((BeginTime>='", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>'", str3, "'  ", " and EndTime<='", str4, "' ) ", " or (BeginTime>='", str3, "'  ", " and BeginTime<'", str4, "'  ", " and EndTime>='", str4, "' ) ", " or (BeginTime<='", str3, "'  ", " and EndTime>='", str4, "' )) " });
+            timeCondition = string.Concat(new object[] { timeCondition, " ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             if (conditionByList != "")
             {
                 conditionByList = conditionByList + " AND ";
             }
-            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T1 WHERE {0} {1} ORDER BY T1.EMPLOYEEID,T1.BEGINTIME", conditionByList, str2);
+            sqlString = string.Format("SELECT * FROM KQZ_VIEW_ALL_ADJUST T1 WHERE {0} {1} ORDER BY T1.EMPLOYEEID,T1.BEGINTIME", conditionByList, timeCondition);
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
@@ -381,7 +374,7 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 switch (Convert.ToInt32(dataReader["PRDTYPE"]))
                 {
-                    case 3:
+                    case (int)PRD_TYPE.ADDSHIFT:
                     {
                         PeriodWork item = new PeriodWork {
                             EmployeeID = Convert.ToInt64(dataReader["employeeID"]),
@@ -402,9 +395,9 @@ namespace Brilator.KMS.DAO.DBAccess
                         listAdjust.Add(item);
                         break;
                     }
-                    case 4:
+                    case (int)PRD_TYPE.OVERTIME:
                     {
-                        PeriodWork item2 = new PeriodWork {
+                        PeriodWork item = new PeriodWork {
                             EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                             OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
                             OverSetType = (OVER_SETTYPE) Convert.ToInt32(dataReader["OverSetType"]),
@@ -422,7 +415,7 @@ namespace Brilator.KMS.DAO.DBAccess
                             IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"]),
                             Reason = Convert.ToString(dataReader["REASON"])
                         };
-                        listAdjust.Add(item2);
+                        listAdjust.Add(item);
                         break;
                     }
                     default:
@@ -439,15 +432,15 @@ namespace Brilator.KMS.DAO.DBAccess
                         rest.IsDayAdjust = Convert.ToBoolean(dataReader["IsDayAdjust"]);
                         rest.PeriodBegin = (DateTime) dataReader["BeginTime"];
                         rest.PeriodEnd = (DateTime) dataReader["EndTime"];
-                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == 5)
+                        if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.OUT)
                         {
                             rest.PrdType = PRD_TYPE.OUT;
                         }
-                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 6)
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.BREAK)
                         {
                             rest.PrdType = PRD_TYPE.BREAK;
                         }
-                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == 7)
+                        else if (Convert.ToInt32(dataReader["PRDTYPE"]) == (int)PRD_TYPE.VACATION)
                         {
                             rest.PrdType = PRD_TYPE.VACATION;
                         }
@@ -470,10 +463,10 @@ namespace Brilator.KMS.DAO.DBAccess
             listAdjust = new List<PeriodBase>();
             string sqlString = "";
             IDataReader dataReader = null;
-            string str2 = "";
-            string str3 = "";
-            str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = "";
+            string endStr = "";
+            beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             sqlString = "";
             switch (isCheck)
             {
@@ -493,8 +486,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     sqlString = sqlString + " select * from kqz_addShift where EmployeeID=" + employeeID.ToString();
                     break;
             }
-            object obj2 = sqlString;
-            sqlString = string.Concat(new object[] { obj2, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = string.Concat(new object[] { sqlString, " and ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             sqlString = sqlString + " order by BeginTime asc ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -542,8 +534,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     sqlString = sqlString + " select * from kqz_overtime where EmployeeID=" + employeeID.ToString();
                     break;
             }
-            object obj3 = sqlString;
-            sqlString = string.Concat(new object[] { obj3, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = string.Concat(new object[] { sqlString, " and ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             sqlString = sqlString + " order by BeginTime asc ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -551,7 +542,7 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                PeriodWork item2 = new PeriodWork {
+                PeriodWork item = new PeriodWork {
                     EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                     OverType = (OVER_TYPE) Convert.ToInt32(dataReader["OverTypeID"]),
                     OverSetType = (OVER_SETTYPE) Convert.ToInt32(dataReader["OverSetType"]),
@@ -568,7 +559,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     PrdType = PRD_TYPE.OVERTIME,
                     IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
                 };
-                listAdjust.Add(item2);
+                listAdjust.Add(item);
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -593,8 +584,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     sqlString = sqlString + " select * from kqz_out where EmployeeID=" + employeeID.ToString();
                     break;
             }
-            object obj4 = sqlString;
-            sqlString = string.Concat(new object[] { obj4, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = string.Concat(new object[] { sqlString, " and ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             sqlString = sqlString + " order by BeginTime asc ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -602,7 +592,7 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                PeriodRest item3 = new PeriodRest {
+                PeriodRest item = new PeriodRest {
                     EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                     RestType = Convert.ToInt16(dataReader["OutType"]),
                     PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
@@ -613,7 +603,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     PrdType = PRD_TYPE.OUT,
                     IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
                 };
-                listAdjust.Add(item3);
+                listAdjust.Add(item);
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -638,8 +628,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     sqlString = sqlString + " select * from kqz_break where EmployeeID=" + employeeID.ToString();
                     break;
             }
-            object obj5 = sqlString;
-            sqlString = string.Concat(new object[] { obj5, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = string.Concat(new object[] { sqlString, " and ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             sqlString = sqlString + " order by BeginTime asc ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -647,7 +636,7 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                PeriodRest item4 = new PeriodRest {
+                PeriodRest item = new PeriodRest {
                     EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                     PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
                     ShiftDate = (DateTime) dataReader["ShiftDate"],
@@ -657,7 +646,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     PrdType = PRD_TYPE.BREAK,
                     IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
                 };
-                listAdjust.Add(item4);
+                listAdjust.Add(item);
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -682,8 +671,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     sqlString = sqlString + " select * from kqz_vacation where EmployeeID=" + employeeID.ToString();
                     break;
             }
-            object obj6 = sqlString;
-            sqlString = string.Concat(new object[] { obj6, " and ((BeginTime>='", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>'", str2, "'  ", " and EndTime<='", str3, "' ) ", " or (BeginTime>='", str2, "'  ", " and BeginTime<'", str3, "'  ", " and EndTime>='", str3, "' ) ", " or (BeginTime<='", str2, "'  ", " and EndTime>='", str3, "' )) " });
+            sqlString = string.Concat(new object[] { sqlString, " and ((BeginTime>='", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>'", beginStr, "'  ", " and EndTime<='", endStr, "' ) ", " or (BeginTime>='", beginStr, "'  ", " and BeginTime<'", endStr, "'  ", " and EndTime>='", endStr, "' ) ", " or (BeginTime<='", beginStr, "'  ", " and EndTime>='", endStr, "' )) " });
             sqlString = sqlString + " order by BeginTime asc ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -691,7 +679,7 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                PeriodRest item5 = new PeriodRest {
+                PeriodRest item = new PeriodRest {
                     EmployeeID = Convert.ToInt64(dataReader["EmployeeID"]),
                     RestType = Convert.ToInt16(dataReader["VacationType"]),
                     PrdStatus = (OVERTIMESTATUS) ((short) dataReader["PrdStatus"]),
@@ -702,7 +690,7 @@ namespace Brilator.KMS.DAO.DBAccess
                     PrdType = PRD_TYPE.VACATION,
                     IsCheck = (ADJUSTSOURCE) ((short) dataReader["ISCHECK"])
                 };
-                listAdjust.Add(item5);
+                listAdjust.Add(item);
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -713,22 +701,21 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public long Adjust_GetWebData(List<EmployeeInfo> empInfoList, DateTime beginDate, DateTime endDate, out List<PeriodBase> prdBaseList)
         {
-            long num = -1L;
+            long ret = -1L;
             prdBaseList = new List<PeriodBase>();
-            string strData = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.PRINT);
-            string str2 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.PRINT);
-            AttRuleInfo attInfoRule = new AttRuleInfo();
-            num = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out attInfoRule);
-            if (0L != num)
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.PRINT);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.PRINT);
+            AttRuleInfo ruleinfo;
+            ret = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out ruleinfo);
+            if (0L != ret)
             {
-                return num;
+                return ret;
             }
-            AttRuleInfo ruleinfo = attInfoRule;
             string sqlString = "";
             IDataReader dataReader = null;
             string abItemName = "";
-            bool flag = false;
-            DateTime minValue = AttRuleInfo.MINDAY;
+            bool found = false;
+            DateTime billTime = AttRuleInfo.MINDAY;
             int billStartHour = 0;
             int billStartMinu = 0;
             int billEndHour = 0;
@@ -740,13 +727,12 @@ namespace Brilator.KMS.DAO.DBAccess
             prdBaseList.Clear();
             for (int k = 0; k < empInfoList.Count; k++)
             {
-                long employeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
-                string str7 = employeeID.ToString();
+                long employeeID = empInfoList[k].EmployeeID;
+                string empIDStr = employeeID.ToString();
                 sqlString = "";
                 sqlString = sqlString + " select a.*,b.PID,b.OLDID,b.TYPENAME from KQCX_BILL as a inner join KQZ_RULETYPE as b on a.BILLKIND=b.ID ";
-                sqlString = sqlString + " where a.STUFFID=" + str7 + " and a.BILLCHECK=1 ";
-                string str8 = sqlString;
-                sqlString = str8 + " and (a.BILLTIME >='" + strData + "' and a.BILLTIME <='" + str2 + "') ";
+                sqlString = sqlString + " where a.STUFFID=" + empIDStr + " and a.BILLCHECK=1 ";
+                sqlString = sqlString + " and (a.BILLTIME >='" + beginStr + "' and a.BILLTIME <='" + endStr + "') ";
                 sqlString = sqlString + " order by a.BILLTIME";
                 if ((dataReader != null) && !dataReader.IsClosed)
                 {
@@ -759,7 +745,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 while (dataReader.Read())
                 {
                     PeriodBase item;
-                    minValue = Convert.ToDateTime(dataReader["BILLTIME"]);
+                    billTime = Convert.ToDateTime(dataReader["BILLTIME"]);
                     billStartHour = Convert.ToInt32(dataReader["HOUR_START"]);
                     billStartMinu = Convert.ToInt32(dataReader["MINUTE_START"]);
                     billEndHour = Convert.ToInt32(dataReader["HOUR_END"]);
@@ -768,34 +754,34 @@ namespace Brilator.KMS.DAO.DBAccess
                     id = Convert.ToInt32(dataReader["ID"]);
                     oldId = Convert.ToInt32(dataReader["OLDID"]);
                     abItemName = (string) dataReader["TYPENAME"];
-                    int num8 = 0;
+                    int isDayAdjust = 0;
                     if (dataReader["ISDAYADJUST"] != DBNull.Value)
                     {
-                        num8 = Convert.ToInt32(dataReader["ISDAYADJUST"]);
+                        isDayAdjust = Convert.ToInt32(dataReader["ISDAYADJUST"]);
                     }
                     else
                     {
-                        num8 = 0;
+                        isDayAdjust = 0;
                     }
                     isCheck = (ADJUSTSOURCE) ((short) dataReader["BILLCHECK"]);
                     if (pid == 6)
                     {
                         item = new PeriodWork();
-                        ((PeriodWork) item).EmployeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
-                        ((PeriodWork) item).ShiftDate = minValue.Date;
+                        ((PeriodWork) item).EmployeeID = empInfoList[k].EmployeeID;
+                        ((PeriodWork) item).ShiftDate = billTime.Date;
                         item.PeriodName = abItemName;
                         item.PrdType = PRD_TYPE.OVERTIME;
                         item.PrdStatus = OVERTIMESTATUS.FINISH;
-                        item.PeriodBegin = minValue.Date.AddHours((double) billStartHour).AddMinutes((double) billStartMinu);
-                        item.PeriodEnd = minValue.Date.AddHours((double) billEndHour).AddMinutes((double) billEndMinu);
+                        item.PeriodBegin = billTime.Date.AddHours(billStartHour).AddMinutes(billStartMinu);
+                        item.PeriodEnd = billTime.Date.AddHours(billEndHour).AddMinutes(billEndMinu);
                         item.IsCheck = isCheck;
                         prdBaseList.Add(item);
                     }
                     else if ((pid == 9) || (pid == 10))
                     {
                         item = new PeriodRest();
-                        ((PeriodRest) item).EmployeeID = ((EmployeeShortInfo) empInfoList[k]).EmployeeID;
-                        ((PeriodRest) item).ShiftDate = minValue.Date;
+                        ((PeriodRest) item).EmployeeID = empInfoList[k].EmployeeID;
+                        ((PeriodRest) item).ShiftDate = billTime.Date;
                         item.PeriodName = abItemName;
                         if (pid == 9)
                         {
@@ -804,32 +790,32 @@ namespace Brilator.KMS.DAO.DBAccess
                         else
                         {
                             item.PrdType = PRD_TYPE.VACATION;
-                            flag = false;
+                            found = false;
                             for (int m = 0; m < ruleinfo.listVacationShiftRatio.Count; m++)
                             {
                                 if (abItemName.Equals(ruleinfo.listVacationShiftRatio[m].AbItemName))
                                 {
                                     ((PeriodRest) item).RestType = ruleinfo.listVacationShiftRatio[m].VacaType;
-                                    flag = true;
+                                    found = true;
                                     break;
                                 }
                             }
-                            if (!flag)
+                            if (!found)
                             {
                                 ((PeriodRest) item).RestType = (short) oldId;
                             }
                         }
-                        if (num8 == 0)
+                        if (isDayAdjust == 0)
                         {
                             ((PeriodRest) item).IsDayAdjust = false;
-                            item.PeriodBegin = minValue.Date.AddHours((double) billStartHour).AddMinutes((double) billStartMinu);
-                            item.PeriodEnd = minValue.Date.AddHours((double) billEndHour).AddMinutes((double) billEndMinu);
+                            item.PeriodBegin = billTime.Date.AddHours(billStartHour).AddMinutes(billStartMinu);
+                            item.PeriodEnd = billTime.Date.AddHours(billEndHour).AddMinutes(billEndMinu);
                         }
-                        else if (num8 == 1)
+                        else if (isDayAdjust == 1)
                         {
                             ((PeriodRest) item).IsDayAdjust = true;
-                            item.PeriodBegin = minValue.Date;
-                            item.PeriodEnd = minValue.Date.AddDays(1.0).AddSeconds(-1.0);
+                            item.PeriodBegin = billTime.Date;
+                            item.PeriodEnd = billTime.Date.AddDays(1.0).AddSeconds(-1.0);
                         }
                         item.IsCheck = isCheck;
                         prdBaseList.Add(item);
@@ -845,31 +831,29 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public long Adjust_IsAttExists(long employeeID, DateTime beginDT, DateTime endDT)
         {
-            long num = -1L;
             string sqlString = "";
             IDataReader dataReader = null;
-            string str2 = "";
-            string str3 = "";
-            int num2 = 0;
-            str2 = DBCommon.GetDateTimeStr(beginDT, TIME_TYPE.DAY);
-            str3 = DBCommon.GetDateTimeStr(endDT, TIME_TYPE.DAY);
+            string beginStr = "";
+            string endStr = "";
+            int attCount = 0;
+            beginStr = DBCommon.GetDateTimeStr(beginDT, TIME_TYPE.DAY);
+            endStr = DBCommon.GetDateTimeStr(endDT, TIME_TYPE.DAY);
             sqlString = "";
             sqlString = sqlString + " select count(*) as attCount from kqz_addShift where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            sqlString = sqlString + " and BeginTime='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime='" + endStr + "'  ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["attCount"]);
-                if (num2 > 0)
+                attCount = Convert.ToInt32(dataReader["attCount"]);
+                if (attCount > 0)
                 {
                     dataReader.Close();
                     return 1L;
                 }
-                num = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -877,21 +861,20 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             sqlString = "";
             sqlString = sqlString + " select count(*) as attCount from kqz_overtime where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            sqlString = sqlString + " and BeginTime='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime='" + endStr + "'  ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["attCount"]);
-                if (num2 > 0)
+                attCount = Convert.ToInt32(dataReader["attCount"]);
+                if (attCount > 0)
                 {
                     dataReader.Close();
                     return 1L;
                 }
-                num = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -899,21 +882,20 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             sqlString = "";
             sqlString = sqlString + " select count(*) as attCount from kqz_out where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            sqlString = sqlString + " and BeginTime='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime='" + endStr + "'  ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["attCount"]);
-                if (num2 > 0)
+                attCount = Convert.ToInt32(dataReader["attCount"]);
+                if (attCount > 0)
                 {
                     dataReader.Close();
                     return 1L;
                 }
-                num = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -921,21 +903,20 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             sqlString = "";
             sqlString = sqlString + " select count(*) as attCount from kqz_break where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            sqlString = sqlString + " and BeginTime='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime='" + endStr + "'  ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["attCount"]);
-                if (num2 > 0)
+                attCount = Convert.ToInt32(dataReader["attCount"]);
+                if (attCount > 0)
                 {
                     dataReader.Close();
                     return 1L;
                 }
-                num = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -943,21 +924,20 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             sqlString = "";
             sqlString = sqlString + " select count(*) as attCount from kqz_vacation where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and BeginTime='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime='" + str3 + "'  ";
+            sqlString = sqlString + " and BeginTime='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime='" + endStr + "'  ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
                 return -1L;
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["attCount"]);
-                if (num2 > 0)
+                attCount = Convert.ToInt32(dataReader["attCount"]);
+                if (attCount > 0)
                 {
                     dataReader.Close();
                     return 1L;
                 }
-                num = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -968,7 +948,6 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public long Adjust_ModifyOverTimePrdStatus(List<PeriodBase> prdList, OVERTIMESTATUS prdStatus)
         {
-            long num = -1L;
             if (prdList.Count == 0)
             {
                 return 0L;
@@ -983,11 +962,11 @@ namespace Brilator.KMS.DAO.DBAccess
                 sqlString = " update kqz_overtime set PrdStatus=1,OverSetType = 0 where OverSetType=2 and PrdStatus=0 and EmployeeID=@EmployeeID and BeginTime=@BeginTime and EndTime=@EndTime ";
             }
             FbParameter[] parameters = new FbParameter[] { new FbParameter("@EmployeeID", FbDbType.BigInt), new FbParameter("@BeginTime", FbDbType.TimeStamp), new FbParameter("@EndTime", FbDbType.TimeStamp) };
-            foreach (PeriodBase base2 in prdList)
+            foreach (PeriodBase period in prdList)
             {
-                parameters[0].Value = ((PeriodWork) base2).EmployeeID;
-                parameters[1].Value = base2.PeriodBegin;
-                parameters[2].Value = base2.PeriodEnd;
+                parameters[0].Value = ((PeriodWork) period).EmployeeID;
+                parameters[1].Value = period.PeriodBegin;
+                parameters[2].Value = period.PeriodEnd;
                 if (this.dbExecute.ExecuteNonQuery(sqlString, parameters) == -1L)
                 {
                     return -1L;
@@ -1055,21 +1034,20 @@ namespace Brilator.KMS.DAO.DBAccess
                 throw new ApplicationException(ResPub.Obj_Null);
             }
             string sqlString = "";
-            string str2 = DBCommon.GetDateTimeStr(adjustObj.PeriodBegin, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(adjustObj.PeriodEnd, TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(adjustObj.PeriodBegin, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(adjustObj.PeriodEnd, TIME_TYPE.DAY);
             switch (adjustObj.PrdType)
             {
                 case PRD_TYPE.ADDSHIFT:
                 {
-                    PeriodWork work = new PeriodWork();
-                    work = (PeriodWork) adjustObj;
+                    PeriodWork work = (PeriodWork) adjustObj;
                     sqlString = "";
                     sqlString = sqlString + " delete from kqz_addShift where EmployeeID=" + work.EmployeeID.ToString();
-                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-                    sqlString = sqlString + " and EndTime>='" + str3 + "' ))  and ISCHECK<>0 ";
+                    sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + endStr + "' ))  and ISCHECK<>0 ";
                     if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                     {
                         return -1L;
@@ -1078,15 +1056,14 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 case PRD_TYPE.OVERTIME:
                 {
-                    PeriodWork work2 = new PeriodWork();
-                    work2 = (PeriodWork) adjustObj;
+                    PeriodWork work = (PeriodWork) adjustObj;
                     sqlString = "";
-                    sqlString = sqlString + " delete from kqz_overtime where EmployeeID=" + work2.EmployeeID.ToString();
-                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    sqlString = sqlString + " delete from kqz_overtime where EmployeeID=" + work.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
                     if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                     {
                         return -1L;
@@ -1095,15 +1072,14 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 case PRD_TYPE.OUT:
                 {
-                    PeriodRest rest = new PeriodRest();
-                    rest = (PeriodRest) adjustObj;
+                    PeriodRest rest = (PeriodRest) adjustObj;
                     sqlString = "";
                     sqlString = sqlString + " delete from kqz_out where EmployeeID=" + rest.EmployeeID.ToString();
-                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
                     if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                     {
                         return -1L;
@@ -1112,15 +1088,14 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 case PRD_TYPE.BREAK:
                 {
-                    PeriodRest rest2 = new PeriodRest();
-                    rest2 = (PeriodRest) adjustObj;
+                    PeriodRest rest = (PeriodRest) adjustObj;
                     sqlString = "";
-                    sqlString = sqlString + " delete from kqz_break where EmployeeID=" + rest2.EmployeeID.ToString();
-                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    sqlString = sqlString + " delete from kqz_break where EmployeeID=" + rest.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
                     if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                     {
                         return -1L;
@@ -1129,15 +1104,14 @@ namespace Brilator.KMS.DAO.DBAccess
                 }
                 case PRD_TYPE.VACATION:
                 {
-                    PeriodRest rest3 = new PeriodRest();
-                    rest3 = (PeriodRest) adjustObj;
+                    PeriodRest rest = (PeriodRest) adjustObj;
                     sqlString = "";
-                    sqlString = sqlString + " delete from kqz_vacation where EmployeeID=" + rest3.EmployeeID.ToString();
-                    sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-                    sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-                    sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-                    sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+                    sqlString = sqlString + " delete from kqz_vacation where EmployeeID=" + rest.EmployeeID.ToString();
+                    sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+                    sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+                    sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+                    sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
                     if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                     {
                         return -1L;
@@ -1150,61 +1124,60 @@ namespace Brilator.KMS.DAO.DBAccess
 
         private long Arr_Adjust_Remove(long employeeID, DateTime beginDate, DateTime endDate)
         {
-            long num = -1L;
             string sqlString = "";
-            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             sqlString = "";
             sqlString = sqlString + " delete from kqz_addShift where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
             }
             sqlString = "";
             sqlString = sqlString + " delete from kqz_overtime where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
             }
             sqlString = "";
             sqlString = sqlString + " delete from kqz_out where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
             }
             sqlString = "";
             sqlString = sqlString + " delete from kqz_break where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
             }
             sqlString = "";
             sqlString = sqlString + " delete from kqz_vacation where EmployeeID=" + employeeID.ToString();
-            sqlString = sqlString + " and ((BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and EndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (BeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and BeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and EndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and EndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (BeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and BeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and EndTime>='" + endStr + "' )) ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
@@ -1240,10 +1213,10 @@ namespace Brilator.KMS.DAO.DBAccess
 
         private long ProcessMultiShift(List<ArrangeInfo> arrInfoList)
         {
-            string str = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime, TIME_TYPE.DAY);
-            string str2 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime.AddSeconds(1.0), TIME_TYPE.DAY);
-            string str4 = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime.AddSeconds(-1.0), TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime, TIME_TYPE.DAY);
+            string endMore1sStr = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftEndTime.AddSeconds(1.0), TIME_TYPE.DAY);
+            string beginLess1sStr = DBCommon.GetDateTimeStr(arrInfoList[0].ShiftBeginTime.AddSeconds(-1.0), TIME_TYPE.DAY);
             string sqlString = "";
             string empIDStr = arrInfoList[0].EmployeeID.ToString();
             short newShiftType = -1;
@@ -1252,8 +1225,8 @@ namespace Brilator.KMS.DAO.DBAccess
             DataTable table = null;
             sqlString = "";
             sqlString = sqlString + " select * from kqz_Arrange where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "'  ";
             if (this.dbExecute.GetExecuteDT(sqlString, null, out table) == -1L)
             {
                 return -1L;
@@ -1283,29 +1256,29 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 sqlString = "";
                 sqlString = sqlString + " delete from kqz_Arrange where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
-                sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
-                sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+                sqlString = sqlString + " and ShiftBeginTime>='" + beginStr + "'  ";
+                sqlString = sqlString + " and ShiftEndTime<='" + endStr + "'  ";
                 if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                 {
                     return -1L;
                 }
             }
             sqlString = "";
-            sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + str4 + "'  ";
+            sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + beginLess1sStr + "'  ";
             sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ShiftBeginTime<'" + str + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<'" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "'  ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
             }
             sqlString = "";
-            sqlString = sqlString + " update kqz_arrange set ShiftBeginTime='" + str3 + "'  ";
+            sqlString = sqlString + " update kqz_arrange set ShiftBeginTime='" + endMore1sStr + "'  ";
             sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ShiftBeginTime>='" + str + "'  ";
-            sqlString = sqlString + " and ShiftBeginTime<='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "'  ";
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
@@ -1313,26 +1286,26 @@ namespace Brilator.KMS.DAO.DBAccess
             sqlString = "";
             sqlString = sqlString + " select ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
             sqlString = sqlString + " where EmployeeID=" + empIDStr + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ShiftBeginTime<='" + str + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "'  ";
             table = null;
             if (this.dbExecute.GetExecuteDT(sqlString, null, out table) == -1L)
             {
                 return -1L;
             }
-            foreach (DataRow row2 in table.Rows)
+            foreach (DataRow row in table.Rows)
             {
-                long shiftID = Convert.ToInt64(row2["ShiftID"]);
-                short shiftTypeValue = (short) row2["ShiftType"];
-                short beginPeriod = (short) row2["BeginPeriod"];
-                DateTime beginPeriodDate = (DateTime) row2["BEGINPERIODDATE"];
-                DateTime oldBeginTime = (DateTime) row2["ShiftBeginTime"];
-                DateTime oldEndTime = (DateTime) row2["ShiftEndTime"];
-                short isDefault = (short) row2["IsDefault"];
+                long shiftID = Convert.ToInt64(row["ShiftID"]);
+                short shiftTypeValue = (short) row["ShiftType"];
+                short beginPeriod = (short) row["BeginPeriod"];
+                DateTime beginPeriodDate = (DateTime) row["BEGINPERIODDATE"];
+                DateTime oldBeginTime = (DateTime) row["ShiftBeginTime"];
+                DateTime oldEndTime = (DateTime) row["ShiftEndTime"];
+                short isDefault = (short) row["IsDefault"];
                 string oldBeginStr = DBCommon.GetDateTimeStr(oldBeginTime, TIME_TYPE.DAY);
                 string oldEndStr = DBCommon.GetDateTimeStr(oldEndTime, TIME_TYPE.DAY);
                 sqlString = "";
-                sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + str4 + "'  ";
+                sqlString = sqlString + " update kqz_arrange set ShiftEndTime='" + beginLess1sStr + "'  ";
                 sqlString = sqlString + " where EmployeeID=" + empIDStr;
                 sqlString = sqlString + " and ShiftID=" + shiftID.ToString();
                 sqlString = sqlString + " and ShiftType=" + shiftTypeValue.ToString();
@@ -1345,7 +1318,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 sqlString = "";
                 sqlString = sqlString + " insert into kqz_arrange(EmployeeID,Is4Brch,ShiftType,BeginPeriod,ShiftID,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault) ";
                 sqlString = sqlString + string.Format(" values({0},0,{1},{2},{3}", new object[] { empIDStr, shiftTypeValue, beginPeriod, shiftID });
-                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(beginPeriodDate, TIME_TYPE.DAY), str3, oldEndStr, isDefault });
+                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(beginPeriodDate, TIME_TYPE.DAY), endMore1sStr, oldEndStr, isDefault });
                 if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                 {
                     return -1L;
@@ -1367,7 +1340,7 @@ namespace Brilator.KMS.DAO.DBAccess
                 sqlString = "";
                 sqlString = sqlString + " insert into kqz_arrange(EmployeeID,Is4Brch,ShiftType,BeginPeriod,ShiftID,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault) ";
                 sqlString = sqlString + string.Format(" values({0},0,{1},{2},{3}", new object[] { empIDStr, shiftTypeStr, beginPeriodStr, shiftIDStr });
-                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(arrInfoList[i].BeginPeriodDate, TIME_TYPE.DAY), str, str2, isDefaultValue });
+                sqlString = sqlString + string.Format(" ,'{0}' ,'{1}' ,'{2}' ,{3}) ", new object[] { DBCommon.GetDateTimeStr(arrInfoList[i].BeginPeriodDate, TIME_TYPE.DAY), beginStr, endStr, isDefaultValue });
                 if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
                 {
                     return -1L;
@@ -1387,19 +1360,19 @@ namespace Brilator.KMS.DAO.DBAccess
                 return 0L;
             }
             int count = 1;
-            string str = "";
+            string idStr = "";
             foreach (long id in idList)
             {
                 if ((count % 1000) == 0)
                 {
-                    str = str.Remove(str.Length - 1);
-                    str = str + ") OR ID IN (";
+                    idStr = idStr.Remove(idStr.Length - 1);
+                    idStr = idStr + ") OR ID IN (";
                 }
-                str = str + string.Format("{0},", id);
+                idStr = idStr + string.Format("{0},", id);
                 count++;
             }
-            str = str.Remove(str.Length - 1);
-            string sqlString = string.Format("DELETE FROM KQZ_ARRANGE WHERE ID IN ({0})", str);
+            idStr = idStr.Remove(idStr.Length - 1);
+            string sqlString = string.Format("DELETE FROM KQZ_ARRANGE WHERE ID IN ({0})", idStr);
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
@@ -1412,21 +1385,21 @@ namespace Brilator.KMS.DAO.DBAccess
             listArr = new List<ArrangeInfo>();
             string sqlString = "";
             IDataReader dataReader = null;
-            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             sqlString = "";
             sqlString = sqlString + " select distinct ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
             sqlString = sqlString + " where EmployeeID=" + employeeID.ToString() + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ((ShiftBeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime<'" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftBeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime<='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<'" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "' )) ";
             sqlString = sqlString + " order by ShiftBeginTime";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -1457,22 +1430,22 @@ namespace Brilator.KMS.DAO.DBAccess
             listArr = new List<ArrangeInfo>();
             string sqlString = "";
             IDataReader dataReader = null;
-            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             string conditionByList = DBCommon.GetConditionByList(empList, " EMPLOYEEID");
             sqlString = "";
             sqlString = sqlString + " select distinct EMPLOYEEID,ShiftID,ShiftType,BeginPeriod,BEGINPERIODDATE,ShiftBeginTime,ShiftEndTime,IsDefault from kqz_Arrange ";
             sqlString = sqlString + " where " + conditionByList + " and Is4Brch=0 ";
-            sqlString = sqlString + " and ((ShiftBeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime<'" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime<='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime>='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftBeginTime<='" + str3 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' ) ";
-            sqlString = sqlString + " or (ShiftBeginTime<='" + str2 + "'  ";
-            sqlString = sqlString + " and ShiftEndTime>='" + str3 + "' )) ";
+            sqlString = sqlString + " and ((ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<'" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime<='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime>='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftBeginTime<='" + endStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "' ) ";
+            sqlString = sqlString + " or (ShiftBeginTime<='" + beginStr + "'  ";
+            sqlString = sqlString + " and ShiftEndTime>='" + endStr + "' )) ";
             sqlString = sqlString + " order by EMPLOYEEID,ShiftBeginTime";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -1526,8 +1499,8 @@ namespace Brilator.KMS.DAO.DBAccess
             string sqlString = "";
             SHIFT_TYPE shiftType = SHIFT_TYPE.NORMAL;
             IDataReader dataReader = null;
-            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
             sqlString = string.Format("SELECT T1.BRCHID,T.BRCHNAME,T1.EMPLOYEECODE,T1.RealEmployeeCode,T1.EMPLOYEENAME,T1.EMPLOYEEID,{0} EMPORDER,T2.* FROM \r\n                                KQZ_EMPLOYEE T1 INNER JOIN KQZ_BRCH T ON T1.BRCHID = T.BRCHID", this.dbExecute.GetCastByColumnAndType("T1.EMPLOYEECODE", DATE_TYPE.BIGINT));
             if (this.dbExecute.dbType == DB_TYPE.MYSQL)
             {
@@ -1542,16 +1515,16 @@ namespace Brilator.KMS.DAO.DBAccess
                 sqlString = sqlString + " INNER JOIN ";
             }
             sqlString = sqlString + " KQZ_VIEW_ARRANGE_SHIFT T2 ON T1.EMPLOYEEID = T2.EMP AND ";
-            sqlString = sqlString + string.Format(" ((T2.ShiftBeginTime>='{0}'  ", str2);
-            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", str3);
-            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<'{0}'  ", str2);
-            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}'  ", str2);
-            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", str3);
-            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime>='{0}'  ", str2);
-            sqlString = sqlString + string.Format(" and T2.ShiftBeginTime<='{0}'  ", str3);
-            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' ) ", str3);
-            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<='{0}'  ", str2);
-            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' )) ", str3);
+            sqlString = sqlString + string.Format(" ((T2.ShiftBeginTime>='{0}'  ", beginStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", endStr);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<'{0}'  ", beginStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}'  ", beginStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime<='{0}' ) ", endStr);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime>='{0}'  ", beginStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftBeginTime<='{0}'  ", endStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' ) ", endStr);
+            sqlString = sqlString + string.Format(" or (T2.ShiftBeginTime<='{0}'  ", beginStr);
+            sqlString = sqlString + string.Format(" and T2.ShiftEndTime>='{0}' )) ", endStr);
             if (condition.Length > 0)
             {
                 sqlString = sqlString + string.Format("WHERE {0}", condition);
@@ -1682,9 +1655,9 @@ namespace Brilator.KMS.DAO.DBAccess
                 return 0L;
             }
             string conditionByList = DBCommon.GetConditionByList(empList, "T2.EMPLOYEEID");
-            string str2 = "SELECT DISTINCT T.SHIFTID,T.SHIFTTYPE FROM KQZ_ARRANGE T INNER JOIN ";
-            string str3 = str2 + "(SELECT DISTINCT T1.BRCHID FROM KQZ_BRCH T1 INNER JOIN KQZ_EMPLOYEE T2 ON T1.BRCHID = T2.BRCHID ";
-            string sqlString = str3 + string.Format(" WHERE {0} ) TEMP ON T.EMPLOYEEID = TEMP.BRCHID AND T.IS4BRCH > 0", conditionByList);
+            string sqlString = "SELECT DISTINCT T.SHIFTID,T.SHIFTTYPE FROM KQZ_ARRANGE T INNER JOIN ";
+            sqlString = sqlString + "(SELECT DISTINCT T1.BRCHID FROM KQZ_BRCH T1 INNER JOIN KQZ_EMPLOYEE T2 ON T1.BRCHID = T2.BRCHID ";
+            sqlString = sqlString + string.Format(" WHERE {0} ) TEMP ON T.EMPLOYEEID = TEMP.BRCHID AND T.IS4BRCH > 0", conditionByList);
             IDataReader dataReader = null;
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -1692,13 +1665,12 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                long num = Convert.ToInt64(dataReader["ShiftID"]);
+                long shiftID = Convert.ToInt64(dataReader["ShiftID"]);
                 SHIFT_TYPE shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
                 for (int i = 0; i < list.Count; i++)
                 {
-                    ShiftInfoBase item = new ShiftInfoBase();
-                    item = (ShiftInfoBase) list[i].Clone();
-                    if ((num == item.ShiftID) && (shiftType == item.ShiftType))
+                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    if ((shiftID == item.ShiftID) && (shiftType == item.ShiftType))
                     {
                         shiftInfoBase.Add(item);
                         break;
@@ -1714,7 +1686,7 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public long Arr_Brch_GetByID(long brchID, out List<ArrangeBrch> listArr)
         {
-            int num = 0;
+            int is4Brch = 0;
             listArr = new List<ArrangeBrch>();
             IDataReader dataReader = null;
             string sqlString = string.Format("select * from kqz_Arrange where EmployeeID= {0} and Is4Brch>=1 order by ShiftID", brchID);
@@ -1729,8 +1701,8 @@ namespace Brilator.KMS.DAO.DBAccess
                     ShiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]),
                     ShiftID = Convert.ToInt64(dataReader["ShiftID"])
                 };
-                num = (short) dataReader["Is4Brch"];
-                item.IsDefault = 2 == num;
+                is4Brch = (short) dataReader["Is4Brch"];
+                item.IsDefault = 2 == is4Brch;
                 listArr.Add(item);
             }
             if ((dataReader != null) && !dataReader.IsClosed)
@@ -1750,11 +1722,11 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 throw new ApplicationException(ResPub.GetAllShiftInfo_error);
             }
-            long num = 0L;
-            short num2 = 0;
+            long shiftID = 0L;
+            short is4Brch = 0;
             int idxDefault = -1;
-            SHIFT_TYPE shift_normal = SHIFT_TYPE.NORMAL;
-            List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
+            SHIFT_TYPE shiftType = SHIFT_TYPE.NORMAL;
+            List<ShiftInfoBase> listShift = new List<ShiftInfoBase>();
             string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
             IDataReader dataReader = null;
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
@@ -1763,26 +1735,25 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                num = Convert.ToInt64(dataReader["ShiftID"]);
-                shift_normal = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
-                num2 = (short) dataReader["Is4Brch"];
+                shiftID = Convert.ToInt64(dataReader["ShiftID"]);
+                shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                is4Brch = (short) dataReader["Is4Brch"];
                 for (int i = 0; i < list.Count; i++)
                 {
-                    ShiftInfoBase item = new ShiftInfoBase();
-                    item = (ShiftInfoBase) list[i].Clone();
-                    if ((num == item.ShiftID) && (shift_normal == item.ShiftType))
+                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    if ((shiftID == item.ShiftID) && (shiftType == item.ShiftType))
                     {
-                        list2.Add(item);
-                        if (2 != num2)
+                        listShift.Add(item);
+                        if (2 != is4Brch)
                         {
                             break;
                         }
-                        idxDefault = list2.IndexOf(item);
+                        idxDefault = listShift.IndexOf(item);
                         break;
                     }
                 }
             }
-            arrBrch.ListShift = list2;
+            arrBrch.ListShift = listShift;
             arrBrch.IdxDefault = idxDefault;
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -1828,28 +1799,28 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 return 0L;
             }
-            string str = "";
-            List<string> list = new List<string>();
-            foreach (long num in empIDList)
+            string idStr = "";
+            List<string> idStrList = new List<string>();
+            foreach (long id in empIDList)
             {
-                if (str.Length < 0x1324)
+                if (idStr.Length < 4900)
                 {
-                    str = str + string.Format("{0},", num);
+                    idStr = idStr + string.Format("{0},", id);
                     continue;
                 }
-                str = str.Remove(str.Length - 1);
-                list.Add(str);
-                str = string.Format("{0},", num);
+                idStr = idStr.Remove(idStr.Length - 1);
+                idStrList.Add(idStr);
+                idStr = string.Format("{0},", id);
             }
-            if (str.EndsWith(","))
+            if (idStr.EndsWith(","))
             {
-                str = str.Remove(str.Length - 1);
-                list.Add(str);
+                idStr = idStr.Remove(idStr.Length - 1);
+                idStrList.Add(idStr);
             }
-            foreach (string str2 in list)
+            foreach (string ids in idStrList)
             {
                 FbParameter[] parameters = new FbParameter[] { new FbParameter("@employeeidstr", FbDbType.VarChar), new FbParameter("@shiftbegintime", FbDbType.TimeStamp), new FbParameter("@shiftendtime", FbDbType.TimeStamp), new FbParameter("@begintimeless1s", FbDbType.TimeStamp), new FbParameter("@endtimemore1s", FbDbType.TimeStamp) };
-                parameters[0].Value = str2;
+                parameters[0].Value = ids;
                 parameters[0].Direction = ParameterDirection.Input;
                 parameters[1].Value = beginDate;
                 parameters[1].Direction = ParameterDirection.Input;
@@ -1870,40 +1841,40 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 return 0L;
             }
-            string str = "";
-            List<string> list = new List<string>();
-            foreach (long num in empIDList)
+            string idStr = "";
+            List<string> idStrList = new List<string>();
+            foreach (long id in empIDList)
             {
-                if (str.Length < 0x1324)
+                if (idStr.Length < 4900)
                 {
-                    str = str + string.Format("{0},", num);
+                    idStr = idStr + string.Format("{0},", id);
                     continue;
                 }
-                str = str.Remove(str.Length - 1);
-                list.Add(str);
-                str = string.Format("{0},", num);
+                idStr = idStr.Remove(idStr.Length - 1);
+                idStrList.Add(idStr);
+                idStr = string.Format("{0},", id);
             }
-            if (str.EndsWith(","))
+            if (idStr.EndsWith(","))
             {
-                str = str.Remove(str.Length - 1);
-                list.Add(str);
+                idStr = idStr.Remove(idStr.Length - 1);
+                idStrList.Add(idStr);
             }
-            string str2 = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
-            string str3 = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
-            string str4 = DBCommon.GetDateTimeStr(beginDate.AddSeconds(-1.0), TIME_TYPE.DAY);
-            string str5 = DBCommon.GetDateTimeStr(endDate.AddSeconds(1.0), TIME_TYPE.DAY);
-            foreach (string str6 in list)
+            string beginStr = DBCommon.GetDateTimeStr(beginDate, TIME_TYPE.DAY);
+            string endStr = DBCommon.GetDateTimeStr(endDate, TIME_TYPE.DAY);
+            string beginLess1sStr = DBCommon.GetDateTimeStr(beginDate.AddSeconds(-1.0), TIME_TYPE.DAY);
+            string endMore1sStr = DBCommon.GetDateTimeStr(endDate.AddSeconds(1.0), TIME_TYPE.DAY);
+            foreach (string ids in idStrList)
             {
                 FbParameter[] parameters = new FbParameter[] { new FbParameter("@employeeidstr", FbDbType.VarChar), new FbParameter("@shiftbegintime", FbDbType.TimeStamp), new FbParameter("@shiftendtime", FbDbType.TimeStamp), new FbParameter("@begintimeless1s", FbDbType.TimeStamp), new FbParameter("@endtimemore1s", FbDbType.TimeStamp) };
-                parameters[0].Value = str6;
+                parameters[0].Value = ids;
                 parameters[0].Direction = ParameterDirection.Input;
-                parameters[1].Value = str2;
+                parameters[1].Value = beginStr;
                 parameters[1].Direction = ParameterDirection.Input;
-                parameters[2].Value = str3;
+                parameters[2].Value = endStr;
                 parameters[2].Direction = ParameterDirection.Input;
-                parameters[3].Value = str4;
+                parameters[3].Value = beginLess1sStr;
                 parameters[3].Direction = ParameterDirection.Input;
-                parameters[4].Value = str5;
+                parameters[4].Value = endMore1sStr;
                 parameters[4].Direction = ParameterDirection.Input;
                 this.dbExecute.ExecuteScalar("PRO_DIVIDE_PERIOD_ARRANGE", parameters);
             }
@@ -1951,10 +1922,10 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             string conditionByList = DBCommon.GetConditionByList(empIDList, " EMPLOYEEID ");
             string sqlString = "";
-            short num = (short) shiftType;
+            short shiftTypeValue = (short) shiftType;
             sqlString = "";
             sqlString = sqlString + string.Format(" delete from kqz_Arrange where {0} and Is4Brch=0 ", conditionByList);
-            sqlString = sqlString + string.Format(" and ShiftID={0} and ShiftType={1}", shiftID, num);
+            sqlString = sqlString + string.Format(" and ShiftID={0} and ShiftType={1}", shiftID, shiftTypeValue);
             if (this.dbExecute.ExecuteNonQuery(sqlString, null) == -1L)
             {
                 return -1L;
@@ -1976,9 +1947,9 @@ namespace Brilator.KMS.DAO.DBAccess
 
         public long Arr_EmployeeIsArranged()
         {
-            long num = -1L;
+            long ret = -1L;
             IDataReader dataReader = null;
-            int num2 = 0;
+            int arrCount = 0;
             string sqlString = " select count(*) as arrCount from kqz_Arrange where Is4Brch=0 ";
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
             {
@@ -1986,21 +1957,21 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             if ((dataReader != null) && dataReader.Read())
             {
-                num2 = Convert.ToInt32(dataReader["arrCount"]);
+                arrCount = Convert.ToInt32(dataReader["arrCount"]);
             }
-            if (num2 > 0)
+            if (arrCount > 0)
             {
-                num = 1L;
+                ret = 1L;
             }
             else
             {
-                num = 0L;
+                ret = 0L;
             }
             if ((dataReader != null) && !dataReader.IsClosed)
             {
                 dataReader.Close();
             }
-            return num;
+            return ret;
         }
 
         public long Arr_GetBrchNormalShiftByID(long brchID, out ArrangeBrchShift arrBrch)
@@ -2013,11 +1984,11 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 throw new ApplicationException(ResPub.GetAllShiftInfo_error);
             }
-            long num = 0L;
-            short num2 = 0;
+            long shiftID = 0L;
+            short is4Brch = 0;
             int idxDefault = 0;
-            SHIFT_TYPE shift_normal = SHIFT_TYPE.NORMAL;
-            List<ShiftInfoBase> list2 = new List<ShiftInfoBase>();
+            SHIFT_TYPE shiftType = SHIFT_TYPE.NORMAL;
+            List<ShiftInfoBase> listShift = new List<ShiftInfoBase>();
             string sqlString = string.Format("select * from kqz_Arrange where EmployeeID={0} and Is4Brch>=1 order by ShiftID", brchID);
             IDataReader dataReader = null;
             if (this.dbExecute.ExcuteQuery(sqlString, out dataReader) == -1L)
@@ -2026,26 +1997,25 @@ namespace Brilator.KMS.DAO.DBAccess
             }
             while (dataReader.Read())
             {
-                num = Convert.ToInt64(dataReader["ShiftID"]);
-                shift_normal = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
-                num2 = (short) dataReader["Is4Brch"];
+                shiftID = Convert.ToInt64(dataReader["ShiftID"]);
+                shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
+                is4Brch = (short) dataReader["Is4Brch"];
                 for (int i = 0; i < list.Count; i++)
                 {
-                    ShiftInfoBase item = new ShiftInfoBase();
-                    item = (ShiftInfoBase) list[i].Clone();
-                    if (((num == item.ShiftID) && (shift_normal == item.ShiftType)) && (shift_normal == SHIFT_TYPE.NORMAL))
+                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    if (((shiftID == item.ShiftID) && (shiftType == item.ShiftType)) && (shiftType == SHIFT_TYPE.NORMAL))
                     {
-                        list2.Add(item);
-                        if (2 != num2)
+                        listShift.Add(item);
+                        if (2 != is4Brch)
                         {
                             break;
                         }
-                        idxDefault = list2.IndexOf(item);
+                        idxDefault = listShift.IndexOf(item);
                         break;
                     }
                 }
             }
-            arrBrch.ListShift = list2;
+            arrBrch.ListShift = listShift;
             arrBrch.IdxDefault = idxDefault;
             if ((dataReader != null) && !dataReader.IsClosed)
             {
@@ -2090,28 +2060,24 @@ namespace Brilator.KMS.DAO.DBAccess
 
         private string GetSetAdjustSpanMidnightState(string tableName, SPANMIDNIGHT spanMidnight)
         {
-            string str;
-            string dateTimeStr = this.dbExecute.GetCastByColumnAndType("BEGINTIME", DATE_TYPE.DATE);
-            string castByColumnAndType = this.dbExecute.GetCastByColumnAndType("ENDTIME", DATE_TYPE.DATE);
+            string beginDateCast = this.dbExecute.GetCastByColumnAndType("BEGINTIME", DATE_TYPE.DATE);
+            string endDateCast = this.dbExecute.GetCastByColumnAndType("ENDTIME", DATE_TYPE.DATE);
             if (spanMidnight == SPANMIDNIGHT.ENDTIME_ADD)
             {
-                str = string.Format("update {0} set shiftDate = {1} where {1} < {2} AND BEGINTIME <> {1}", new object[] { tableName, dateTimeStr, castByColumnAndType });
-                return str;
+                return string.Format("update {0} set shiftDate = {1} where {1} < {2} AND BEGINTIME <> {1}", new object[] { tableName, beginDateCast, endDateCast });
             }
-            str = string.Format("update {0} set shiftDate = {1} where {2} < {1} AND ENDTIME <> {1}", new object[] { tableName, castByColumnAndType, dateTimeStr });
-            return str;
+            return string.Format("update {0} set shiftDate = {1} where {2} < {1} AND ENDTIME <> {1}", new object[] { tableName, endDateCast, beginDateCast });
         }
 
         public long InitWebAttType()
         {
-            long num = -1L;
-            AttRuleInfo attInfoRule = new AttRuleInfo();
-            num = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out attInfoRule);
-            if (0L != num)
+            long ret = -1L;
+            AttRuleInfo ruleinfo;
+            ret = this.ruleDao.AttRule_GetByID(AttRuleInfo.CURRENT_VALUE, out ruleinfo);
+            if (0L != ret)
             {
-                return num;
+                return ret;
             }
-            AttRuleInfo ruleinfo = attInfoRule;
             string sqlString = "";
             int id = 1;
             short oldId = 1;
