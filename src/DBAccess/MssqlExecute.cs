@@ -545,16 +545,16 @@ namespace Brilator.KMS.DAO.DBAccess {
             //VARCHAR	37
             //BINARY    261
             switch (dataType) {
-                case 7: return GetDbDataType(52);
-                case 8: return GetDbDataType(56);
-                case 10: return GetDbDataType(62);
-                case 14: return GetDbDataType(175);
-                case 16: return GetDbDataType(127);
-                case 12: return GetDbDataType(31);
-                case 13: return GetDbDataType(32);
-                case 35: return GetDbDataType(61);
-                case 37: return GetDbDataType(167);
-                case 261: return GetDbDataType(173);
+                case (int)KMSDataTypeId.Int16: return GetDbDataType(52);
+                case (int)KMSDataTypeId.Int32: return GetDbDataType(56);
+                case (int)KMSDataTypeId.Double: return GetDbDataType(62);
+                case (int)KMSDataTypeId.Char: return GetDbDataType(175);
+                case (int)KMSDataTypeId.UInt64: return GetDbDataType(127);
+                case (int)KMSDataTypeId.Date: return GetDbDataType(31);
+                case (int)KMSDataTypeId.Time: return GetDbDataType(32);
+                case (int)KMSDataTypeId.DateTime: return GetDbDataType(61);
+                case (int)KMSDataTypeId.VarChar: return GetDbDataType(167);
+                case (int)KMSDataTypeId.Binery: return GetDbDataType(173);
                 case 9:
                 case 11:
                 case 15:
@@ -591,16 +591,16 @@ namespace Brilator.KMS.DAO.DBAccess {
         /// <returns></returns>
         public Dictionary<string, int> GetAllDbDataType() {
             Dictionary<string, int> dict = new Dictionary<string, int>();
-            dict.Add("SMALLINT", 7);
-            dict.Add("INT", 8);
-            dict.Add("FLOAT", 10);
-            dict.Add("CHAR", 14);
-            dict.Add("BIGINT", 16);
-            dict.Add("DATE", 12);
-            dict.Add("TIME", 13);
-            dict.Add("DATETIME", 35);
-            dict.Add("VARCHAR", 37);
-            dict.Add("BINARY", 261);
+            dict.Add("SMALLINT", (int)KMSDataTypeId.Int16);
+            dict.Add("INT", (int)KMSDataTypeId.Int32);
+            dict.Add("FLOAT", (int)KMSDataTypeId.Double);
+            dict.Add("CHAR", (int)KMSDataTypeId.Char);
+            dict.Add("BIGINT", (int)KMSDataTypeId.UInt64);
+            dict.Add("DATE", (int)KMSDataTypeId.Date);
+            dict.Add("TIME", (int)KMSDataTypeId.Time);
+            dict.Add("DATETIME", (int)KMSDataTypeId.DateTime);
+            dict.Add("VARCHAR", (int)KMSDataTypeId.VarChar);
+            dict.Add("BINARY", (int)KMSDataTypeId.Binery);
             return dict;
         }
 
@@ -623,9 +623,9 @@ namespace Brilator.KMS.DAO.DBAccess {
                 }
             }
 
-            if (dbType == 12) {
+            if (dbType == (int)KMSDataTypeId.Date) {
                 retVal = string.Format("Convert(VARCHAR,{0},111)", columnName);
-            } else if (dbType == 13) {
+            } else if (dbType == (int)KMSDataTypeId.Time) {
                 retVal = string.Format("SUBSTRING(Convert(VARCHAR,{0},108),1,5)", columnName);
             } else if (len == 0) {
                 retVal = string.Format("Cast({0} as {1})", columnName, typeName);
@@ -644,38 +644,38 @@ namespace Brilator.KMS.DAO.DBAccess {
 
             switch (strType.ToLower()) {
                 case "int32":
-                    return 8; //int
+                    return (int)KMSDataTypeId.Int32; //int
                 case "int16":
-                    return 7; //small int
+                    return (int)KMSDataTypeId.Int16; //small int
                 case "int64":
                 case "uint64":
-                    return 16; //int64
+                    return (int)KMSDataTypeId.UInt64; //int64
                 case "string":
-                    return 14; //char
+                    return (int)KMSDataTypeId.Char; //char
                 case "integer":
-                    return 8; //int
+                    return (int)KMSDataTypeId.Int32; //int
                 case "smallint":
-                    return 7; //small int
+                    return (int)KMSDataTypeId.Int16; //small int
                 case "bigint":
-                    return 16; //int64
+                    return (int)KMSDataTypeId.UInt64; //int64
                 case "timestamp":
-                    return 35; //datetime
+                    return (int)KMSDataTypeId.DateTime; //datetime
                 case "double":
-                    return 10; //float
+                    return (int)KMSDataTypeId.Double; //float
                 case "float":
-                    return 10;
+                    return (int)KMSDataTypeId.Double;
                 case "date":
-                    return 12; //date
+                    return (int)KMSDataTypeId.Date; //date
                 case "time":
-                    return 13; //time
+                    return (int)KMSDataTypeId.Time; //time
                 case "char":
-                    return 14;
+                    return (int)KMSDataTypeId.Char;
                 case "varchar":
-                    return 37;
+                    return (int)KMSDataTypeId.VarChar;
                 case "int":
-                    return 8;
+                    return (int)KMSDataTypeId.Int32;
                 case "datetime":
-                    return 35;//datetime
+                    return (int)KMSDataTypeId.DateTime;//datetime
                 default:
                     Dictionary<string, int> dict = GetAllDbDataType();
                     return dict[strType.ToUpper()];

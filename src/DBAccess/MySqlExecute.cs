@@ -437,25 +437,25 @@ namespace Brilator.KMS.DAO.DBAccess
         {
             switch (dataType)
             {
-                case 7:
+                case (int)KMSDataTypeId.Int16:
                     return GetDbDataType(52);//SmallInt
-                case 8:
+                case (int)KMSDataTypeId.Int32:
                     return GetDbDataType(56);//Int
-                case 10:
+                case (int)KMSDataTypeId.Double:
                     return GetDbDataType(62);//Float
-                case 12:
+                case (int)KMSDataTypeId.Date:
                     return GetDbDataType(31);//Date
-                case 13:
+                case (int)KMSDataTypeId.Time:
                     return GetDbDataType(32);//Time
-                case 14:
+                case (int)KMSDataTypeId.Char:
                     return GetDbDataType(175);//Char
-                case 16:
+                case (int)KMSDataTypeId.UInt64:
                     return GetDbDataType(127);//BigInt
-                case 35:
+                case (int)KMSDataTypeId.DateTime:
                     return GetDbDataType(61);//DateTime
-                case 37:
+                case (int)KMSDataTypeId.VarChar:
                     return GetDbDataType(167);//VARCHAR
-                case 261:
+                case (int)KMSDataTypeId.Binery:
                     return GetDbDataType(173);//BINARY
                 default:
                     return (SqlDbType)(-1);
@@ -503,16 +503,16 @@ namespace Brilator.KMS.DAO.DBAccess
         public Dictionary<string, int> GetAllDbDataType()
         {
             Dictionary<string, int> allDataType = new Dictionary<string, int>();
-            allDataType.Add("SMALLINT", 7);
-            allDataType.Add("INT", 8);
-            allDataType.Add("DECIMAL", 10);
-            allDataType.Add("CHAR", 14);
-            allDataType.Add("BIGINT", 16);
-            allDataType.Add("DATE", 12);
-            allDataType.Add("TIME", 13);
-            allDataType.Add("DATETIME", 35);
-            allDataType.Add("VARCHAR", 37);
-            allDataType.Add("BINARY", 261);
+            allDataType.Add("SMALLINT", (int)KMSDataTypeId.Int16);
+            allDataType.Add("INT", (int)KMSDataTypeId.Int32);
+            allDataType.Add("DECIMAL", (int)KMSDataTypeId.Double);
+            allDataType.Add("CHAR", (int)KMSDataTypeId.Char);
+            allDataType.Add("BIGINT", (int)KMSDataTypeId.UInt64);
+            allDataType.Add("DATE", (int)KMSDataTypeId.Date);
+            allDataType.Add("TIME", (int)KMSDataTypeId.Time);
+            allDataType.Add("DATETIME", (int)KMSDataTypeId.DateTime);
+            allDataType.Add("VARCHAR", (int)KMSDataTypeId.VarChar);
+            allDataType.Add("BINARY", (int)KMSDataTypeId.Binery);
             return allDataType;
         }
 
@@ -526,38 +526,38 @@ namespace Brilator.KMS.DAO.DBAccess
             switch (strType.ToLower())
             {
                 case "int32":
-                    return 8;
+                    return (int)KMSDataTypeId.Int32;
                 case "int16":
-                    return 7;
+                    return (int)KMSDataTypeId.Int16;
                 case "int64":
                 case "uint64":
-                    return 16;
+                    return (int)KMSDataTypeId.UInt64;
                 case "string":
-                    return 14;
+                    return (int)KMSDataTypeId.Char;
                 case "integer":
-                    return 8;
+                    return (int)KMSDataTypeId.Int32;
                 case "smallint":
-                    return 7;
+                    return (int)KMSDataTypeId.Int16;
                 case "bigint":
-                    return 16;
+                    return (int)KMSDataTypeId.UInt64;
                 case "timestamp":
-                    return 35;
+                    return (int)KMSDataTypeId.DateTime;
                 case "double":
-                    return 10;
+                    return (int)KMSDataTypeId.Double;
                 case "float":
-                    return 10;
+                    return (int)KMSDataTypeId.Double;
                 case "date":
-                    return 12;
+                    return (int)KMSDataTypeId.Date;
                 case "time":
-                    return 13;
+                    return (int)KMSDataTypeId.Time;
                 case "char":
-                    return 14;
+                    return (int)KMSDataTypeId.Char;
                 case "varchar":
-                    return 37;
+                    return (int)KMSDataTypeId.VarChar;
                 case "int":
-                    return 8;
+                    return (int)KMSDataTypeId.Int32;
                 case "datetime":
-                    return 35;
+                    return (int)KMSDataTypeId.DateTime;
                 default:
                     Dictionary<string, int> allDataType = GetAllDbDataType();
                     return allDataType[strType.ToUpper()];
@@ -582,17 +582,17 @@ namespace Brilator.KMS.DAO.DBAccess
                     break;
                 }
             }
-            if (dbType == 16 || dbType == 8 || dbType == 7)
+            if (dbType == (int)KMSDataTypeId.UInt64 || dbType == (int)KMSDataTypeId.Int32 || dbType == (int)KMSDataTypeId.Int16)
             {
                 newName = string.Format("Cast({0} as signed)", columnName);
             }
-            else if (dbType == 14 || dbType == 37)
+            else if (dbType == (int)KMSDataTypeId.Char || dbType == (int)KMSDataTypeId.VarChar)
             {
                 newName = string.Format("Cast({0} as char)", columnName);
             }
             else if (len == 0)
             {
-                if (dbType == 13)
+                if (dbType == (int)KMSDataTypeId.Time)
                 {
                     newName = string.Format("SUBSTRING(CAST({0} AS TIME),1,5)", columnName);
                 }
