@@ -1648,8 +1648,8 @@ namespace Brilator.KMS.DAO.DBAccess
         public long Arr_Brch_GetByEmpList(List<long> empList, out List<ShiftInfoBase> shiftInfoBase)
         {
             shiftInfoBase = new List<ShiftInfoBase>();
-            List<ShiftInfoBase> list;
-            this.shiftDao.Shift_GetAll(out list);
+            List<ShiftInfoBase> allShifts;
+            this.shiftDao.Shift_GetAll(out allShifts);
             if (empList.Count < 1)
             {
                 return 0L;
@@ -1667,9 +1667,9 @@ namespace Brilator.KMS.DAO.DBAccess
             {
                 long shiftID = Convert.ToInt64(dataReader["ShiftID"]);
                 SHIFT_TYPE shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < allShifts.Count; i++)
                 {
-                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    ShiftInfoBase item = (ShiftInfoBase) allShifts[i].Clone();
                     if ((shiftID == item.ShiftID) && (shiftType == item.ShiftType))
                     {
                         shiftInfoBase.Add(item);
@@ -1716,9 +1716,9 @@ namespace Brilator.KMS.DAO.DBAccess
         {
             arrBrch = new ArrangeBrchShift();
             arrBrch.BrchID = brchID;
-            List<ShiftInfoBase> list = new List<ShiftInfoBase>();
-            this.shiftDao.Shift_GetAll(out list);
-            if (list == null)
+            List<ShiftInfoBase> allShifts = new List<ShiftInfoBase>();
+            this.shiftDao.Shift_GetAll(out allShifts);
+            if (allShifts == null)
             {
                 throw new ApplicationException(ResPub.GetAllShiftInfo_error);
             }
@@ -1738,9 +1738,9 @@ namespace Brilator.KMS.DAO.DBAccess
                 shiftID = Convert.ToInt64(dataReader["ShiftID"]);
                 shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
                 is4Brch = (short) dataReader["Is4Brch"];
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < allShifts.Count; i++)
                 {
-                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    ShiftInfoBase item = (ShiftInfoBase) allShifts[i].Clone();
                     if ((shiftID == item.ShiftID) && (shiftType == item.ShiftType))
                     {
                         listShift.Add(item);
@@ -1978,9 +1978,9 @@ namespace Brilator.KMS.DAO.DBAccess
         {
             arrBrch = new ArrangeBrchShift();
             arrBrch.BrchID = brchID;
-            List<ShiftInfoBase> list = new List<ShiftInfoBase>();
-            this.shiftDao.Shift_GetAll(out list);
-            if (list == null)
+            List<ShiftInfoBase> allShifts = new List<ShiftInfoBase>();
+            this.shiftDao.Shift_GetAll(out allShifts);
+            if (allShifts == null)
             {
                 throw new ApplicationException(ResPub.GetAllShiftInfo_error);
             }
@@ -2000,9 +2000,9 @@ namespace Brilator.KMS.DAO.DBAccess
                 shiftID = Convert.ToInt64(dataReader["ShiftID"]);
                 shiftType = (SHIFT_TYPE) ((short) dataReader["ShiftType"]);
                 is4Brch = (short) dataReader["Is4Brch"];
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < allShifts.Count; i++)
                 {
-                    ShiftInfoBase item = (ShiftInfoBase) list[i].Clone();
+                    ShiftInfoBase item = (ShiftInfoBase) allShifts[i].Clone();
                     if (((shiftID == item.ShiftID) && (shiftType == item.ShiftType)) && (shiftType == SHIFT_TYPE.NORMAL))
                     {
                         listShift.Add(item);
@@ -2026,9 +2026,9 @@ namespace Brilator.KMS.DAO.DBAccess
 
         private string GetConditionByBrchID(long brchID, string empCode, int? onlineUserAdminID)
         {
-            List<long> list = new List<long>();
-            this.empDao.Brch_GetChildBrchID(brchID, ref list, true, onlineUserAdminID);
-            string conditionByList = DBCommon.GetConditionByList(list, "T1.BRCHID");
+            List<long> brchIDList = new List<long>();
+            this.empDao.Brch_GetChildBrchID(brchID, ref brchIDList, true, onlineUserAdminID);
+            string conditionByList = DBCommon.GetConditionByList(brchIDList, "T1.BRCHID");
             if ((conditionByList.Length > 0) && (empCode.Length > 0))
             {
                 conditionByList = conditionByList + " AND ";
