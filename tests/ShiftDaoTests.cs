@@ -271,6 +271,17 @@ namespace Brilator.KMS.DAO.Tests
             Assert.Equal(0, dao.Shift_GetByID(SHIFT_TYPE.NORMAL, rest.ShiftID, out got));
             Assert.Equal("常规休", got.ShiftName);
             Assert.Equal(new[] { 0, 0 }, ((ShiftInfo)got).ListPrdList.Select(d => d.Count));
+
+            // a shift whose only period was removed is read as one with no period, and still listed
+            PeriodNormal gone = Period("N-已删", 9, 10);
+            ShiftInfo orphan = Normal("常规孤", new[] { gone });
+            Assert.Equal(0, dao.Prd_RemoveByID(gone.PeriodID));
+            Assert.Equal(0, dao.Shift_GetByID(SHIFT_TYPE.NORMAL, orphan.ShiftID, out got));
+            Assert.Equal("常规孤", got.ShiftName);
+            Assert.Empty(((ShiftInfo)got).ListPrdList.Single());
+            List<ShiftInfoBase> all;
+            Assert.Equal(0, dao.Shift_GetAll(out all));
+            Assert.Contains(all, s => s.ShiftID == orphan.ShiftID);
         }
 
         [Fact]

@@ -1831,7 +1831,7 @@ namespace Brilator.KMS.DAO.DBAccess
             }
 
             //没有时段的班次
-            if (drShift["PeriodID"] == System.DBNull.Value)
+            if (drShift["PeriodName"] == System.DBNull.Value)
             {
                 return 0;
             }
